@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Data;
+using static Data;
 
 public class ArenaMode : MonoBehaviour
 {
@@ -173,7 +173,7 @@ public class ArenaMode : MonoBehaviour
 		tutorial = GameObject.Find("Tutorial").GetComponentInChildren<Tutorial>();
 		
 		// Si no es un tutorial activamos la publi
-		if (Blackboard.Instance.GetCurrentGameMode() != GameMode.Mode_Tutorial || Blackboard.Instance.GetNumberOfTutorialPlays() > 1 || MogaController.Instance != null){
+		if (Blackboard.Instance.GetCurrentGameMode() != GameState.GameMode.Tutorial || Blackboard.Instance.GetNumberOfTutorialPlays() > 1 || MogaController.Instance != null){
 			if(!Blackboard.Instance.GetAdsFreePurchased())
 				BurstlyBinding.ShowFullscreen();
 			tutorial.gameObject.SetActiveRecursively(false);
@@ -203,7 +203,7 @@ public class ArenaMode : MonoBehaviour
 			vehicle = vehicleInstance.GetComponent<DriverVehicle>();
 		}
 		VehicleConfiguration configToUse;
-		if (Blackboard.Instance.GetCurrentGameMode() == GameMode.Mode_Tutorial)
+		if (Blackboard.Instance.GetCurrentGameMode() == GameState.GameMode.Tutorial)
 			configToUse = tutorialVehicleConfig;
 		else
 			configToUse = Blackboard.Instance.GetCurrentVehicleConfig();
@@ -1133,7 +1133,7 @@ public class ArenaMode : MonoBehaviour
 		// the hud message has closed.
 		if (stateTimer == 0f)
 		{
-			if(Blackboard.Instance.GetCurrentGameMode() == GameMode.Mode_Tutorial && Blackboard.Instance.GetNumberOfTutorialPlays() <= 1 && MogaController.Instance == null)
+			if(Blackboard.Instance.GetCurrentGameMode() == GameState.GameMode.Tutorial && Blackboard.Instance.GetNumberOfTutorialPlays() <= 1 && MogaController.Instance == null)
 			{
 				ChangeState(State.Tutorial);
 			}
@@ -1387,7 +1387,7 @@ public class ArenaMode : MonoBehaviour
 		// player vehicle reaches some death situation
 		if (vehicle.Health <= 0f)
 		{
-			if (Blackboard.Instance.GetCurrentGameMode() != GameMode.Mode_Tutorial)
+			if (Blackboard.Instance.GetCurrentGameMode() != GameState.GameMode.Tutorial)
 			{
 				ChangeState(State.Revive);
 			}
@@ -1660,7 +1660,7 @@ public class ArenaMode : MonoBehaviour
 		scoreMoneyPrueba.ForceUpdateMesh(scoreMoneyPrueba.meshFilter.mesh);
 		
 		// Hacemos que no aparezcan las misiones en el tutorial
-		if (Blackboard.Instance.GetCurrentGameMode() == GameMode.Mode_Tutorial)
+		if (Blackboard.Instance.GetCurrentGameMode() == GameState.GameMode.Tutorial)
 		{
 			// This lookup finds the panel only while it is active.
 			GameObject.Find("FondoMisionesGameOver").SetActive(false);

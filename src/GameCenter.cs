@@ -12,13 +12,18 @@ public class GameCenter : MonoBehaviour
 	public event Action onGameCenterLogin;
 	void Awake()
 	{
+		GameCenterBinding.authenticateLocalPlayer();
 	}
 	void OnEnable()
 	{
+		GameCenterManager.playerAuthenticated += playerAuthenticated;
+		GameCenterManager.scoresForPlayerIdLoaded += scoresForPlayerIdLoaded;
 	}
 	
 	void OnDisable()
 	{
+		GameCenterManager.playerAuthenticated -= playerAuthenticated;
+		GameCenterManager.scoresForPlayerIdLoaded -= scoresForPlayerIdLoaded;
 	}
 	public void UploadAndStoreScore(string leaderboardId, int score)
 	{

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameStore;
 
 /// <summary>
 /// Garage screen controller: shows the current vehicle with its equipped items, charges coins or
@@ -696,7 +695,7 @@ public class GarageManager : MonoBehaviour
 			confirmationDialogUnlock.Deactivate();
 		}
 		
-		messageDialog.Activate(_title, _message, _modalCameraInput, null);
+		messageDialog.Activate(_title, _message, false, _modalCameraInput);
 	}
 	
 	public void PlayMenuMusic() 

@@ -618,7 +618,7 @@ public class Hud : MonoBehaviour
     }
 
     public void
-    ShowMessage( string _textKey, float _time, bool _ignoreTime, float _delay = 0.0f, string[] _tags = null, string[] _values = null )
+    ShowMessage( string _textKey, float _time, bool _ignoreTime = false, float _delay = 0.0f, string[] _tags = null, string[] _values = null )
     {
 		if(message != null)
 		{
@@ -709,7 +709,7 @@ public class Hud : MonoBehaviour
     ShowLevelStats()
     {
 
-        if(Blackboard.Instance.GetCurrentGameMode() == GameMode.Tutorial)
+        if(Blackboard.Instance.GetCurrentGameMode() == GameState.GameMode.Tutorial)
         {
             Blackboard.Instance.IncrementTutorialPlay();
         }
@@ -848,7 +848,7 @@ public class Hud : MonoBehaviour
 	public void
 	OnPauseExit()
 	{
-        if (Blackboard.Instance.GetCurrentGameMode() == GameMode.Tutorial)
+        if (Blackboard.Instance.GetCurrentGameMode() == GameState.GameMode.Tutorial)
         {
             Blackboard.Instance.IncrementTutorialPlay();
             Blackboard.Instance.SaveGame();
@@ -873,7 +873,7 @@ public class Hud : MonoBehaviour
 
         OffersBinding.Close();
 
-        if (Blackboard.Instance.GetCurrentGameMode() == GameMode.Tutorial)
+        if (Blackboard.Instance.GetCurrentGameMode() == GameState.GameMode.Tutorial)
         {
             Blackboard.Instance.IncrementTutorialPlay();
             Blackboard.Instance.SaveGame();
@@ -888,7 +888,7 @@ public class Hud : MonoBehaviour
     public void
     OnStatsRetry()
     {
-        if (Blackboard.Instance.GetCurrentGameMode() == GameMode.Tutorial)
+        if (Blackboard.Instance.GetCurrentGameMode() == GameState.GameMode.Tutorial)
         {
             Blackboard.Instance.IncrementTutorialPlay();
         }

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using UnityEngineInternal;
 using System.Collections.Generic;
-using Data;
+using static Data;
 using FyberPlugin;
 using UnityEngine.UI;
 

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Data;
+using static Data;
 
 public class MissionManager : MonoBehaviour
 {

@@ -45,7 +45,7 @@ public class OrbitalCamera : MonoBehaviour
 	  	// Start uses the inspector rotation; from then on LateUpdate rebuilds the pose from x and
 	  	// y each frame.
 	  	Vector3	pos = new Vector3(0, 0, -distance);
-	  	Vector3	pos1 = (Vector3) transform.rotation * pos;
+	  	Vector3	pos1 = (Vector3) (transform.rotation * pos);
 	  	Vector3	pos2 = (Vector3) target.position;
 		Vector3 pos3 = (Vector3) (pos1 + pos2);
 			

@@ -15,7 +15,7 @@ public class ScenarioQuality : MonoBehaviour
 	/// </summary>
 	private void OnDisable()
 	{
-		if (Blackboard.Instance.GetQualityLevel() == Blackboard.HardwareQualityLevel.Low)
+		if (Blackboard.Instance.GetQualityLevel() == Blackboard.QualityLevel.LOW)
 		{
 			// Destroyed objects cannot be brought back. Only the fog setting is restored.
 			RenderSettings.fog = prevFog;
@@ -24,7 +24,7 @@ public class ScenarioQuality : MonoBehaviour
 
 	private void Start()
 	{
-		if (Blackboard.Instance.GetQualityLevel() == Blackboard.HardwareQualityLevel.Low)
+		if (Blackboard.Instance.GetQualityLevel() == Blackboard.QualityLevel.LOW)
 		{
 			if (objectsToDisable != null)
 			{

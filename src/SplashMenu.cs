@@ -84,7 +84,7 @@ public class SplashMenu : MonoBehaviour
 
         // The tutorial level loads only in Scenario mode with no recorded tutorial plays. Every
         // other case goes to the garage.
-        if (Blackboard.Instance.GetCurrentGameMode() == Data.GameModeId.Scenario && Blackboard.Instance.GetNumberOfTutorialPlays() < 1)
+        if (Blackboard.Instance.GetCurrentGameMode() == GameState.GameMode.Tutorial && Blackboard.Instance.GetNumberOfTutorialPlays() < 1)
         {
             Blackboard.Instance.LoadScenario(Data.LevelId.Arena);
             juegoPrimera = true;

@@ -10,7 +10,7 @@ public class SpriteButton : UIControl
 {
     public enum ButtonState
     {
-        Normal, Hover, Click
+        Normal, Hover, Click, Selected
     }
 
     public SpriteInfo buttonNormal;
@@ -141,6 +141,7 @@ public class SpriteButton : UIControl
                 isStateSetted = setSpriteInfo(buttonHover);
                 break;
             case ButtonState.Click:
+            case ButtonState.Selected:
                 isStateSetted = setSpriteInfo(buttonClick);
                 break;
             case ButtonState.Normal:

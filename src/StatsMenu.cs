@@ -177,7 +177,7 @@ public class StatsMenu : MonoBehaviour {
 			}
 		}
 		hasFinished = false;
-        if (Blackboard.Instance.GetCurrentGameMode() == Blackboard.GameMode.NORMAL) {
+        if (Blackboard.Instance.GetCurrentGameMode() == GameState.GameMode.RegularGame) {
 			continueButton.gameObject.SetActiveRecursively(true);
         } else {
 			missionProgressMenu.ShowMissionComplete();
@@ -236,7 +236,7 @@ public class StatsMenu : MonoBehaviour {
 			continueButton.gameObject.GetComponent<BoxCollider> ().enabled = true;
 		}
 		ZombiesLabelNuevo.text = hitTracker.TotalZombiesKilled.ToString ();
-    	if (Blackboard.Instance.GetCurrentGameMode() == Blackboard.GameMode.NORMAL) {
+    	if (Blackboard.Instance.GetCurrentGameMode() == GameState.GameMode.RegularGame) {
 		  	videoDuplica.gameObject.SetActive(false);
     	}
 		//if we cant show the missions info we should count the amount of money

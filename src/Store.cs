@@ -27,6 +27,8 @@ public class Store : MonoBehaviour {
 		IABAndroidManager.purchaseCancelledEvent += purchaseCancelled;
 		IABAndroidManager.purchaseFailedEvent += purchaseFailed;
 		IABAndroidManager.billingSupportedEvent += billingSupported;
+		IABAndroidManager.queryInventorySucceededEvent += inventoryReceived;
+		IABAndroidManager.restoreTransactionsFinishedEvent += restoreFinished;
 	}
 
 	void OnDisable()
@@ -35,6 +37,22 @@ public class Store : MonoBehaviour {
 		IABAndroidManager.purchaseCancelledEvent -= purchaseCancelled;
 		IABAndroidManager.purchaseFailedEvent -= purchaseFailed;
 		IABAndroidManager.billingSupportedEvent -= billingSupported;
+		IABAndroidManager.queryInventorySucceededEvent -= inventoryReceived;
+		IABAndroidManager.restoreTransactionsFinishedEvent -= restoreFinished;
+	}
+
+	private void inventoryReceived()
+	{
+		productsReceived = true;
+	}
+
+	/// <summary>
+	/// Products still owned come back through purchaseSucceededEvent before the restore finishes.
+	/// </summary>
+	private void restoreFinished()
+	{
+		if (onRestoreTransactions != null)
+			onRestoreTransactions();
 	}
 	
 	private void billingSupported(bool billingSupported)
@@ -66,11 +84,13 @@ public class Store : MonoBehaviour {
 	
 	public void RestoreCompletedTransactions()
 	{
+		IABAndroid.restoreTransactions();
 	}
 	
 	
 	public void RequestProductData (string[] storeProductIds)
 	{
+		IABAndroid.queryInventory(storeProductIds);
 	}
 	
 	public void PurchaseProduct (string _id) {

@@ -1,0 +1,7 @@
+/// <summary>
+/// An element a Pool can hand out again.
+/// </summary>
+public interface IPoolable
+{
+	bool IsAvailable();
+}

@@ -1,0 +1,95 @@
+// Stand-in for the iTween plug-in: each tween applies its end value at once and sends its
+// oncomplete message (with oncompleteparams) to its oncompletetarget, the tweened object unless
+// set. Nothing is animated over time.
+using System.Collections;
+using UnityEngine;
+
+public class iTween : MonoBehaviour
+{
+	public enum EaseType
+	{
+		linear,
+		easeInOutQuad,
+		easeOutBack,
+		easeInBack,
+		easeOutBounce,
+		easeInOutSine,
+		spring,
+		punch
+	}
+
+	public enum LoopType
+	{
+		none,
+		loop,
+		pingPong
+	}
+
+	public static Hashtable Hash(params object[] args)
+	{
+		Hashtable h = new Hashtable();
+		for (int i = 0; i + 1 < args.Length; i += 2)
+			h[args[i]] = args[i + 1];
+		return h;
+	}
+
+	static Vector3 Vector(Hashtable args, string key, Vector3 current)
+	{
+		if (args.Contains(key))
+			return args[key] is Transform ? ((Transform)args[key]).position : (Vector3)args[key];
+		return new Vector3(Float(args, "x", current.x), Float(args, "y", current.y), Float(args, "z", current.z));
+	}
+
+	static float Float(Hashtable args, string key, float fallback) { return args.Contains(key) ? System.Convert.ToSingle(args[key]) : fallback; }
+
+	static void Complete(GameObject target, Hashtable args)
+	{
+		if (args.Contains("onupdate") && args.Contains("to"))
+			Send(args["onupdatetarget"] as GameObject ?? target, (string)args["onupdate"], args["to"]);
+		if (args.Contains("oncomplete"))
+			Send(args["oncompletetarget"] as GameObject ?? target, (string)args["oncomplete"], args["oncompleteparams"]);
+	}
+
+	static void Send(GameObject target, string method, object value)
+	{
+		if (target != null)
+			target.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
+	}
+
+	public static void MoveTo(GameObject target, Hashtable args)
+	{
+		bool local = args.Contains("islocal") && (bool)args["islocal"];
+		if (local)
+			target.transform.localPosition = Vector(args, "position", target.transform.localPosition);
+		else
+			target.transform.position = Vector(args, "position", target.transform.position);
+		Complete(target, args);
+	}
+
+	public static void ScaleTo(GameObject target, Hashtable args)
+	{
+		target.transform.localScale = Vector(args, "scale", target.transform.localScale);
+		Complete(target, args);
+	}
+
+	public static void FadeTo(GameObject target, Hashtable args)
+	{
+		float alpha = Float(args, "alpha", Float(args, "amount", 0));
+		foreach (Renderer r in target.GetComponentsInChildren<Renderer>(true))
+			if (r.material != null)
+			{
+				Color c = r.material.color;
+				c.a = alpha;
+				r.material.color = c;
+			}
+		Complete(target, args);
+	}
+
+	public static void FadeFrom(GameObject target, Hashtable args) { Complete(target, args); }
+	public static void ValueTo(GameObject target, Hashtable args) { Complete(target, args); }
+	public static void ShakeScale(GameObject target, Hashtable args) { Complete(target, args); }
+	public static void ShakeScale(GameObject target, Vector3 amount, float time) { }
+	public static void PunchScale(GameObject target, Vector3 amount, float time) { }
+	public static void Stop(GameObject target) { }
+	public static void StopByName(GameObject target, string name) { }
+}

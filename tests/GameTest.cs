@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is static, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts on an empty engine with its own data folder.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly string dataPath;
+
+	protected GameTest()
+	{
+		Host.Reset();
+		dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Application.persistentDataPath = dataPath;
+		Application.dataPath = "/work/Game/Assets";
+	}
+
+	/// <summary>Set by a test whose path logs an exception on purpose.</summary>
+	protected bool expectErrors;
+
+	public void Dispose()
+	{
+		Exception[] errors = Host.Errors.ToArray();
+		Host.Reset();
+		if (Directory.Exists(dataPath))
+			Directory.Delete(dataPath, true);
+		if (!expectErrors)
+			Assert.Empty(errors);
+	}
+}
