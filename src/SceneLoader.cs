@@ -35,9 +35,7 @@ public static class SceneLoader
 		{
 			yield return null;
 		}
-		Application.LoadLevel(_sceneName);
-		// The level loads at the end of this frame.
-		yield return null;
+		yield return Application.LoadLevelAsync(_sceneName);
 		_transition.Exit();
 		while (!exited)
 		{

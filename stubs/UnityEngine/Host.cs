@@ -22,6 +22,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static int deferDepth;
 		static string sceneToLoad;
+		static AsyncOperation sceneOperation;
 		static float fixedAccumulator;
 		internal static float levelLoadTime;
 
@@ -59,6 +60,7 @@ namespace UnityEngine
 			Errors.Clear();
 			deferDepth = 0;
 			sceneToLoad = null;
+			sceneOperation = null;
 			fixedAccumulator = 0;
 			levelLoadTime = 0;
 			// The frame count goes on, as it does for the whole life of a player.
@@ -123,7 +125,11 @@ namespace UnityEngine
 			});
 		}
 
-		internal static void RequestScene(string name) { sceneToLoad = name; }
+		internal static void RequestScene(string name, AsyncOperation op)
+		{
+			sceneToLoad = name;
+			sceneOperation = op;
+		}
 
 		/// <summary>Runs a plug-in's callback on the next frame, as native SDKs answer later.</summary>
 		internal static void Later(Action a) { later.Add(a); }
@@ -181,8 +187,11 @@ namespace UnityEngine
 			if (sceneToLoad != null)
 			{
 				string name = sceneToLoad;
+				AsyncOperation op = sceneOperation;
 				sceneToLoad = null;
 				LoadScene(name);
+				if (op != null)
+					op.isDone = true;
 			}
 			Input.EndFrame();
 		}

@@ -472,6 +472,7 @@ namespace UnityEngine
 	{
 		public Keyframe[] keys { get; set; }
 
+		public AnimationCurve() : this(new Keyframe[0]) { }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
 
 		public Keyframe this[int index] { get { return keys[index]; } }

@@ -139,6 +139,7 @@ namespace UnityEngine
 					if (t != null && GetComponent(t) == null)
 						AddComponent(t);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
+			Cloner.InitSerialized(c);
 			Attach(c);
 			Host.ComponentAdded(c);
 			return c;
@@ -344,6 +345,7 @@ namespace UnityEngine
 				if (c is Transform || c.destroyed)
 					continue;
 				Component n = (Component)Activator.CreateInstance(c.GetType(), true);
+				InitSerialized(n);
 				go.Attach(n);
 				map[c] = n;
 			}
@@ -353,6 +355,33 @@ namespace UnityEngine
 				if (!(c is Transform))
 					Host.ComponentAdded(c);
 			return go;
+		}
+
+		// The engine's serializer never leaves a script's serialized field null: arrays and lists
+		// start empty, strings empty and serializable classes as new instances.
+		internal static void InitSerialized(object o, int depth = 0)
+		{
+			if (!(o is MonoBehaviour) && depth == 0 || depth > 4)
+				return;
+			for (Type t = o.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || f.GetValue(o) != null)
+						continue;
+					Type ft = f.FieldType;
+					if (ft == typeof(string))
+						f.SetValue(o, "");
+					else if (ft.IsArray && ft.GetArrayRank() == 1)
+						f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+						f.SetValue(o, Activator.CreateInstance(ft));
+					else if (!typeof(Object).IsAssignableFrom(ft) && ft.Assembly != typeof(object).Assembly && ft.IsClass && !ft.IsAbstract && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						object n = Activator.CreateInstance(ft);
+						InitSerialized(n, depth + 1);
+						f.SetValue(o, n);
+					}
+				}
 		}
 
 		static IEnumerable<FieldInfo> Fields(Type t)

@@ -64,7 +64,15 @@ namespace UnityEngine
 		}
 
 		/// <summary>Loads the scene at the end of the frame.</summary>
-		public static void LoadLevel(string name) { Host.RequestScene(name); }
+		public static void LoadLevel(string name) { Host.RequestScene(name, null); }
+
+		/// <summary>Loads the scene at the end of the frame; the operation is done once it has loaded.</summary>
+		public static AsyncOperation LoadLevelAsync(string name)
+		{
+			AsyncOperation op = new AsyncOperation();
+			Host.RequestScene(name, op);
+			return op;
+		}
 
 		public static void OpenURL(string url) { openedURLs.Add(url); }
 		public static void Quit() { Host.Quit(); }
