@@ -3,7 +3,6 @@ using UnityEngine;
 /// <summary>
 /// The player's car as a target: damage lowers the DriverVehicle's health and pushes it.
 /// </summary>
-[RequireComponent(typeof(DriverVehicle))]
 public class DriverDamageable : Damageable
 {
 	public static float lastTimeDriverReceiveDamage;

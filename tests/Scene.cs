@@ -8,6 +8,23 @@ using UnityEngine;
 /// </summary>
 public static class Scene
 {
+	/// <summary>Scripts a scene holds once, which Wire links rather than making again.</summary>
+	public static readonly Type[] Singletons =
+	{
+		typeof(ArenaMode), typeof(Hud), typeof(HitTracker), typeof(StatsMenu), typeof(ReviveMenu), typeof(PauseMenu),
+		typeof(MainMenu), typeof(GarageManager), typeof(ItemSelectionMenu), typeof(ChangeCarMenu), typeof(ShopMenu),
+		typeof(LevelSelectMenu), typeof(ConfigureMenu), typeof(MissionManager), typeof(CostManager), typeof(ItemSettings),
+		typeof(Purchaser), typeof(PopUpCredits), typeof(PopUpLoading), typeof(MissionProgressMenu), typeof(UnlockMenu),
+	};
+
+	/// <summary>A particle effect prefab the particle controller pools.</summary>
+	public static ParticleSystem Particles(string name)
+	{
+		GameObject prefab = Prefab(name, typeof(ParticleSystem), typeof(PoolableParticleSystem));
+		prefab.GetComponent<PoolableParticleSystem>().poolSize = 2;
+		return prefab.GetComponent<ParticleSystem>();
+	}
+
 	/// <summary>The object at "Root/Child/...", made where missing.</summary>
 	public static GameObject Obj(string path, Transform parent = null)
 	{
@@ -33,12 +50,14 @@ public static class Scene
 	public static T Add<T>(string path, Transform parent = null) where T : Component
 	{
 		GameObject go = Obj(path, parent);
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
+		T c = go.GetComponent<T>() ?? go.AddComponent<T>();
+		return c is UIControl ? Touchable(c) : c;
 	}
 
 	/// <summary>
-	/// Fills the script's empty object fields with new children named after the field, as a
-	/// designer links them; the new scripts are filled in turn, down to depth.
+	/// Fills the script's empty object fields as a designer links them: a script already in the
+	/// scene is linked, anything else is a new child named after the field; the new scripts are
+	/// filled in turn, down to depth.
 	/// </summary>
 	public static T Wire<T>(T c, int depth = 1) where T : Component
 	{
@@ -51,15 +70,58 @@ public static class Scene
 				f.SetValue(c, Obj(f.Name, c.transform));
 			else if (t == typeof(Transform))
 				f.SetValue(c, Obj(f.Name, c.transform).transform);
+			else if (t == typeof(InputManager))
+				continue;
+			else if (Array.IndexOf(Singletons, t) >= 0 && UnityEngine.Object.FindObjectOfType(t) != null)
+				f.SetValue(c, UnityEngine.Object.FindObjectOfType(t));
 			else if (typeof(Component).IsAssignableFrom(t))
 			{
 				Component added = Obj(f.Name, c.transform).AddComponent(t == typeof(Renderer) ? typeof(MeshRenderer) : t);
+				if (added is UIControl)
+					Touchable(added);
 				f.SetValue(c, added);
 				if (depth > 1)
 					Wire(added, depth - 1);
 			}
 		}
 		return c;
+	}
+
+	/// <summary>A control on the UI layer with a collider a touch can hit.</summary>
+	public static T Touchable<T>(T control) where T : Component
+	{
+		control.gameObject.layer = LayerMask.NameToLayer("UI");
+		if (control.GetComponent<Collider>() == null)
+			control.gameObject.AddComponent<BoxCollider>();
+		return control;
+	}
+
+	/// <summary>The credits store: pack buttons named Pack_1 to Pack_4 with their price labels.</summary>
+	public static PopUpCredits Credits(PopUpCredits store)
+	{
+		Wire(store);
+		SpriteButton[] packs = { store.credtis1Button, store.credtis2Button, store.credtis3Button, store.credtis4Button };
+		for (int i = 0; i < packs.Length; i++)
+		{
+			packs[i].name = "Pack_" + (i + 1);
+			Add<exSpriteFont>("Price_Text", packs[i].transform);
+			Add<exSpriteFont>("Coins_Text", packs[i].transform);
+		}
+		return store;
+	}
+
+	/// <summary>The mission panel with its three objective lines.</summary>
+	public static MissionProgressMenu MissionMenu(MissionProgressMenu menu)
+	{
+		Wire(menu, 2);
+		menu.objectiveLabel = new BravoTextEx2D[3];
+		menu.objectiveAcomplish = new ToggleSpriteButton[3];
+		for (int i = 0; i < 3; i++)
+		{
+			menu.objectiveLabel[i] = Add<BravoTextEx2D>("Objective" + i, menu.objectives.transform);
+			menu.objectiveAcomplish[i] = Add<ToggleSpriteButton>("Mark" + i, menu.objectives.transform);
+		}
+		return menu;
 	}
 
 	/// <summary>A prefab asset: an object outside the scene with the components.</summary>

@@ -46,9 +46,11 @@ namespace UnityEngine
 		/// <summary>Destroys every object and clears time, input and hooks, for a fresh start.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in objects.ToArray())
-				if (go.transform.parent == null)
-					DestroyNow(go);
+			// Scripts may make objects while they are torn down; those go too.
+			for (int i = 0; i < 10 && objects.Any(o => !o.destroyed); i++)
+				foreach (GameObject go in objects.ToArray())
+					if (go.transform.parent == null)
+						DestroyNow(go);
 			objects.Clear();
 			behaviours.Clear();
 			pending.Clear();

@@ -64,6 +64,16 @@ namespace UnityEngine
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> found = new List<Object>();
+			Typed(type, found);
+			Array typed = Array.CreateInstance(type, found.Count);
+			for (int i = 0; i < found.Count; i++)
+				typed.SetValue(found[i], i);
+			return (Object[])typed;
+		}
+
+		// The array comes typed as the engine's does, so it casts to T[].
+		static void Typed(Type type, List<Object> found)
+		{
 			foreach (GameObject go in Host.Live())
 			{
 				if (!go.activeInHierarchy)
@@ -74,7 +84,6 @@ namespace UnityEngine
 					if (type.IsInstanceOfType(c) && !c.destroyed && (!(c is Behaviour) || ((Behaviour)c).enabled))
 						found.Add(c);
 			}
-			return found.ToArray();
 		}
 	}
 

@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.AI;
+
+/// <summary>
+/// An arena scene as the level designer lays it out: the arena mode with its waves, spawn zones
+/// and item pools, the HUD with its menus and joysticks, and the player's car.
+/// </summary>
+public class ArenaScene
+{
+	public ArenaMode arena;
+	public Hud hud;
+	public HitTracker hitTracker;
+	public DriverVehicle vehicle;
+	public ZombieBurst burst;
+	public GameObject minionPrefab;
+	public Camera hudCamera;
+
+	public Zombie[] Zombies() { return UnityEngine.Object.FindObjectsOfType<Zombie>(); }
+
+	/// <summary>A mission whose first objective is given; the other two are out of reach.</summary>
+	public static Mission Mission(Mission.GameObjective first)
+	{
+		Mission mission = new Mission();
+		mission.objectives.Add(first);
+		for (int i = 0; i < 2; i++)
+			mission.objectives.Add(new Mission.GameObjective(global::Mission.GameObjective.ObjectiveType.ReachWave, 99, Data.VehicleId.None, Data.LevelId.None, Zombie.ZombieType.None, PickableItem.ItemType.None, Data.Id.None, false, 99));
+		Blackboard.Instance.Mission = mission;
+		return mission;
+	}
+
+	public void KillAll()
+	{
+		foreach (Zombie z in Zombies())
+			z.DoDamage(10000, z.transform.position, true, true);
+	}
+
+	/// <summary>A zombie prefab: a sprite-animated minion on the Enemy layer.</summary>
+	public static GameObject MinionPrefab(string name)
+	{
+		GameObject prefab = Scene.Prefab(name, typeof(BoxCollider), typeof(Rigidbody), typeof(NavMeshAgent), typeof(MeshRenderer), typeof(ZombieMinion));
+		prefab.layer = LayerMask.NameToLayer("Enemy");
+		Scene.Add<exSprite>("Sprite", prefab.transform);
+		Scene.Add<exSpriteAnimation>("Sprite", prefab.transform);
+		prefab.GetComponent<NavMeshAgent>().speed = 20;
+		ZombieMinion minion = prefab.GetComponent<ZombieMinion>();
+		minion.spawnPrefab = Scene.Particles("Spawn");
+		minion.bloodExplosionPrefab = Scene.Particles("Blood");
+		minion.damagePrefab = Scene.Particles("Damage");
+		minion.electricityPrefab = Scene.Particles("Electricity");
+		minion.health = 100;
+		minion.scoreValue = 2;
+		return prefab;
+	}
+
+	/// <summary>The player's car with its slots; the machine gun waits in the weapon slot.</summary>
+	public static DriverVehicle Car(Transform parent = null)
+	{
+		GameObject car = Scene.Obj("Player Car", parent);
+		car.tag = "Player";
+		car.layer = LayerMask.NameToLayer("Player");
+		car.AddComponent<Rigidbody>();
+		car.AddComponent<BoxCollider>();
+		DriverVehicle vehicle = car.AddComponent<DriverVehicle>();
+		vehicle.COG = Scene.Obj("COG", car.transform).transform;
+		vehicle.Wheel_FL = Scene.Add<WheelCollider>("Wheel FL", car.transform);
+		vehicle.Wheel_FR = Scene.Add<WheelCollider>("Wheel FR", car.transform);
+		vehicle.Wheel_RL = Scene.Add<WheelCollider>("Wheel RL", car.transform);
+		vehicle.Wheel_RR = Scene.Add<WheelCollider>("Wheel RR", car.transform);
+		vehicle.WheelModelFL = Scene.Obj("Model FL", car.transform).transform;
+		vehicle.WheelModelFR = Scene.Obj("Model FR", car.transform).transform;
+		vehicle.WheelModelRL = Scene.Obj("Model RL", car.transform).transform;
+		vehicle.WheelModelRR = Scene.Obj("Model RR", car.transform).transform;
+		vehicle.carSpecs.torqueCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(30, 0));
+		vehicle.carSpecs.WheelDrive = Vehicle.CarSpecs.WheelDriveType.Rear;
+		MachineGun gun = Scene.Add<MachineGun>("WeaponSlot/MachineGun", car.transform);
+		Scene.Obj("WeaponTip", gun.transform);
+		gun.inputJoystick = null;
+		gun.MachineGunShotPrefab = Scene.Prefab("MachineGunShot", typeof(BoxCollider), typeof(MachineGunShot));
+		gun.baseAmmunition = 100;
+		gun.range = 50;
+		gun.shotVelocity = 100;
+		Scene.Obj("FrontalSlot", car.transform);
+		Scene.Obj("FrontalWeaponSlot", car.transform);
+		Scene.Obj("LateralSlot Left", car.transform);
+		Scene.Obj("LateralSlot Right", car.transform);
+		return vehicle;
+	}
+
+	static JoystickControl Joystick(string name, Transform parent)
+	{
+		JoystickControl stick = Scene.Add<JoystickControl>(name, parent);
+		stick.gameObject.layer = LayerMask.NameToLayer("UI");
+		stick.gameObject.AddComponent<BoxCollider>().size = new Vector3(4, 4, 0.1f);
+		stick.joystickButtonSprite = Scene.Add<exSprite>("Knob", stick.transform);
+		stick.movementSphereRadius = 2f;
+		return stick;
+	}
+
+	/// <summary>Builds the arena; configure runs last, before the scene wakes.</summary>
+	public static ArenaScene Build(int zombiesPerWave = 2, int waves = 3, Action<ArenaScene> configure = null)
+	{
+		ArenaScene s = new ArenaScene();
+		Host.Deferred(() =>
+		{
+			Scene.Add<ParticleControllerShuriken>("Particles");
+			Scene.Add<AudioSource>("Host");
+			Scene.Add<ArenaHost>("Host");
+			Scene.Add<AudioSource>("Crowd");
+			Scene.Add<ArenaCrowd>("Crowd");
+			Camera game = Scene.Add<Camera>("Game Camera");
+			game.tag = "MainCamera";
+			game.transform.position = new Vector3(0, 40, -30);
+			game.transform.LookAt(Vector3.zero);
+			game.gameObject.AddComponent<ArenaCamera>();
+			s.hudCamera = Scene.Add<Camera>("HudCamera");
+			s.hudCamera.orthographic = true;
+			s.hudCamera.orthographicSize = 10;
+			s.hudCamera.depth = 1;
+			s.hudCamera.transform.position = new Vector3(1000, 0, -10);
+			s.hudCamera.gameObject.AddComponent<InputManager>();
+			Scene.Obj("PopUpNoVideo");
+			Scene.Obj("LoadingVideo");
+			Scene.Add<AdmobMelriDex>("AdsLibsAdmob");
+			Scene.Add<BravoTextEx2D>("labelCurrentWave");
+			Scene.Add<BravoTextEx2D>("labelHighScore");
+			s.hitTracker = Scene.Add<HitTracker>("HitTracker");
+			s.vehicle = Car();
+			s.arena = Scene.Add<ArenaMode>("Arena");
+
+			s.hud = Scene.Add<Hud>("Hud");
+			s.hud.transform.position = s.hudCamera.transform.position + new Vector3(0, 0, 10);
+			s.hud.joystickLeft = Joystick("JoystickLeft", s.hud.transform);
+			s.hud.joystickLeft.transform.localPosition = new Vector3(-6, -5, 0);
+			s.hud.joystickRight = Joystick("JoystickRight", s.hud.transform);
+			s.hud.joystickRight.transform.localPosition = new Vector3(6, -5, 0);
+			s.hud.creditsStorePopup = Scene.Credits(Scene.Add<PopUpCredits>("CreditsStore", s.hud.transform));
+			Scene.Wire(s.hud, 2);
+			s.hud.scoreCounter.text = "0";
+			s.hud.healthBar.maxValue = 1;
+			s.hud.ammoBar.maxValue = 1;
+			Scene.Wire(Scene.Add<Tutorial>("Tutorial/Steps"));
+			s.hud.damageFlash.AddComponent<MeshRenderer>();
+			Scene.Add<BravoTextEx2D>("Texts/UnlockedItemLabel", s.hud.unlockMenu.transform);
+			Scene.Add<BravoTextEx2D>("Texts/NextItemLabel", s.hud.unlockMenu.transform);
+			Scene.Obj("Texts/NextLabel", s.hud.unlockMenu.transform);
+			Scene.Obj("Items", s.hud.unlockMenu.transform);
+			Scene.Add<MeshButton>("MenuFrame", s.hud.unlockMenu.transform);
+			Scene.Add<ToggleSpriteButton>("Next Unlock Sprite/Icon", s.hud.unlockMenu.transform);
+			Scene.Add<BravoTextEx2D>("Texts/ReviveCountDown", s.hud.reviveMenu.transform);
+			Transform stats = s.hud.statsMenu.transform;
+			Scene.MissionMenu(Scene.Add<MissionProgressMenu>("MissionProgress", stats));
+			Scene.Obj("OffLine", stats);
+			Scene.Add<exSpriteFont>("FacebookFirstTime/Cash", stats);
+			Scene.Add<SpriteButton>("FacebookFirstTime/Button", stats);
+			Scene.Obj("Stats", stats);
+			StatsMenu.continueButton = Scene.Add<ToggleSpriteButton>("MenuFrameBottom/ContinueButton", stats);
+
+			ArenaMode arena = s.arena;
+			arena.vehicleSpawnPoint = Scene.Obj("SpawnPoint").transform;
+			arena.zombiesSpawnZones = new[] { Scene.Add<SpawnZone>("Zone North"), Scene.Add<SpawnZone>("Zone South") };
+			arena.zombiesSpawnZones[0].transform.position = new Vector3(0, 0, 60);
+			arena.zombiesSpawnZones[1].transform.position = new Vector3(0, 0, -60);
+			arena.barrelsSpawnZones = new[] { Scene.Add<SpawnZone>("Barrel Zone") };
+			arena.barrelsSpawnZones[0].transform.position = new Vector3(60, 0, 0);
+			arena.barrelsPrefab = Scene.Prefab("Barrel", typeof(BoxCollider), typeof(Explosive));
+			arena.itemSettings = Scene.Add<ItemSettings>("ItemSettings");
+			Scene.Wire(arena, 2);
+			Scene.Add<BoxCollider>("Ground").size = new Vector3(400, 1, 400);
+			GameObject.Find("Ground").transform.position = new Vector3(0, -0.5f, 0);
+
+			s.burst = arena.arenaConfig;
+			s.minionPrefab = MinionPrefab("Zombie Minion");
+			s.burst.zombies = new List<Zombie> { s.minionPrefab.GetComponent<Zombie>() };
+			s.burst.bursts = new ZombieBurst.Burst[waves];
+			for (int i = 0; i < waves; i++)
+			{
+				s.burst.bursts[i] = new ZombieBurst.Burst { zombieTroops = new[] { zombiesPerWave }, maxZombieTroops = new[] { zombiesPerWave } };
+			}
+			if (configure != null)
+				configure(s);
+		});
+		return s;
+	}
+}
