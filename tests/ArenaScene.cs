@@ -41,6 +41,8 @@ public class ArenaScene
 	{
 		GameObject prefab = Scene.Prefab(name, typeof(BoxCollider), typeof(Rigidbody), typeof(NavMeshAgent), typeof(MeshRenderer), typeof(ZombieMinion));
 		prefab.layer = LayerMask.NameToLayer("Enemy");
+		prefab.GetComponent<BoxCollider>().center = new Vector3(0, 1, 0);
+		prefab.GetComponent<BoxCollider>().size = new Vector3(1, 2, 1);
 		Scene.Add<exSprite>("Sprite", prefab.transform);
 		Scene.Add<exSpriteAnimation>("Sprite", prefab.transform);
 		prefab.GetComponent<NavMeshAgent>().speed = 20;
@@ -74,18 +76,85 @@ public class ArenaScene
 		vehicle.WheelModelRR = Scene.Obj("Model RR", car.transform).transform;
 		vehicle.carSpecs.torqueCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(30, 0));
 		vehicle.carSpecs.WheelDrive = Vehicle.CarSpecs.WheelDriveType.Rear;
-		MachineGun gun = Scene.Add<MachineGun>("WeaponSlot/MachineGun", car.transform);
-		Scene.Obj("WeaponTip", gun.transform);
-		gun.inputJoystick = null;
-		gun.MachineGunShotPrefab = Scene.Prefab("MachineGunShot", typeof(BoxCollider), typeof(MachineGunShot));
-		gun.baseAmmunition = 100;
-		gun.range = 50;
-		gun.shotVelocity = 100;
+		Transform weaponSlot = Scene.Obj("WeaponSlot", car.transform).transform;
+		weaponSlot.localPosition = new Vector3(0, 1.5f, 0);
+		for (Data.Id id = Data.Id.MachineGun; id <= Data.Id.FlameThrower; id++)
+			Weapon(id, weaponSlot);
 		Scene.Obj("FrontalSlot", car.transform);
 		Scene.Obj("FrontalWeaponSlot", car.transform);
 		Scene.Obj("LateralSlot Left", car.transform);
 		Scene.Obj("LateralSlot Right", car.transform);
 		return vehicle;
+	}
+
+	/// <summary>A weapon as its prefab is made: the tip, the shots it pools and its effects.</summary>
+	public static Weapon Weapon(Data.Id id, Transform slot)
+	{
+		GameObject go = Scene.Obj(Data.GetItemResourceName(id), slot);
+		Scene.Obj("WeaponTip", go.transform).AddComponent<ParticleSystem>();
+		Weapon weapon;
+		switch (id)
+		{
+		case Data.Id.Shotgun:
+			weapon = go.AddComponent<Shotgun>();
+			((Shotgun)weapon).MachineGunShotPrefab = Scene.Prefab("Pellet", typeof(BoxCollider), typeof(MachineGunShot));
+			((Shotgun)weapon).shotVelocity = 100;
+			break;
+		case Data.Id.Gatling:
+			weapon = go.AddComponent<Gatling>();
+			Scene.Obj("Cannon", go.transform);
+			Gatling gatling = (Gatling)weapon;
+			gatling.GatlingShotPrefab = Scene.Prefab("GatlingShot", typeof(LineRenderer), typeof(GatlingShot));
+			gatling.shotDuration = 0.1f;
+			gatling.shotCooldown = 0.05f;
+			break;
+		case Data.Id.RocketLauncher:
+			weapon = go.AddComponent<RocketLauncher>();
+			GameObject rocket = Scene.Prefab("Rocket", typeof(BoxCollider), typeof(Rocket));
+			Scene.Add<ParticleSystem>("RocketTrail", rocket.transform);
+			rocket.GetComponent<Rocket>().explosionPrefab = Scene.Particles("Rocket Explosion");
+			((RocketLauncher)weapon).RocketPrefab = rocket;
+			((RocketLauncher)weapon).shotVelocity = 50;
+			break;
+		case Data.Id.Railgun:
+			weapon = go.AddComponent<RailGun>();
+			go.AddComponent<LineRenderer>();
+			Scene.Add<LineRenderer>("Spiral", go.transform);
+			Scene.Add<Spiral>("Spiral", go.transform);
+			RailGun rail = (RailGun)weapon;
+			rail.railgunMarkPrefab = Scene.Prefab("RailgunMark", typeof(RailgunMark));
+			rail.fireParticlesPrefab = Scene.Prefab("RailFire", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+			break;
+		case Data.Id.GrenadeLauncher:
+			weapon = go.AddComponent<GrenadeLauncher>();
+			GameObject grenade = Scene.Prefab("Grenade", typeof(BoxCollider), typeof(Rigidbody), typeof(Grenade));
+			Scene.Add<ParticleSystem>("Trail", grenade.transform);
+			grenade.GetComponent<Grenade>().explosionPrefab = Scene.Particles("Grenade Explosion");
+			((GrenadeLauncher)weapon).GrenadePrefab = grenade;
+			((GrenadeLauncher)weapon).grenadeTimer = 2;
+			((GrenadeLauncher)weapon).forceToApplyToGrenade = 10;
+			break;
+		case Data.Id.FlameThrower:
+			weapon = go.AddComponent<Flamethrower>();
+			((Flamethrower)weapon).flamethrowerParticlesPrefab = Scene.Prefab("Flames", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+			((Flamethrower)weapon).rotationVelocity = 10;
+			((Flamethrower)weapon).ammunitionConsumptionSpeed = 10;
+			break;
+		default:
+			weapon = go.AddComponent<MachineGun>();
+			((MachineGun)weapon).MachineGunShotPrefab = Scene.Prefab("MachineGunShot", typeof(BoxCollider), typeof(MachineGunShot));
+			((MachineGun)weapon).shotVelocity = 100;
+			break;
+		}
+		weapon.range = 50;
+		return weapon;
+	}
+
+	/// <summary>Stats for an item at every level: strong enough to kill a zombie with one hit.</summary>
+	public static ItemSettings.ItemConfig Config(Data.Id id)
+	{
+		ItemSettings.ItemStats stats = new ItemSettings.ItemStats { damage = 1000, baseAmmunition = 50, cooldown = 0.05f, radius = 15, shotAngle = 20, numberOfShotsPerTrigger = 3, maxHits = 3, damageMultiplier = 1, damageReductionMultiplier = 0.5f, duration = 1 };
+		return new ItemSettings.ItemConfig { itemId = id, min = stats, max = stats };
 	}
 
 	static JoystickControl Joystick(string name, Transform parent)
@@ -94,7 +163,7 @@ public class ArenaScene
 		stick.gameObject.layer = LayerMask.NameToLayer("UI");
 		stick.gameObject.AddComponent<BoxCollider>().size = new Vector3(4, 4, 0.1f);
 		stick.joystickButtonSprite = Scene.Add<exSprite>("Knob", stick.transform);
-		stick.movementSphereRadius = 2f;
+		stick.movementSphereRadius = 3f;
 		return stick;
 	}
 
@@ -166,6 +235,9 @@ public class ArenaScene
 			arena.barrelsSpawnZones[0].transform.position = new Vector3(60, 0, 0);
 			arena.barrelsPrefab = Scene.Prefab("Barrel", typeof(BoxCollider), typeof(Explosive));
 			arena.itemSettings = Scene.Add<ItemSettings>("ItemSettings");
+			arena.itemSettings.itemSettings = new ItemSettings.ItemConfig[Data.itemTable.Length];
+			for (int i = 0; i < Data.itemTable.Length; i++)
+				arena.itemSettings.itemSettings[i] = Config((Data.Id)i);
 			Scene.Wire(arena, 2);
 			Scene.Add<BoxCollider>("Ground").size = new Vector3(400, 1, 400);
 			GameObject.Find("Ground").transform.position = new Vector3(0, -0.5f, 0);

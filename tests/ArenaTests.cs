@@ -55,4 +55,71 @@ public class ArenaTests : GameTest
 		zombie.DoDamage(1000, zombie.transform.position, true, true);
 		Assert.Equal(0.5f, kills.GetProgressInstant());
 	}
+
+	[Fact]
+	public void J16_LeftJoystickDrivesTheCar()
+	{
+		ArenaScene s = ArenaScene.Build();
+		Host.Run(2f);
+		JoystickControl stick = s.hud.joystickLeft;
+		Vector3 center = stick.transform.position;
+		Finger.At(s.hudCamera, center, TouchPhase.Began);
+		Finger.At(s.hudCamera, center + new Vector3(1.5f, 1.5f, 0), TouchPhase.Moved);
+		Assert.True(s.vehicle.Wheel_RL.motorTorque > 0f);
+		Assert.NotEqual(0f, s.vehicle.Wheel_FL.steerAngle);
+		Assert.Equal(0f, s.vehicle.Wheel_RL.brakeTorque);
+
+		// Released, the engine brakes the car.
+		Finger.At(s.hudCamera, center + new Vector3(1.5f, 1.5f, 0), TouchPhase.Ended);
+		Assert.Equal(0f, s.vehicle.Wheel_RL.motorTorque);
+		Assert.Equal(s.vehicle.carSpecs.engineBrake, s.vehicle.Wheel_FL.brakeTorque);
+	}
+}
+
+public class WeaponTests : GameTest
+{
+	[Theory]
+	[InlineData(Data.Id.MachineGun)]
+	[InlineData(Data.Id.Shotgun)]
+	[InlineData(Data.Id.Gatling)]
+	[InlineData(Data.Id.RocketLauncher)]
+	[InlineData(Data.Id.Railgun)]
+	[InlineData(Data.Id.GrenadeLauncher)]
+	[InlineData(Data.Id.FlameThrower)]
+	public void J18_EachWeaponFiresAndKillsAZombie(Data.Id weaponId)
+	{
+		Blackboard.Instance.EnableRegularGame();
+		Blackboard.Instance.UnlockItem(weaponId);
+		Blackboard.Instance.SetCurrentItem(VehicleConfiguration.ItemSlot.Weapon, weaponId);
+		ArenaScene s = ArenaScene.Build(zombiesPerWave: 1);
+		Host.Run(2f);
+		Zombie zombie = s.Zombies().Single();
+		zombie.transform.position = new Vector3(0, 0, 8);
+		zombie.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = false;
+		Weapon weapon = s.vehicle.GetComponentInChildren<Weapon>();
+		Assert.Equal(Data.GetItemResourceName(weaponId), weapon.name);
+		float ammo = weapon.Ammunition;
+
+		// The right stick aims ahead; the shots meet the zombie as the physics would report.
+		Vector3 stick = s.hud.joystickRight.transform.position;
+		Finger.At(s.hudCamera, stick, TouchPhase.Began);
+		Finger.At(s.hudCamera, stick + new Vector3(0, 3, 0), TouchPhase.Moved);
+		Collider body = zombie.GetComponent<Collider>();
+		for (int i = 0; i < 100 && !zombie.isDead(); i++)
+		{
+			Host.Step(0.02f);
+			foreach (Shot shot in UnityEngine.Object.FindObjectsOfType<Shot>().Where(x => !(x is GatlingShot)))
+				shot.SendMessage(shot is Grenade ? "OnCollisionEnter" : "OnTriggerEnter", shot is Grenade ? (object)new Collision { gameObject = zombie.gameObject } : body);
+			if (weapon is Flamethrower)
+				weapon.SendMessage("OnTriggerStay", body);
+		}
+		Assert.True(zombie.isDead());
+		Assert.True(weapon.Ammunition < ammo);
+
+		// Out of ammunition the weapon does not fire.
+		weapon.Ammunition = 0;
+		Host.Run(1f);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<Shot>());
+		Assert.Equal(0f, weapon.Ammunition);
+	}
 }

@@ -133,3 +133,41 @@ public static class Scene
 		return go;
 	}
 }
+
+/// <summary>A finger on the screen, fed to the engine one frame at a time.</summary>
+public static class Finger
+{
+	/// <summary>Touches the screen point where the camera sees the world point, for one frame.</summary>
+	public static void At(Camera camera, Vector3 world, TouchPhase phase, int fingerId = 0)
+	{
+		Vector3 screen = camera.WorldToScreenPoint(world);
+		Input.touches = new[] { new Touch { fingerId = fingerId, position = screen, phase = phase } };
+		Host.Step(0.02f);
+	}
+
+	/// <summary>A tap: down and up on the same point.</summary>
+	public static void Tap(Camera camera, Vector3 world)
+	{
+		At(camera, world, TouchPhase.Began);
+		At(camera, world, TouchPhase.Ended);
+	}
+
+	/// <summary>Taps a control where its camera sees it.</summary>
+	public static void Tap(Component control)
+	{
+		Tap(CameraOf(control), control.transform.position);
+	}
+
+	/// <summary>The camera whose input manager sees the control: the one it sits in front of.</summary>
+	public static Camera CameraOf(Component control)
+	{
+		foreach (InputManager m in UnityEngine.Object.FindObjectsOfType<InputManager>())
+		{
+			Camera c = m.GetComponent<Camera>();
+			Vector3 v = c.WorldToViewportPoint(control.transform.position);
+			if (v.z > 0 && v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1)
+				return c;
+		}
+		return null;
+	}
+}

@@ -348,7 +348,7 @@ namespace UnityEngine
 
 	public class LineRenderer : Renderer
 	{
-		public Vector3[] positions { get; private set; } = new Vector3[0];
+		public Vector3[] positions { get; private set; } = { Vector3.zero, Vector3.forward };
 		public Color startColor { get; private set; }
 		public Color endColor { get; private set; }
 		public float startWidth { get; private set; }
