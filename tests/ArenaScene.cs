@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
 
@@ -28,6 +29,14 @@ public class ArenaScene
 			mission.objectives.Add(new Mission.GameObjective(global::Mission.GameObjective.ObjectiveType.ReachWave, 99, Data.VehicleId.None, Data.LevelId.None, Zombie.ZombieType.None, PickableItem.ItemType.None, Data.Id.None, false, 99));
 		Blackboard.Instance.Mission = mission;
 		return mission;
+	}
+
+	/// <summary>A pooled pick-up of the arena, shown at the point.</summary>
+	public T Item<T>(Vector3 at) where T : PickableItem
+	{
+		T item = arena.GetComponentsInChildren<T>(true).First(i => !i.gameObject.activeSelf);
+		item.SpawnAt(at);
+		return item;
 	}
 
 	public void KillAll()
@@ -80,10 +89,14 @@ public class ArenaScene
 		weaponSlot.localPosition = new Vector3(0, 1.5f, 0);
 		for (Data.Id id = Data.Id.MachineGun; id <= Data.Id.FlameThrower; id++)
 			Weapon(id, weaponSlot);
-		Scene.Obj("FrontalSlot", car.transform);
+		Scene.Add<Spikes>("FrontalSlot/FrontalSpikes", car.transform);
+		Scene.Add<SteelWall>("FrontalSlot/FrontalSteelWall", car.transform);
 		Scene.Obj("FrontalWeaponSlot", car.transform);
-		Scene.Obj("LateralSlot Left", car.transform);
-		Scene.Obj("LateralSlot Right", car.transform);
+		foreach (string side in new[] { "LateralSlot Left", "LateralSlot Right" })
+		{
+			Scene.Add<SteelWall>(side + "/LateralSteelWall", car.transform);
+			Scene.Add<Lightning>(side + "/LateralLightning", car.transform);
+		}
 		return vehicle;
 	}
 
@@ -153,7 +166,7 @@ public class ArenaScene
 	/// <summary>Stats for an item at every level: strong enough to kill a zombie with one hit.</summary>
 	public static ItemSettings.ItemConfig Config(Data.Id id)
 	{
-		ItemSettings.ItemStats stats = new ItemSettings.ItemStats { damage = 1000, baseAmmunition = 50, cooldown = 0.05f, radius = 15, shotAngle = 20, numberOfShotsPerTrigger = 3, maxHits = 3, damageMultiplier = 1, damageReductionMultiplier = 0.5f, duration = 1 };
+		ItemSettings.ItemStats stats = new ItemSettings.ItemStats { damage = 1000, baseAmmunition = 50, cooldown = 0.05f, radius = 15, shotAngle = 20, numberOfShotsPerTrigger = 3, maxHits = 3, damageMultiplier = 5, damageReductionMultiplier = 0.5f, duration = 1 };
 		return new ItemSettings.ItemConfig { itemId = id, min = stats, max = stats };
 	}
 
@@ -238,6 +251,12 @@ public class ArenaScene
 			arena.itemSettings.itemSettings = new ItemSettings.ItemConfig[Data.itemTable.Length];
 			for (int i = 0; i < Data.itemTable.Length; i++)
 				arena.itemSettings.itemSettings[i] = Config((Data.Id)i);
+			arena.itemPrefabs = new[]
+			{
+				Scene.Prefab("Health Item", typeof(BoxCollider), typeof(HealthItem)),
+				Scene.Prefab("Ammunition Item", typeof(BoxCollider), typeof(AmmunitionItem)),
+				Scene.Prefab("Gear Item", typeof(BoxCollider), typeof(GearItem)),
+			};
 			Scene.Wire(arena, 2);
 			Scene.Add<BoxCollider>("Ground").size = new Vector3(400, 1, 400);
 			GameObject.Find("Ground").transform.position = new Vector3(0, -0.5f, 0);

@@ -123,3 +123,97 @@ public class WeaponTests : GameTest
 		Assert.Equal(0f, weapon.Ammunition);
 	}
 }
+
+public class EquipmentTests : GameTest
+{
+	[Fact]
+	public void J19_ItemsHurtAndStunZombiesThenBreak()
+	{
+		Blackboard.Instance.EnableRegularGame();
+		Blackboard.Instance.SetCurrentItem(VehicleConfiguration.ItemSlot.Frontal, Data.Id.FrontalSpikes);
+		Blackboard.Instance.SetCurrentItem(VehicleConfiguration.ItemSlot.Lateral, Data.Id.LateralLightning);
+		ArenaScene s = ArenaScene.Build(zombiesPerWave: 4);
+		Host.Run(2f);
+		Zombie[] zombies = s.Zombies();
+		Spikes spikes = s.vehicle.GetComponentInChildren<Spikes>();
+		Assert.Equal(0.5f, spikes.damageReductionMultiplier);
+
+		// Zombies touching the front meet the spikes; the third hit breaks them.
+		for (int i = 0; i < 3; i++)
+		{
+			zombies[i].transform.position = new Vector3(0, 0, 3);
+			zombies[i].SendMessage("OnCollisionEnter", new Collision { gameObject = s.vehicle.gameObject });
+		}
+		Host.Run(0.1f);
+		Assert.True(zombies[0].isDead());
+		Assert.False(spikes.gameObject.activeSelf);
+
+		// A zombie at the side sets off the lightning, which stuns it and the one beside it.
+		zombies[3].transform.position = new Vector3(3, 0, 0);
+		zombies[2].gameObject.SetActive(true);
+		zombies[2].transform.position = new Vector3(5, 0, 0);
+		zombies[3].SendMessage("OnCollisionEnter", new Collision { gameObject = s.vehicle.gameObject });
+		Host.Run(0.5f);
+		Assert.False(zombies[3].CanBeAffectedByLightning());
+	}
+}
+
+public class PickUpTests : GameTest
+{
+	[Fact]
+	public void J20_PickUpsRestoreHealthAndAmmoAndCountParts()
+	{
+		Blackboard.Instance.EnableRegularGame();
+		Blackboard.Instance.SetCurrentItem(VehicleConfiguration.ItemSlot.Weapon, Data.Id.MachineGun);
+		Mission.GameObjective collect = new Mission.GameObjective(Mission.GameObjective.ObjectiveType.GetItem, 2, Data.VehicleId.None, Data.LevelId.None, Zombie.ZombieType.None, PickableItem.ItemType.None, Data.Id.None, true, 2);
+		ArenaScene.Mission(collect);
+		ArenaScene s = ArenaScene.Build();
+		Host.Run(1f);
+		Collider car = s.vehicle.GetComponent<Collider>();
+
+		// At full health the health box stays where it is.
+		HealthItem health = s.Item<HealthItem>(Vector3.zero);
+		health.SendMessage("OnTriggerEnter", car);
+		Assert.True(health.gameObject.activeSelf);
+
+		s.vehicle.GetComponent<DriverDamageable>().DoDamage(120, Vector3.zero, true, true);
+		health.SendMessage("OnTriggerEnter", car);
+		Assert.False(health.gameObject.activeSelf);
+		Assert.Equal(0.75f, s.vehicle.GetHealthPercentage(), 3);
+
+		Weapon gun = s.vehicle.GetComponentInChildren<Weapon>();
+		gun.Ammunition = 0;
+		s.Item<AmmunitionItem>(Vector3.zero).SendMessage("OnTriggerEnter", car);
+		Assert.Equal(0.25f, s.vehicle.GetAmmoPercentage(), 3);
+
+		s.Item<GearItem>(Vector3.zero).SendMessage("OnTriggerEnter", car);
+		Assert.Equal(1, Blackboard.Instance.gameState.itemParts);
+		Assert.Equal(1f, collect.GetProgressInstant());
+	}
+}
+
+public class ScoreTests : GameTest
+{
+	[Fact]
+	public void J21_ComboScoresAndTheSeventhWaveMovesToTheDesert()
+	{
+		Blackboard.Instance.EnableRegularGame();
+		Blackboard.Instance.SetCurrentScenario(Data.LevelId.Arena);
+		ArenaScene s = ArenaScene.Build(zombiesPerWave: 2, waves: 8, configure: a => a.arena.currentZombieBurst = 5);
+		List<string> loads = new List<string>();
+		Host.SceneBuilder = name => loads.Add(name);
+		Host.Run(2f);
+		exSpriteFont wave = GameObject.Find("labelCurrentWave").GetComponent<exSpriteFont>();
+		Assert.Equal("6", wave.text);
+
+		// Two kills in a row: the second scores double.
+		s.KillAll();
+		Host.Run(0.5f);
+		Assert.Equal(2 * 1 + 2 * 2, s.hitTracker.TotalScore);
+		Assert.Equal("7", wave.text);
+		Assert.Equal(new[] { "Desert" }, loads);
+		Assert.Equal(Data.LevelId.Desert, Blackboard.Instance.CurrentScenario);
+		Assert.Equal(6, Blackboard.Instance.CurrentSceneData.score);
+		Assert.Equal(6, Blackboard.Instance.CurrentSceneData.currentZombieBurst);
+	}
+}
