@@ -184,6 +184,7 @@ public class ArenaScene
 	public static ArenaScene Build(int zombiesPerWave = 2, int waves = 3, Action<ArenaScene> configure = null)
 	{
 		ArenaScene s = new ArenaScene();
+		Scene.Transition();
 		Host.Deferred(() =>
 		{
 			Scene.Add<ParticleControllerShuriken>("Particles");
@@ -220,6 +221,7 @@ public class ArenaScene
 			s.hud.creditsStorePopup = Scene.Credits(Scene.Add<PopUpCredits>("CreditsStore", s.hud.transform));
 			Scene.Wire(s.hud, 2);
 			s.hud.scoreCounter.text = "0";
+			s.hud.mission1.AddComponent<Animator>();
 			s.hud.healthBar.maxValue = 1;
 			s.hud.ammoBar.maxValue = 1;
 			Scene.Wire(Scene.Add<Tutorial>("Tutorial/Steps"));

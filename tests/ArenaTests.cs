@@ -217,3 +217,51 @@ public class ScoreTests : GameTest
 		Assert.Equal(6, Blackboard.Instance.CurrentSceneData.currentZombieBurst);
 	}
 }
+
+public class PauseTests : GameTest
+{
+	[Fact]
+	public void J22_PauseContinueToggleRetryAndExit()
+	{
+		Blackboard.Instance.EnableRegularGame();
+		Blackboard.Instance.SetCurrentScenario(Data.LevelId.Desert);
+		ArenaScene s = ArenaScene.Build();
+		List<string> loads = new List<string>();
+		Host.SceneBuilder = name => loads.Add(name);
+		Host.Run(2f);
+		PauseMenu pause = s.hud.pauseMenu;
+
+		Scene.Press(s.hud.pauseButton);
+		Host.Step(0.02f);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(pause.gameObject.activeSelf);
+		Scene.Press(pause.musicButton);
+		Assert.False(Blackboard.Instance.IsMusicOn());
+		Scene.Press(pause.soundButton);
+		Assert.False(Blackboard.Instance.IsSoundOn());
+		Scene.Press(pause.continueButton);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(pause.gameObject.activeSelf);
+
+		Scene.Press(s.hud.pauseButton);
+		Scene.Press(pause.retryButton);
+		Host.Run(0.1f);
+		Assert.Equal(new[] { "Desert" }, loads);
+	}
+
+	[Fact]
+	public void J22_ExitConfirmedGoesToTheGarage()
+	{
+		Blackboard.Instance.EnableRegularGame();
+		ArenaScene s = ArenaScene.Build();
+		Host.Run(2f);
+		Scene.Press(s.hud.pauseButton);
+		Host.Step(0.02f);
+		Scene.Press(s.hud.pauseMenu.exitButton);
+		Assert.True(s.arena.popUpGarage.activeSelf);
+		Scene.Press(s.arena.continueButtonPop);
+		Host.Run(0.1f);
+		Assert.Equal("Garage", Application.loadedLevelName);
+		Assert.Equal(1f, Time.timeScale);
+	}
+}

@@ -19,6 +19,11 @@ public abstract class GameTest : IDisposable
 		dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Application.persistentDataPath = dataPath;
 		Application.dataPath = "/work/Game/Assets";
+		// The connection probe reaches this machine, where nothing answers.
+		WWW.Redirect = url => "http://127.0.0.1:9/";
+		Scene.Resources.Clear();
+		Scene.Resources["NetworkStatus"] = Scene.Prefab("NetworkStatus", typeof(NetworkStatus));
+		Host.PrefabLoader = Scene.Load;
 	}
 
 	/// <summary>Set by a test whose path logs an exception on purpose.</summary>

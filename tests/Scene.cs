@@ -124,6 +124,34 @@ public static class Scene
 		return menu;
 	}
 
+	/// <summary>Prefabs the game loads from Resources, by path.</summary>
+	public static readonly System.Collections.Generic.Dictionary<string, GameObject> Resources = new System.Collections.Generic.Dictionary<string, GameObject>();
+
+	public static UnityEngine.Object Load(string path, Type type)
+	{
+		GameObject prefab;
+		return Resources.TryGetValue(path, out prefab) ? prefab : null;
+	}
+
+	/// <summary>The scene transition prefab the game loads from Resources.</summary>
+	public static GameObject Transition()
+	{
+		GameObject transition = Prefab("SimpleTransition", typeof(SimpleSceneTransition));
+		SimpleSceneTransition simple = transition.GetComponent<SimpleSceneTransition>();
+		simple.normalBackground = Obj("Normal", transition.transform);
+		simple.normalBackground.AddComponent<MeshRenderer>();
+		simple.controllerBackground = Obj("Controller", transition.transform);
+		Resources["Transitions/SimpleTransition"] = transition;
+		return transition;
+	}
+
+	/// <summary>A press and release on a control, as InputManager delivers them.</summary>
+	public static void Press(UIControl control)
+	{
+		control.OnTouchDown(new DeviceInput(), control.gameObject);
+		control.OnTouchUp(new DeviceInput(), control.gameObject);
+	}
+
 	/// <summary>A prefab asset: an object outside the scene with the components.</summary>
 	public static GameObject Prefab(string name, params Type[] components)
 	{

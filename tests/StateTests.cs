@@ -24,12 +24,7 @@ public class StateTests : GameTest
 	[Fact]
 	public void J40_TransitionEntersThenSceneLoadsThenExits()
 	{
-		GameObject transition = Scene.Prefab("SimpleTransition", typeof(SimpleSceneTransition));
-		SimpleSceneTransition simple = transition.GetComponent<SimpleSceneTransition>();
-		simple.normalBackground = Scene.Obj("Normal", transition.transform);
-		simple.normalBackground.AddComponent<MeshRenderer>();
-		simple.controllerBackground = Scene.Obj("Controller", transition.transform);
-		Host.PrefabLoader = (path, type) => path == "Transitions/SimpleTransition" ? transition : null;
+		SimpleSceneTransition simple = Scene.Transition().GetComponent<SimpleSceneTransition>();
 		List<string> events = new List<string>();
 		Host.SceneBuilder = name => events.Add("load " + name + " input " + InputHandler.Instance.Enable);
 
