@@ -222,6 +222,7 @@ public class ArenaScene
 			Scene.Wire(s.hud, 2);
 			s.hud.scoreCounter.text = "0";
 			s.hud.mission1.AddComponent<Animator>();
+			s.hud.reviveMenu.revivirAnimacion.AddComponent<Animator>();
 			s.hud.healthBar.maxValue = 1;
 			s.hud.ammoBar.maxValue = 1;
 			Scene.Wire(Scene.Add<Tutorial>("Tutorial/Steps"));

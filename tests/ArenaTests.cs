@@ -59,7 +59,7 @@ public class ArenaTests : GameTest
 	[Fact]
 	public void J16_LeftJoystickDrivesTheCar()
 	{
-		ArenaScene s = ArenaScene.Build();
+		ArenaScene s = ArenaScene.Build(zombiesPerWave: 0);
 		Host.Run(2f);
 		JoystickControl stick = s.hud.joystickLeft;
 		Vector3 center = stick.transform.position;
@@ -208,7 +208,7 @@ public class ScoreTests : GameTest
 
 		// Two kills in a row: the second scores double.
 		s.KillAll();
-		Host.Run(0.5f);
+		Host.Run(1.5f);
 		Assert.Equal(2 * 1 + 2 * 2, s.hitTracker.TotalScore);
 		Assert.Equal("7", wave.text);
 		Assert.Equal(new[] { "Desert" }, loads);
@@ -245,7 +245,7 @@ public class PauseTests : GameTest
 
 		Scene.Press(s.hud.pauseButton);
 		Scene.Press(pause.retryButton);
-		Host.Run(0.1f);
+		Host.Run(1.5f);
 		Assert.Equal(new[] { "Desert" }, loads);
 	}
 
@@ -260,8 +260,55 @@ public class PauseTests : GameTest
 		Scene.Press(s.hud.pauseMenu.exitButton);
 		Assert.True(s.arena.popUpGarage.activeSelf);
 		Scene.Press(s.arena.continueButtonPop);
-		Host.Run(0.1f);
+		Host.Run(1.5f);
 		Assert.Equal("Garage", Application.loadedLevelName);
 		Assert.Equal(1f, Time.timeScale);
+	}
+}
+
+public class ReviveTests : GameTest
+{
+	ArenaScene Dead(int credits)
+	{
+		Blackboard.Instance.EnableRegularGame();
+		Blackboard.Instance.IncreaseCreditsCount(credits);
+		ArenaScene.Mission(new Mission.GameObjective(Mission.GameObjective.ObjectiveType.ReachWave, 99, Data.VehicleId.None, Data.LevelId.None, Zombie.ZombieType.None, PickableItem.ItemType.None, Data.Id.None, false, 99));
+		ArenaScene s = ArenaScene.Build();
+		Host.Run(2f);
+		s.vehicle.GetComponent<DriverDamageable>().DoDamage(10000, Vector3.zero, true, true);
+		Host.Run(3.5f);
+		Assert.True(s.vehicle.isExploded());
+		Assert.True(s.hud.reviveMenu.gameObject.activeSelf);
+		return s;
+	}
+
+	[Fact]
+	public void J23_ReviveForCreditsOrAVideo()
+	{
+		ArenaScene s = Dead(100);
+		Scene.Press(s.hud.reviveMenu.creditsButton);
+		Assert.Equal(100 - Blackboard.Instance.CreditsForRespawn(0) / 2, Blackboard.Instance.GetCreditsCount());
+		Assert.Equal(1f, s.vehicle.GetHealthPercentage());
+		Assert.False(s.vehicle.isExploded());
+		Assert.Equal(1f, Time.timeScale);
+
+		// Dead again: a watched video revives for free.
+		Host.Run(5f);
+		s.vehicle.GetComponent<DriverDamageable>().DoDamage(10000, Vector3.zero, true, true);
+		Host.Run(3.5f);
+		Assert.True(s.hud.reviveMenu.gameObject.activeSelf);
+		Scene.Press(s.hud.reviveMenu.VideoButtonRevive);
+		Host.Run(0.1f);
+		Assert.Equal(95, Blackboard.Instance.GetCreditsCount());
+		Assert.Equal(1f, s.vehicle.GetHealthPercentage());
+	}
+
+	[Fact]
+	public void J23_TooFewCreditsDoNotRevive()
+	{
+		ArenaScene s = Dead(0);
+		Scene.Press(s.hud.reviveMenu.creditsButton);
+		Assert.Equal(0f, s.vehicle.Health);
+		Assert.True(s.hud.reviveMenu.gameObject.activeSelf);
 	}
 }

@@ -17,6 +17,14 @@ public static class Scene
 		typeof(Purchaser), typeof(PopUpCredits), typeof(PopUpLoading), typeof(MissionProgressMenu), typeof(UnlockMenu),
 	};
 
+	/// <summary>The kind of object a designer links to a field of an abstract type.</summary>
+	static readonly System.Collections.Generic.Dictionary<Type, Type> Concrete = new System.Collections.Generic.Dictionary<Type, Type>
+	{
+		{ typeof(Renderer), typeof(MeshRenderer) },
+		{ typeof(BravoText), typeof(BravoTextEx2D) },
+		{ typeof(Collider), typeof(BoxCollider) },
+	};
+
 	/// <summary>A particle effect prefab the particle controller pools.</summary>
 	public static ParticleSystem Particles(string name)
 	{
@@ -64,7 +72,9 @@ public static class Scene
 		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
 			Type t = f.FieldType;
-			if (f.GetValue(c) as UnityEngine.Object != null || t.IsAbstract && t != typeof(Renderer))
+			if (Concrete.ContainsKey(t))
+				t = Concrete[t];
+			if (f.GetValue(c) as UnityEngine.Object != null || t.IsAbstract)
 				continue;
 			if (t == typeof(GameObject))
 				f.SetValue(c, Obj(f.Name, c.transform));
@@ -76,7 +86,7 @@ public static class Scene
 				f.SetValue(c, UnityEngine.Object.FindObjectOfType(t));
 			else if (typeof(Component).IsAssignableFrom(t))
 			{
-				Component added = Obj(f.Name, c.transform).AddComponent(t == typeof(Renderer) ? typeof(MeshRenderer) : t);
+				Component added = Obj(f.Name, c.transform).AddComponent(t);
 				if (added is UIControl)
 					Touchable(added);
 				f.SetValue(c, added);

@@ -31,10 +31,9 @@ public class StateTests : GameTest
 		Blackboard.Instance.LoadGarage();
 		Assert.False(InputHandler.Instance.Enable);
 		Assert.Equal(1f, simple.normalBackground.GetComponent<Renderer>().material.color.a);
-		Host.Step(0.02f);
+		Host.Run(0.9f);
 		Assert.Equal(new[] { "load Garage input False" }, events);
-		Host.Step(0.02f);
-		Host.Step(0.02f);
+		Host.Run(0.3f);
 		Assert.True(InputHandler.Instance.Enable);
 		Assert.Null(Object.FindObjectOfType(typeof(SimpleSceneTransition)));
 		Assert.Equal("Garage", Application.loadedLevelName);

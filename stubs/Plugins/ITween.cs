@@ -1,6 +1,7 @@
-// Stand-in for the iTween plug-in: each tween applies its end value at once and sends its
-// oncomplete message (with oncompleteparams) to its oncompletetarget, the tweened object unless
-// set. Nothing is animated over time.
+// Stand-in for the iTween plug-in: each tween applies its end value at once; its oncomplete
+// message (with oncompleteparams) goes to its oncompletetarget, the tweened object unless set,
+// once the tween's delay and time have passed, as iTween does. A new tween of the same kind on an
+// object replaces the older one. Nothing is animated in between.
 using System.Collections;
 using UnityEngine;
 
@@ -42,12 +43,39 @@ public class iTween : MonoBehaviour
 
 	static float Float(Hashtable args, string key, float fallback) { return args.Contains(key) ? System.Convert.ToSingle(args[key]) : fallback; }
 
-	static void Complete(GameObject target, Hashtable args)
+	float remaining;
+	bool realTime;
+	GameObject completeTarget;
+	string completeMethod;
+	object completeParams;
+
+	string kind;
+
+	static void Complete(GameObject target, Hashtable args, [System.Runtime.CompilerServices.CallerMemberName] string kind = "")
 	{
+		foreach (iTween older in target.GetComponents<iTween>())
+			if (older.kind == kind)
+				DestroyImmediate(older);
 		if (args.Contains("onupdate") && args.Contains("to"))
 			Send(args["onupdatetarget"] as GameObject ?? target, (string)args["onupdate"], args["to"]);
-		if (args.Contains("oncomplete"))
-			Send(args["oncompletetarget"] as GameObject ?? target, (string)args["oncomplete"], args["oncompleteparams"]);
+		if (!args.Contains("oncomplete"))
+			return;
+		iTween tween = target.AddComponent<iTween>();
+		tween.kind = kind;
+		tween.remaining = Float(args, "delay", 0) + Float(args, "time", 1);
+		tween.realTime = args.Contains("ignoretimescale") && (bool)args["ignoretimescale"];
+		tween.completeTarget = args["oncompletetarget"] as GameObject ?? target;
+		tween.completeMethod = (string)args["oncomplete"];
+		tween.completeParams = args["oncompleteparams"];
+	}
+
+	void Update()
+	{
+		remaining -= realTime ? Time.unscaledDeltaTime : Time.deltaTime;
+		if (remaining > 0)
+			return;
+		Destroy(this);
+		Send(completeTarget, completeMethod, completeParams);
 	}
 
 	static void Send(GameObject target, string method, object value)
@@ -90,6 +118,11 @@ public class iTween : MonoBehaviour
 	public static void ShakeScale(GameObject target, Hashtable args) { Complete(target, args); }
 	public static void ShakeScale(GameObject target, Vector3 amount, float time) { }
 	public static void PunchScale(GameObject target, Vector3 amount, float time) { }
-	public static void Stop(GameObject target) { }
+	public static void Stop(GameObject target)
+	{
+		foreach (iTween tween in target.GetComponents<iTween>())
+			DestroyImmediate(tween);
+	}
+
 	public static void StopByName(GameObject target, string name) { }
 }
