@@ -241,6 +241,10 @@ public class ArenaScene
 			Scene.Add<SpriteButton>("FacebookFirstTime/Button", stats);
 			Scene.Obj("Stats", stats);
 			StatsMenu.continueButton = Scene.Add<ToggleSpriteButton>("MenuFrameBottom/ContinueButton", stats);
+			s.hud.statsMenu.counter = new StatsMenu.Counter[3];
+			for (int i = 0; i < 3; i++)
+				s.hud.statsMenu.counter[i] = new StatsMenu.Counter { label = Scene.Add<exSpriteFont>("Counter" + i, stats) };
+			Scene.Add<CoinsAnimation>("Stats/Coins", stats).statsMenu = s.hud.statsMenu;
 
 			ArenaMode arena = s.arena;
 			arena.vehicleSpawnPoint = Scene.Obj("SpawnPoint").transform;
@@ -261,6 +265,8 @@ public class ArenaScene
 				Scene.Prefab("Gear Item", typeof(BoxCollider), typeof(GearItem)),
 			};
 			Scene.Wire(arena, 2);
+			arena.mision2.AddComponent<Animator>();
+			arena.cofre.AddComponent<Animator>();
 			Scene.Add<BoxCollider>("Ground").size = new Vector3(400, 1, 400);
 			GameObject.Find("Ground").transform.position = new Vector3(0, -0.5f, 0);
 

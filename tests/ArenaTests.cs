@@ -312,3 +312,66 @@ public class ReviveTests : GameTest
 		Assert.True(s.hud.reviveMenu.gameObject.activeSelf);
 	}
 }
+
+public class GameOverTests : GameTest
+{
+	[Fact]
+	public void J24_GameOverSetsHighScoresPaysCoinsAndGoesToTheGarage()
+	{
+		Blackboard.Instance.EnableRegularGame();
+		Blackboard.Instance.SetCurrentScenario(Data.LevelId.Arena);
+		ArenaScene.Mission(new Mission.GameObjective(Mission.GameObjective.ObjectiveType.ReachWave, 99, Data.VehicleId.None, Data.LevelId.None, Zombie.ZombieType.None, PickableItem.ItemType.None, Data.Id.None, false, 99));
+		ArenaScene s = ArenaScene.Build(configure: a => a.minionPrefab.GetComponent<Zombie>().scoreValue = 1000);
+		Host.Run(2f);
+		s.KillAll();
+		Host.Run(0.5f);
+		Assert.Equal(3000, s.hitTracker.TotalScore);
+
+		// The next wave is on when the car dies.
+		Host.Run(7.5f);
+		s.vehicle.GetComponent<DriverDamageable>().DoDamage(10000, Vector3.zero, true, true);
+		Host.Run(3.5f);
+		Scene.Press(s.hud.reviveMenu.cancelButton);
+		Host.Run(0.1f);
+		Assert.True(s.hud.statsMenu.gameObject.activeSelf);
+		Assert.Equal(3000, Blackboard.Instance.GetAlwaysHighScore());
+		Assert.Equal(3000, Blackboard.Instance.GetScenarioBestScore(Data.LevelId.Arena));
+		Assert.Equal(3000, GameCenterBinding.scores[Blackboard.LEADERBOARD_ID]);
+		Assert.Equal(36, Blackboard.Instance.GetCoinsCount());
+
+		// A watched video pays the run's coins again.
+		Scene.Press(s.hud.statsMenu.videoDuplica);
+		Host.Run(0.1f);
+		Assert.Equal(72, Blackboard.Instance.GetCoinsCount());
+
+		Scene.Press(StatsMenu.continueButton);
+		Host.Run(1.5f);
+		Assert.Equal("Garage", Application.loadedLevelName);
+		Assert.Equal(1f, Time.timeScale);
+	}
+}
+
+public class FinalWaveTests : GameTest
+{
+	[Fact]
+	public void J25_LastWavePaysTheChestAndEndsTheRun()
+	{
+		Blackboard.Instance.EnableRegularGame();
+		ArenaScene.Mission(new Mission.GameObjective(Mission.GameObjective.ObjectiveType.ReachWave, 99, Data.VehicleId.None, Data.LevelId.None, Zombie.ZombieType.None, PickableItem.ItemType.None, Data.Id.None, false, 99));
+		ArenaScene s = ArenaScene.Build(waves: 1, configure: a => a.minionPrefab.GetComponent<Zombie>().scoreValue = 1000);
+		Host.Run(2f);
+		s.KillAll();
+		Host.Run(0.5f);
+		Assert.True(s.arena.popUpFinal.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(5000 + 36, Blackboard.Instance.GetCoinsCount());
+
+		Scene.Press(s.arena.CofreButton);
+		Assert.Equal("OpenChest", s.arena.cofre.GetComponent<Animator>().currentState);
+		Scene.Press(s.arena.GameOverCofre);
+		Host.Run(0.1f);
+		Assert.True(ArenaMode.finishCofre);
+		Assert.False(s.arena.popUpFinal.activeSelf);
+		Assert.True(s.vehicle.isExploded());
+	}
+}
