@@ -204,6 +204,7 @@ public class ArenaScene
 			s.hudCamera.transform.position = new Vector3(1000, 0, -10);
 			s.hudCamera.gameObject.AddComponent<InputManager>();
 			Scene.Obj("PopUpNoVideo");
+			Scene.Obj("FondoMisionesGameOver");
 			Scene.Obj("LoadingVideo");
 			Scene.Add<AdmobMelriDex>("AdsLibsAdmob");
 			Scene.Add<BravoTextEx2D>("labelCurrentWave");

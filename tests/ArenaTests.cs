@@ -375,3 +375,62 @@ public class FinalWaveTests : GameTest
 		Assert.True(s.vehicle.isExploded());
 	}
 }
+
+public class TutorialTests : GameTest
+{
+	[Fact]
+	public void J15_TutorialDriveThenShootThenPlay()
+	{
+		ArenaScene s = ArenaScene.Build();
+		Tutorial tutorial = GameObject.Find("Tutorial").GetComponentInChildren<Tutorial>();
+		Host.Run(2f);
+		Assert.True(tutorial.driveLabel.activeSelf);
+		Assert.Empty(s.Zombies());
+
+		Vector3 left = s.hud.joystickLeft.transform.position;
+		Finger.At(s.hudCamera, left, TouchPhase.Began);
+		Finger.At(s.hudCamera, left + new Vector3(1, 1, 0), TouchPhase.Moved);
+		Host.Run(3.5f);
+		Assert.True(tutorial.shootLabel.activeSelf);
+		Finger.At(s.hudCamera, left, TouchPhase.Ended);
+
+		Vector3 right = s.hud.joystickRight.transform.position;
+		Finger.At(s.hudCamera, right, TouchPhase.Began, 1);
+		Finger.At(s.hudCamera, right + new Vector3(0, 1, 0), TouchPhase.Moved, 1);
+		Host.Run(3.5f);
+		Assert.False(tutorial.gameObject.activeSelf);
+		Assert.NotEmpty(s.Zombies());
+
+		// Dying in the tutorial ends the run without the revive offer.
+		s.vehicle.GetComponent<DriverDamageable>().DoDamage(10000, Vector3.zero, true, true);
+		Host.Run(1f);
+		Assert.True(ArenaMode.flagGameOver);
+		Assert.True(s.vehicle.isExploded());
+		Assert.False(s.hud.reviveMenu.gameObject.activeSelf);
+	}
+}
+
+public class QualityTests : GameTest
+{
+	[Fact]
+	public void J36_LowQualityDropsSceneryFogAndAvoidance()
+	{
+		Blackboard.Instance.EnableRegularGame();
+		Blackboard.Instance.qualityLevel = Blackboard.QualityLevel.LOW;
+		RenderSettings.fog = true;
+		ScenarioQuality quality = null;
+		ArenaScene s = ArenaScene.Build(configure: a =>
+		{
+			quality = Scene.Add<ScenarioQuality>("Quality");
+			quality.objectsToDisable = new[] { Scene.Obj("Trees"), Scene.Obj("Rocks") };
+		});
+		Host.Run(2f);
+		Assert.Null(GameObject.Find("Trees"));
+		Assert.Null(GameObject.Find("Rocks"));
+		Assert.False(RenderSettings.fog);
+		Assert.All(s.Zombies(), z => Assert.Equal(UnityEngine.AI.ObstacleAvoidanceType.NoObstacleAvoidance, z.GetComponent<UnityEngine.AI.NavMeshAgent>().obstacleAvoidanceType));
+
+		quality.enabled = false;
+		Assert.True(RenderSettings.fog);
+	}
+}
