@@ -71,6 +71,8 @@ namespace UnityEngine
 			SceneBuilder = null;
 			PrefabLoader = null;
 			Input.Clear();
+			Screen.width = 960;
+			Screen.height = 640;
 			Application.loadedLevelName = "";
 			Application.loadedLevel = 0;
 			Application.openedURLs.Clear();
