@@ -15,8 +15,14 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
-		Host.Reset();
 		dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Restart();
+	}
+
+	/// <summary>A new start of the player on the same data folder.</summary>
+	protected void Restart()
+	{
+		Host.Reset();
 		Application.persistentDataPath = dataPath;
 		Application.dataPath = "/work/Game/Assets";
 		// The connection probe reaches this machine, where nothing answers.

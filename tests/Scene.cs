@@ -17,6 +17,9 @@ public static class Scene
 		typeof(Purchaser), typeof(PopUpCredits), typeof(PopUpLoading), typeof(MissionProgressMenu), typeof(UnlockMenu),
 	};
 
+	/// <summary>Scripts the scene being built doesn't hold, whose fields Wire leaves empty.</summary>
+	public static Type[] Absent = { };
+
 	/// <summary>The kind of object a designer links to a field of an abstract type.</summary>
 	static readonly System.Collections.Generic.Dictionary<Type, Type> Concrete = new System.Collections.Generic.Dictionary<Type, Type>
 	{
@@ -80,7 +83,7 @@ public static class Scene
 				f.SetValue(c, Obj(f.Name, c.transform));
 			else if (t == typeof(Transform))
 				f.SetValue(c, Obj(f.Name, c.transform).transform);
-			else if (t == typeof(InputManager))
+			else if (t == typeof(InputManager) || Array.IndexOf(Absent, t) >= 0)
 				continue;
 			else if (Array.IndexOf(Singletons, t) >= 0 && UnityEngine.Object.FindObjectOfType(t) != null)
 				f.SetValue(c, UnityEngine.Object.FindObjectOfType(t));
