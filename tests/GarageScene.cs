@@ -103,12 +103,14 @@ public class GarageScene
 			Scene.Add<SpriteButton>("Back Button", s.cars.transform);
 			foreach (string b in CarButtons)
 				Scene.Obj("Locked", Scene.Add<UnlockableButton>(b, s.cars.transform).transform);
+			s.cars.coinsParticles = Scene.Add<ParticleSystem>("CoinsParticles", s.cars.transform);
 			Button<SpriteButton>("CoinsButton", s.cars.transform);
 			Scene.Obj("CoinsButton/IconCoins", s.cars.transform);
-			Scene.Obj("CoinsButton/IconCredits", s.cars.transform);
+			Scene.Add<MeshRenderer>("CoinsButton/IconCredits", s.cars.transform);
 
 			s.items = Scene.Add<ItemSelectionMenu>("ItemSelection", menus);
 			s.items.fondoEstadisticas = Scene.Obj("FondoEstadisticas");
+			s.items.coinsParticles = Scene.Add<ParticleSystem>("CoinsParticles", s.items.transform);
 			Transform panel = s.items.transform;
 			foreach (string list in new[] { "ListWeapon", "ListFront", "ListLateral", "ListAttributes" })
 				Scene.Obj(list, panel);
@@ -173,6 +175,7 @@ public class GarageScene
 				Scene.Add<exSpriteFont>("Label", tab.transform);
 			s.menu.animDespliega.AddClip(new AnimationClip { length = 0.5f }, MainMenu.animacionDespliego);
 			s.menu.animCierra.AddClip(new AnimationClip { length = 0.5f }, MainMenu.animacionCierro);
+			Scene.Wire(s.items);
 			s.checkpoint = s.menu.panelCheckPoint.AddComponent<Checkpoint>();
 			s.checkpoint.botonesCheckPoint = new Button[4];
 			s.checkpoint.textoBotonesCheckPoint = new Text[4];

@@ -79,4 +79,195 @@ public class GarageTests : GameTest
 		Assert.True(s.menu.exclamacionVehiculo.activeSelf);
 		Assert.True(s.menu.exclamacionItem.activeSelf);
 	}
+
+	static UIControl Control(Component menu, string path)
+	{
+		return menu.transform.Find(path).GetComponent<UIControl>();
+	}
+
+	[Fact]
+	public void J04_OnlyUnlockedVehiclesBecomeCurrent()
+	{
+		GarageScene s = GarageScene.Build();
+		Host.Run(0.5f);
+		Scene.Press(s.menu.buttonVehiculos);
+		Scene.Press(Control(s.cars, "Button Van"));
+		Assert.True(s.garage.vehiclesList[1].activeSelf);
+		Assert.False(s.garage.vehiclesList[0].activeSelf);
+		Assert.Equal(Data.VehicleId.Pontiac, Blackboard.Instance.GetCurrentVehicleId());
+		// A locked vehicle hides the upgrade tabs and offers its price.
+		Assert.False(s.menu.buttonArmas.gameObject.activeSelf);
+		Assert.True(ChangeCarMenu.coinsButton.gameObject.activeSelf);
+		Scene.Press(Control(s.cars, "Back Button"));
+		Assert.True(s.garage.vehiclesList[0].activeSelf);
+
+		// The arrows step through the vehicles; an unlocked one is kept.
+		Blackboard.Instance.UnlockVehicle(Data.VehicleId.Jeep);
+		Scene.Press(s.menu.buttonRight);
+		Scene.Press(s.menu.buttonRight);
+		Assert.Equal(Data.VehicleId.Jeep, Blackboard.Instance.GetCurrentVehicleId());
+		Assert.Equal(Blackboard.Instance.GetVehicleName(Data.VehicleId.Jeep), s.menu.NombreCoche.text);
+		Assert.True(s.garage.vehiclesList[2].activeSelf);
+		Scene.Press(s.menu.buttonLeft);
+		Scene.Press(s.menu.buttonLeft);
+		Scene.Press(s.menu.buttonLeft);
+		Assert.True(s.garage.vehiclesList[4].activeSelf);
+		Assert.Equal(Data.VehicleId.Pontiac, Blackboard.Instance.GetCurrentVehicleId());
+	}
+
+	[Fact]
+	public void J05_UnlockAVehicleWithCoins()
+	{
+		GarageScene s = GarageScene.Build();
+		Host.Run(0.5f);
+		Scene.Press(s.menu.buttonVehiculos);
+		Scene.Press(Control(s.cars, "Button Van"));
+
+		// Too few coins: the credits store opens and nothing is bought.
+		Blackboard.Instance.IncreaseCoinsCount(100);
+		Scene.Press(ChangeCarMenu.coinsButton);
+		Assert.True(s.shop.creditsStorePopup.gameObject.activeSelf);
+		Assert.True(Blackboard.Instance.IsVehicleLocked(Data.VehicleId.Van));
+
+		Blackboard.Instance.IncreaseCoinsCount(5900);
+		Scene.Press(ChangeCarMenu.coinsButton);
+		Assert.Equal(1000, Blackboard.Instance.GetCoinsCount());
+		Assert.Equal(Data.VehicleId.Van, Blackboard.Instance.GetCurrentVehicleId());
+		Assert.False(s.cars.transform.Find("Button Van/Locked").gameObject.activeSelf);
+		Restart();
+		Assert.False(Blackboard.Instance.IsVehicleLocked(Data.VehicleId.Van));
+		Assert.Equal(1000, Blackboard.Instance.GetCoinsCount());
+	}
+
+	[Fact]
+	public void J06_TenVideosUnlockTheTank()
+	{
+		GarageScene s = GarageScene.Build();
+		Host.Run(0.5f);
+		Scene.Press(s.menu.buttonVehiculos);
+		Scene.Press(Control(s.cars, "Button Tank"));
+
+		// No video to show: the no-video popup.
+		FyberPlugin.Fyber.NoFill = true;
+		Scene.Press(ChangeCarMenu.coinsButton);
+		Host.Run(0.1f);
+		Assert.True(GarageManager.popUpNoVideo.activeSelf);
+		Assert.False(GarageManager.LoadingVideoGarage.activeSelf);
+		GarageManager.popUpNoVideo.SetActive(false);
+
+		FyberPlugin.Fyber.NoFill = false;
+		for (int i = 0; i < 9; i++)
+		{
+			Scene.Press(ChangeCarMenu.coinsButton);
+			Host.Run(0.1f);
+		}
+		Assert.Equal(9, PlayerPrefs.GetInt("ContadorVideo"));
+		Assert.Equal("1", ChangeCarMenu.coinsButton.transform.Find("Text").GetComponent<exSpriteFont>().text);
+		Assert.True(Blackboard.Instance.IsVehicleLocked(Data.VehicleId.Tank));
+		Scene.Press(ChangeCarMenu.coinsButton);
+		Host.Run(0.1f);
+		Assert.False(Blackboard.Instance.IsVehicleLocked(Data.VehicleId.Tank));
+		Assert.Equal(Data.VehicleId.Tank, Blackboard.Instance.GetCurrentVehicleId());
+	}
+
+	static SpriteButton ItemButton(GarageScene s, string name)
+	{
+		return s.items.transform.Find(name).GetComponent<SpriteButton>();
+	}
+
+	[Fact]
+	public void J07_BrowsingEquipsOnlyUnlockedItems()
+	{
+		GarageScene s = GarageScene.Build();
+		Host.Run(0.5f);
+		Blackboard.Instance.UnlockItem(Data.Id.GrenadeLauncher);
+		Scene.Press(s.menu.buttonMejorasMenu);
+
+		// The locked shotgun is only previewed.
+		Scene.Press(s.items.moveRight2);
+		Assert.True(s.garage.weaponItemList[Data.Id.Shotgun - Data.Id.MachineGun].activeSelf);
+		Assert.False(s.garage.weaponItemList[0].activeSelf);
+		Assert.Equal(Data.Id.MachineGun, Blackboard.Instance.GetCurrentItem(VehicleConfiguration.ItemSlot.Weapon));
+
+		Scene.Press(s.items.moveRight2);
+		Assert.Equal(Data.Id.GrenadeLauncher, Blackboard.Instance.GetCurrentItem(VehicleConfiguration.ItemSlot.Weapon));
+		Assert.Equal(LocalizationManager.getInstance().GetText(Data.GetItemNameKey(Data.Id.GrenadeLauncher)), Shown(ItemSelectionMenu.itemTitle));
+		Assert.True(s.items.transform.Find("UpgradeBar").gameObject.activeSelf);
+
+		// Back past the first item wraps to the last.
+		Scene.Press(s.items.moveLeft2);
+		Scene.Press(s.items.moveLeft2);
+		Scene.Press(s.items.moveLeft2);
+		Assert.True(s.garage.weaponItemList[Data.Id.FlameThrower - Data.Id.MachineGun].activeSelf);
+		Assert.Equal(Data.Id.MachineGun, Blackboard.Instance.GetCurrentItem(VehicleConfiguration.ItemSlot.Weapon));
+	}
+
+	[Fact]
+	public void J08_UnlockItemsWithCoinsOrCredits()
+	{
+		GarageScene s = GarageScene.Build();
+		Host.Run(0.5f);
+		Blackboard.Instance.IncreaseCoinsCount(500);
+		Blackboard.Instance.IncreaseCreditsCount(5);
+		Scene.Press(s.menu.buttonMejorasMenu);
+		Scene.Press(s.items.moveRight2);
+
+		// Too few coins: the tap does nothing; too few credits: the store opens.
+		Scene.Press(ItemSelectionMenu.coinsButton);
+		Scene.Press(ItemButton(s, "CreditsButton"));
+		Assert.False(Blackboard.Instance.IsItemUnlocked(Data.Id.Shotgun));
+		Assert.Equal(500, Blackboard.Instance.GetCoinsCount());
+		Assert.True(s.shop.creditsStorePopup.gameObject.activeSelf);
+
+		Blackboard.Instance.IncreaseCoinsCount(1000);
+		Scene.Press(s.items.moveLeft2);
+		Scene.Press(s.items.moveRight2);
+		Scene.Press(ItemSelectionMenu.coinsButton);
+		Assert.True(Blackboard.Instance.IsItemUnlocked(Data.Id.Shotgun));
+		Assert.Equal(500, Blackboard.Instance.GetCoinsCount());
+		Assert.Equal(Data.Id.Shotgun, Blackboard.Instance.GetCurrentItem(VehicleConfiguration.ItemSlot.Weapon));
+
+		Scene.Press(s.menu.buttonFrontal);
+		Scene.Press(ItemButton(s, "CreditsButton"));
+		Assert.True(Blackboard.Instance.IsItemUnlocked(Data.Id.FrontalSteelWall));
+		Assert.Equal(0, Blackboard.Instance.GetCreditsCount());
+		Assert.True(s.garage.frontalItemList[0].activeSelf);
+		Assert.False(GameObject.Find("ScrollBarFrontal").transform.Find("Viewport/Content/ButtonFrontalSteelWall/Locked").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void J09_UpgradesRaiseTheLevelUpToTheMaximum()
+	{
+		GarageScene s = GarageScene.Build();
+		Host.Run(0.5f);
+		Blackboard.Instance.IncreaseCoinsCount(300);
+		Blackboard.Instance.IncreaseCreditsCount(5);
+		Scene.Press(s.menu.buttonMejorasMenu);
+		Scene.Press(ItemSelectionMenu.coinsButton);
+		Assert.Equal(1, Blackboard.Instance.GetItemLevel(Data.Id.MachineGun));
+		Assert.Equal(50, Blackboard.Instance.GetCoinsCount());
+
+		// Attributes: health goes up for credits and is saved.
+		Scene.Press(s.menu.buttonMejoras);
+		int life = Blackboard.Instance.GetCurrentLifeLevel();
+		Scene.Press(ItemButton(s, "CreditsButton"));
+		Assert.Equal(life + 1, Blackboard.Instance.GetCurrentLifeLevel());
+		Assert.Equal(0, Blackboard.Instance.GetCreditsCount());
+		Restart();
+		Assert.Equal(life + 1, Blackboard.Instance.GetCurrentLifeLevel());
+
+		// At the top level no upgrade is offered or made.
+		while (Blackboard.Instance.GetCurrentLifeLevel() < Blackboard.MAX_ITEM_LEVEL)
+			Blackboard.Instance.IncreaseCurrentLifeLevel();
+		Blackboard.Instance.IncreaseCreditsCount(100);
+		s = GarageScene.Build();
+		Host.Run(0.5f);
+		Scene.Press(s.menu.buttonMejorasMenu);
+		Scene.Press(s.menu.buttonMejoras);
+		Host.Step(0.02f);
+		Assert.False(ItemSelectionMenu.coinsButton.gameObject.activeSelf);
+		Assert.True(ItemSelectionMenu.comprado.gameObject.activeSelf);
+		s.garage.UpgradeStat(Data.Id.HealthAttribute, Data.VehicleId.Pontiac, true);
+		Assert.Equal(100, Blackboard.Instance.GetCreditsCount());
+	}
 }
