@@ -60,9 +60,8 @@ public class ShowMissionProgressMenu : MonoBehaviour {
         if (Blackboard.Instance.Mission != null)
         {
             Debug.Log("isActive? missionProgressMenu1 " + missionProgressMenu.enabled);
-            // The component's enabled flag, not the GameObject's active state, decides whether
-            // this call shows or hides.
-            if (missionProgressMenu.enabled)
+            // Whether the panel is showing decides whether this call shows or hides.
+            if (missionProgressMenu.isActiveAndEnabled)
             {
                 missionProgressMenu.HideOnlyMission();
             } else
@@ -81,7 +80,7 @@ public class ShowMissionProgressMenu : MonoBehaviour {
 
         Debug.Log("isActive? missionProgressMenu1 " + missionProgressMenu.enabled);
         
-        if (missionProgressMenu.enabled)
+        if (missionProgressMenu.isActiveAndEnabled)
         {
             missionProgressMenu.HideOnlyMission();
         }
@@ -103,7 +102,7 @@ public class ShowMissionProgressMenu : MonoBehaviour {
         if (Blackboard.Instance.Mission != null)
         {
             Debug.Log("isActive? missionProgressMenu3 " + missionProgressMenu.enabled);
-            if (!missionProgressMenu.enabled)
+            if (!missionProgressMenu.isActiveAndEnabled)
             {
                 missionProgressMenu.ShowOnlyMission();
             }

@@ -17,6 +17,7 @@ public class GarageScene
 	public LevelSelectMenu levels;
 	public OptionsMenu options;
 	public ShowMissionProgressMenu missions;
+	public MissionProgressMenu missionPanel;
 	public Checkpoint checkpoint;
 
 	static readonly string[] CarButtons = { "Button Pontiac", "Button Van", "Button Jeep", "Button Hearse", "Button Tank" };
@@ -155,20 +156,23 @@ public class GarageScene
 			s.levels = Scene.Add<LevelSelectMenu>("Level Select", menus);
 			foreach (string b in new[] { "Back Button", "Button Arena", "Button Desert", "Button Ice" })
 				Scene.Add<SpriteButton>(b, s.levels.transform);
-			Scene.Add<exSpriteFont>("Button Ice/Locked/Text", s.levels.transform);
+			Scene.Add<exSprite>("Button Ice/Locked", s.levels.transform);
+			Scene.Add<BravoTextEx2D>("Button Ice/Locked/Text", s.levels.transform);
 			Scene.Obj("Main Menu", s.levels.transform);
 			s.options = Scene.Add<OptionsMenu>("Options", menus);
 			s.options.garageManager = s.garage;
 			Scene.Wire(s.options);
 			s.missions = Scene.Add<ShowMissionProgressMenu>("MissionProgress/Show");
 			Scene.Add<SpriteButton>("MissionProgressButton");
-			Scene.MissionMenu(Scene.Add<MissionProgressMenu>("MissionProgress_DeMomentoNoHacerPrefabNiCambiarNombre"));
+			s.missionPanel = Scene.MissionMenu(Scene.Add<MissionProgressMenu>("MissionProgress/MissionProgress_DeMomentoNoHacerPrefabNiCambiarNombre"));
 
 			s.menu.configureMenu = s.configure;
 			s.menu.levelSelectionMenu = s.levels;
 			s.menu.changeCarMenu = s.cars;
 			s.menu.itemSelection = s.items.gameObject;
 			s.menu.optionsMenu = s.options.gameObject;
+			s.menu.FondoEstadisticas = s.items.fondoEstadisticas;
+			s.menu.popUpCredits = s.shop.creditsStorePopup.gameObject;
 			s.menu.listaNombres = new Sprite[5];
 			Scene.Wire(s.menu, 2);
 			foreach (SpriteButton tab in new[] { s.menu.buttonArmas, s.menu.buttonFrontal, s.menu.buttonLateral, s.menu.buttonMejoras })
@@ -176,6 +180,9 @@ public class GarageScene
 			s.menu.animDespliega.AddClip(new AnimationClip { length = 0.5f }, MainMenu.animacionDespliego);
 			s.menu.animCierra.AddClip(new AnimationClip { length = 0.5f }, MainMenu.animacionCierro);
 			Scene.Wire(s.items);
+			s.garage.menuMusic = new AudioClip();
+			s.menu.optionsButton.currentStateIndex = 1;
+			s.menu.panelCheckPoint.SetActive(false);
 			s.checkpoint = s.menu.panelCheckPoint.AddComponent<Checkpoint>();
 			s.checkpoint.botonesCheckPoint = new Button[4];
 			s.checkpoint.textoBotonesCheckPoint = new Text[4];

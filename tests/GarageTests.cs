@@ -270,4 +270,124 @@ public class GarageTests : GameTest
 		s.garage.UpgradeStat(Data.Id.HealthAttribute, Data.VehicleId.Pontiac, true);
 		Assert.Equal(100, Blackboard.Instance.GetCreditsCount());
 	}
+
+	[Fact]
+	public void J10_LevelSelectLoadsTheArenaAndUnlocksTheVolcano()
+	{
+		GarageScene s = GarageScene.Build();
+		Host.Run(0.5f);
+		s.levels.Show();
+		Blackboard.Instance.IncreaseCreditsCount(20);
+
+		// Too few credits: the store opens and the volcano stays locked.
+		Scene.Press(Control(s.levels, "Button Ice"));
+		Assert.True(s.shop.creditsStorePopup.gameObject.activeSelf);
+		Assert.False(Blackboard.Instance.GetVolcanoUnlocked());
+		Blackboard.Instance.IncreaseCreditsCount(10);
+		Scene.Press(Control(s.levels, "Button Ice"));
+		Assert.True(Blackboard.Instance.GetVolcanoUnlocked());
+		Assert.Equal(5, Blackboard.Instance.GetCreditsCount());
+		Assert.False(s.levels.transform.Find("Button Ice/Locked").gameObject.activeSelf);
+
+		// The first tap selects, the second loads.
+		Scene.Press(Control(s.levels, "Button Desert"));
+		Assert.Equal(Data.LevelId.Desert, Blackboard.Instance.CurrentScenario);
+		Host.Run(2f);
+		Assert.NotEqual("Desert", Application.loadedLevelName);
+		Scene.Press(Control(s.levels, "Button Desert"));
+		Host.Run(2f);
+		Assert.Equal("Desert", Application.loadedLevelName);
+		Restart();
+		Assert.True(Blackboard.Instance.GetVolcanoUnlocked());
+	}
+
+	[Fact]
+	public void J11_PlayStartsFromTheChosenCheckpoint()
+	{
+		Blackboard.Instance.SetMaxCheckpoint(8);
+		GarageScene s = GarageScene.Build();
+		Host.Run(0.5f);
+		Scene.Press(s.menu.playButton);
+		Host.Step(0.02f);
+		Assert.True(s.menu.panelCheckPoint.activeSelf);
+		Assert.Equal(new[] { "9", "6", "3", "1" }, System.Array.ConvertAll(s.checkpoint.textoBotonesCheckPoint, t => t.text));
+		Assert.Equal("0", s.checkpoint.textoPrecio.text);
+
+		// Wave 9 costs 3 credits; with 2 nothing loads.
+		Blackboard.Instance.IncreaseCreditsCount(2);
+		s.checkpoint.botonesCheckPoint[0].onClick.Invoke();
+		Host.Step(0.02f);
+		Assert.Equal("3", s.checkpoint.textoPrecio.text);
+		Assert.Equal(Color.red, s.checkpoint.textoPrecio.color);
+		s.checkpoint.goCheckPoint.onClick.Invoke();
+		Assert.Null(Blackboard.Instance.CurrentSceneData);
+		Assert.Equal(2, Blackboard.Instance.GetCreditsCount());
+
+		Blackboard.Instance.IncreaseCreditsCount(3);
+		s.checkpoint.goCheckPoint.onClick.Invoke();
+		Assert.Equal(2, Blackboard.Instance.GetCreditsCount());
+		Host.Run(2f);
+		Assert.Equal("Desert", Application.loadedLevelName);
+		Assert.Equal(8, Blackboard.Instance.CurrentSceneData.currentZombieBurst);
+	}
+
+	[Fact]
+	public void J12_OptionsSwitchSoundMusicAndLanguage()
+	{
+		GarageScene s = GarageScene.Build();
+		Host.Run(0.5f);
+		Scene.Press(s.menu.buttonMejorasMenu);
+		Scene.Press(s.menu.optionsButton);
+		Host.Step(0.02f);
+		Assert.True(s.options.gameObject.activeSelf);
+		Assert.Equal(s.garage.menuMusic, MusicManager.Instance.getCurrentMusic());
+
+		Scene.Press(s.options.soundButton);
+		Assert.False(Blackboard.Instance.IsSoundOn());
+		Scene.Press(s.options.musicButton);
+		Assert.False(Blackboard.Instance.IsMusicOn());
+		Host.Step(0.02f);
+		Assert.Equal(0f, MusicManager.Instance.GetComponentInChildren<AudioSource>().volume);
+		Scene.Press(s.options.musicButton);
+		Assert.True(Blackboard.Instance.IsMusicOn());
+		Host.Run(1f);
+		Assert.True(MusicManager.Instance.GetComponentInChildren<AudioSource>().volume > 0f);
+
+		// Spanish, then English; after Italian it wraps to Spanish.
+		Assert.Equal("Ametralladora", Shown(ItemSelectionMenu.itemTitle));
+		Scene.Press(s.options.languageButton);
+		Host.Step(0.02f);
+		Assert.Equal(2, PlayerPrefs.GetInt("Idioma"));
+		Assert.Equal("Machine gun", Shown(ItemSelectionMenu.itemTitle));
+		for (int i = 0; i < 4; i++)
+			Scene.Press(s.options.languageButton);
+		Host.Step(0.02f);
+		Assert.Equal(1, MainMenu.lengua);
+		Assert.Equal("Ametralladora", Shown(ItemSelectionMenu.itemTitle));
+	}
+
+	[Fact]
+	public void J13_MissionButtonShowsTheMission()
+	{
+		GarageScene s = GarageScene.Build();
+		Host.Run(0.5f);
+		Assert.Null(Blackboard.Instance.Mission);
+		MissionProgressMenu panel = s.missionPanel;
+		UIControl button = GameObject.Find("MissionProgressButton").GetComponent<UIControl>();
+		Scene.Press(button);
+		Mission mission = Blackboard.Instance.Mission;
+		Assert.NotNull(mission);
+		Assert.True(panel.gameObject.activeSelf);
+		Assert.EndsWith("#1", Shown(panel.labelCurrentMission));
+		for (int i = 0; i < 3; i++)
+			Assert.Equal(mission.objectives[i].GetPhrase(false, false), Shown(panel.objectiveLabel[i]));
+
+		// Pressed again it hides; the mission is kept.
+		Scene.Press(button);
+		Assert.False(panel.gameObject.activeSelf);
+		Scene.Press(button);
+		Assert.Same(mission, Blackboard.Instance.Mission);
+		Restart();
+		Assert.NotNull(Blackboard.Instance.Mission);
+	}
 }
