@@ -1727,7 +1727,8 @@ public class ArenaMode : MonoBehaviour
 	
 	private void OnEndUpdate()
 	{
-		stateTimer -= Time.deltaTime;
+		// Time is stopped while the car explodes, so the wait runs on real time.
+		stateTimer -= Time.unscaledDeltaTime;
 		stateTimer = stateTimer < 0f ? 0f : stateTimer;
 		// Unlock menus are shown one per pass, each after the previous one closes. The stats are
 		// shown once, after all of them.

@@ -177,6 +177,7 @@ public class StatsMenu : MonoBehaviour {
 			}
 		}
 		hasFinished = false;
+		counterIndex = 0;
         if (Blackboard.Instance.GetCurrentGameMode() == GameState.GameMode.RegularGame) {
 			continueButton.gameObject.SetActiveRecursively(true);
         } else {
