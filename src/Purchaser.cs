@@ -106,6 +106,7 @@ public class Purchaser : MonoBehaviour, IStoreListener {
 		}
 
 		actualizaDinero(dineroGastado);
+		Blackboard.Instance.SaveGame();
 
 		ShopMenu.RefreshAll ();
 		Hud h = FindObjectOfType(typeof(Hud)) as Hud;

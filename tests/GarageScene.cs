@@ -79,7 +79,6 @@ public class GarageScene
 			Scene.Obj("FlechaAtras");
 			Scene.Obj("TextoAtras");
 			Scene.Add<Image>("NombreCoche");
-			Scene.Add<SpriteButton>("RemoveAds");
 			Scene.Add<SpriteButton>("CocheComprado");
 			Scene.Obj("Relleno/IconCreditsFade");
 			Scene.Obj("Relleno/IconCoinsFade");
@@ -94,6 +93,7 @@ public class GarageScene
 			s.garage.frontalItemList = ItemModels(Data.Id.FrontalSteelWall, Data.Id.FrontalMachineGun, false);
 			s.garage.lateralItemList = ItemModels(Data.Id.LateralSteelWall, Data.Id.LateralLightning, true);
 			s.garage.weaponItemList = ItemModels(Data.Id.MachineGun, Data.Id.FlameThrower, false);
+			s.garage.removeAdsButton = Scene.Add<SpriteButton>("RemoveAds");
 			s.garage.removeAdsPopup = Scene.Wire(Scene.Add<PopUpRemoveAds>("RemoveAdsPopup"), 2);
 			Scene.Add<MissionManager>("Missions").costManager = s.garage.costManager;
 

@@ -113,6 +113,7 @@ public static class Scene
 	public static PopUpCredits Credits(PopUpCredits store)
 	{
 		Wire(store);
+		store.purchase.creditsStorePopup = store;
 		SpriteButton[] packs = { store.credtis1Button, store.credtis2Button, store.credtis3Button, store.credtis4Button };
 		for (int i = 0; i < packs.Length; i++)
 		{

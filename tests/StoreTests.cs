@@ -1,0 +1,58 @@
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+public class StoreTests : GameTest
+{
+	public StoreTests()
+	{
+		Blackboard.Instance.EnableRegularGame();
+		Blackboard.Instance.SetFirstUpgradeConsumed();
+	}
+
+	static string Shown(BravoText label)
+	{
+		return label.GetComponent<exSpriteFont>().text;
+	}
+
+	[Fact]
+	public void J27_UnpaidPurchasesGrantNothingPaidOnesAreKept()
+	{
+		GarageScene s = GarageScene.Build();
+		Host.Run(0.5f);
+		PopUpCredits store = s.shop.creditsStorePopup;
+		store.Activate();
+		Scene.Press(store.credtis1Button);
+		Assert.False(store.credtis1Button.Enable);
+		Host.Run(0.1f);
+		Assert.True(store.credtis1Button.Enable);
+		Assert.Equal(0, Blackboard.Instance.GetCreditsCount());
+
+		UnityPurchasing.PayFor("com.elmenex.riprally.zombierace.gems100");
+		Assert.Equal(100, Blackboard.Instance.GetCreditsCount());
+		Assert.Equal("100", s.shop.creditsLabel.text);
+
+		// Remove ads: the billing service declines, then a paid one is granted.
+		Scene.Press(s.garage.removeAdsButton);
+		Assert.True(s.garage.removeAdsPopup.gameObject.activeSelf);
+		Scene.Press(s.garage.removeAdsPopup.buyButton);
+		Host.Run(0.1f);
+		Assert.False(Blackboard.Instance.GetAdsFreePurchased());
+		Assert.Equal(LocalizationManager.getInstance().GetText("PURCHASE_FAIL_TITLE"), Shown(s.shop.informationPopup.title));
+		IABAndroidManager.PayFor(Blackboard.storeProductIds[(int)Blackboard.ProductId.AdsFree]);
+		Assert.True(Blackboard.Instance.GetAdsFreePurchased());
+		Assert.Equal(LocalizationManager.getInstance().GetText("PURCHASE_SUCCESS_TITLE"), Shown(s.shop.informationPopup.title));
+		Host.Step(0.02f);
+		Assert.False(s.garage.removeAdsButton.gameObject.activeSelf);
+
+		// A restore with nothing more owned reports success.
+		s.garage.removeAdsPopup.Activate();
+		Scene.Press(s.garage.removeAdsPopup.restoreButton);
+		Host.Run(0.1f);
+		Assert.Equal(LocalizationManager.getInstance().GetText("RESTORESUCCESSMESSAGE"), Shown(s.shop.informationPopup.message));
+
+		Restart();
+		Assert.Equal(100, Blackboard.Instance.GetCreditsCount());
+		Assert.True(Blackboard.Instance.GetAdsFreePurchased());
+	}
+}
