@@ -55,4 +55,32 @@ public class StoreTests : GameTest
 		Assert.Equal(100, Blackboard.Instance.GetCreditsCount());
 		Assert.True(Blackboard.Instance.GetAdsFreePurchased());
 	}
+
+	[Fact]
+	public void J28_AdsShowUntilAdsFreeIsBought()
+	{
+		// The ad object comes from the splash and is kept.
+		Scene.Add<AdmobMelriDex>("AdsLibsAdmob");
+		Host.Step(0.02f);
+		GarageScene.Build();
+		Host.Run(0.5f);
+		Assert.Equal(new[] { "Init AdsLibsAdmob", "InitAdNetwork AdMob", "CacheInterstitial", "ShowCachedInterstitial" }, AdsLib.AdsLibManager.calls);
+		Assert.True(BurstlyBinding.bannersShown);
+		Assert.DoesNotContain("StartOfferwall", BurstlyBinding.calls);
+
+		IABAndroidManager.PayFor(Blackboard.storeProductIds[(int)Blackboard.ProductId.AdsFree]);
+		Restart();
+		GarageScene s = GarageScene.Build();
+		Host.Run(0.5f);
+		Assert.False(BurstlyBinding.bannersShown);
+		Assert.DoesNotContain("ShowBannersPostCloseOfferwall", BurstlyBinding.calls);
+		Assert.True(s.shop.offerwallButton.gameObject.activeSelf);
+		Scene.Press(s.shop.offerwallButton);
+		Assert.Contains("ShowOfferwall", BurstlyBinding.calls);
+
+		Restart();
+		ArenaScene.Build();
+		Host.Run(0.5f);
+		Assert.DoesNotContain("ShowFullscreen", BurstlyBinding.calls);
+	}
 }
