@@ -1,0 +1,89 @@
+using System;
+using System.Collections;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class Score : ParseBaseModel
+{
+	public string player;
+	public int points;
+}
+
+public class Player : ParseBaseUser
+{
+	public string password;
+}
+
+public class ParseTests : GameTest
+{
+	ParseRestApi api;
+
+	/// <summary>Runs a Parse call on the engine until it ends.</summary>
+	void Await(IEnumerator call)
+	{
+		bool done = false;
+		api.StartCoroutine(Then(call, () => done = true));
+		for (int i = 0; i < 500 && !done; i++)
+		{
+			Thread.Sleep(5);
+			Host.Step(0.1f);
+		}
+		Assert.True(done);
+	}
+
+	IEnumerator Then(IEnumerator call, Action done)
+	{
+		yield return api.StartCoroutine(call);
+		done();
+	}
+
+	[Fact]
+	public void J30_ParseCallsReachTheServer()
+	{
+		using (ParseServer server = new ParseServer())
+		{
+			api = Scene.Add<ParseRestApi>("Parse");
+			api.domain = server.Url;
+			Host.Step(0.02f);
+
+			Score score = new Score { player = "ana", points = 10 };
+			Await(new ParseObject<Score>().Create(score));
+			Assert.NotNull(score.objectId);
+			ParseObject<Score> read = new ParseObject<Score>();
+			Await(read.Get(score.objectId));
+			Assert.Equal(10, read.ParseObjectContainer.points);
+
+			score.points = 20;
+			Await(new ParseObject<Score>().Update(score, score.objectId));
+			Assert.NotNull(score.updatedAt);
+			Await(new ParseObject<Score>().Create(new Score { player = "bea", points = 5 }));
+			QueryConstraints where = new QueryConstraints();
+			where.AddEqualConstraint("player", "ana");
+			ParseQuery<Score> query = new ParseQuery<Score>();
+			Await(query.GetAll(null, where));
+			Assert.Equal(20, Assert.Single(query.ParseObjectsContainer).points);
+
+			// A deleted object is not found: the error answer fills nothing in.
+			Await(new ParseObject<Score>().Delete(score.objectId));
+			read = new ParseObject<Score>();
+			Await(read.Get(score.objectId));
+			Assert.Null(read.ParseObjectContainer.objectId);
+
+			Player player = new Player { username = "ana", password = "secret" };
+			ParseObject<Player> account = new ParseObject<Player>();
+			Await(account.CreateUser(player));
+			Assert.NotNull(player.sessionToken);
+			ParseObject<Player> login = new ParseObject<Player>();
+			Await(login.Login("ana", "secret"));
+			Assert.Equal(player.objectId, login.ParseObjectContainer.objectId);
+			Assert.NotNull(login.ParseObjectContainer.sessionToken);
+			ParseQuery<Player> byName = new ParseQuery<Player>();
+			Await(byName.GetUsersByUserName("ana"));
+			Assert.Single(byName.ParseObjectsContainer);
+			login = new ParseObject<Player>();
+			Await(login.Login("ana", "wrong"));
+			Assert.Null(login.ParseObjectContainer.sessionToken);
+		}
+	}
+}
