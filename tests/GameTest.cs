@@ -32,6 +32,17 @@ public abstract class GameTest : IDisposable
 		Host.PrefabLoader = Scene.Load;
 	}
 
+	/// <summary>Steps the engine while a reply from a server is awaited, until the condition holds.</summary>
+	protected static void Until(Func<bool> condition)
+	{
+		for (int i = 0; i < 500 && !condition(); i++)
+		{
+			System.Threading.Thread.Sleep(5);
+			Host.Step(0.1f);
+		}
+		Assert.True(condition());
+	}
+
 	/// <summary>Set by a test whose path logs an exception on purpose.</summary>
 	protected bool expectErrors;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -24,12 +23,7 @@ public class ParseTests : GameTest
 	{
 		bool done = false;
 		api.StartCoroutine(Then(call, () => done = true));
-		for (int i = 0; i < 500 && !done; i++)
-		{
-			Thread.Sleep(5);
-			Host.Step(0.1f);
-		}
-		Assert.True(done);
+		Until(() => done);
 	}
 
 	IEnumerator Then(IEnumerator call, Action done)
@@ -84,6 +78,24 @@ public class ParseTests : GameTest
 			login = new ParseObject<Player>();
 			Await(login.Login("ana", "wrong"));
 			Assert.Null(login.ParseObjectContainer.sessionToken);
+		}
+	}
+
+	[Fact]
+	public void J32_ConnectionLostAndRecoveredFromTheProbe()
+	{
+		using (ParseServer server = new ParseServer())
+		{
+			WWW.Redirect = url => server.Url + "/";
+			api = Scene.Add<ParseRestApi>("Parse");
+			Until(() => api.ServiceAvailible);
+			Assert.True(NetworkStatus.HasConnectionHard());
+
+			// The network goes: a pause makes the next probe come at once.
+			WWW.Redirect = url => "http://127.0.0.1:9/";
+			NetworkStatus.Instance.OnApplicationPause();
+			Until(() => !api.ServiceAvailible);
+			Assert.False(NetworkStatus.Instance.HasConnection);
 		}
 	}
 }
