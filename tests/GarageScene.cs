@@ -175,6 +175,9 @@ public class GarageScene
 			s.menu.popUpCredits = s.shop.creditsStorePopup.gameObject;
 			s.menu.listaNombres = new Sprite[5];
 			Scene.Wire(s.menu, 2);
+			Scene.Add<BravoTextEx2D>("Name", s.menu.facebookPlayerBanner);
+			Scene.Add<exSpriteFont>("Score", s.menu.facebookPlayerBanner);
+			Scene.Add<MeshRenderer>("Picture", s.menu.facebookPlayerBanner);
 			foreach (SpriteButton tab in new[] { s.menu.buttonArmas, s.menu.buttonFrontal, s.menu.buttonLateral, s.menu.buttonMejoras })
 				Scene.Add<exSpriteFont>("Label", tab.transform);
 			s.menu.animDespliega.AddClip(new AnimationClip { length = 0.5f }, MainMenu.animacionDespliego);
