@@ -95,6 +95,7 @@ public class GarageScene
 			s.garage.weaponItemList = ItemModels(Data.Id.MachineGun, Data.Id.FlameThrower, false);
 			s.garage.removeAdsButton = Scene.Add<SpriteButton>("RemoveAds");
 			s.garage.removeAdsPopup = Scene.Wire(Scene.Add<PopUpRemoveAds>("RemoveAdsPopup"), 2);
+			Scene.Wire(s.garage, 2);
 			Scene.Add<MissionManager>("Missions").costManager = s.garage.costManager;
 
 			Transform menus = Scene.Obj("Menus").transform;

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -82,5 +83,29 @@ public class StoreTests : GameTest
 		ArenaScene.Build();
 		Host.Run(0.5f);
 		Assert.DoesNotContain("ShowFullscreen", BurstlyBinding.calls);
+	}
+
+	[Fact]
+	public void J37_BalancesPurchasesAndSpendsReachAnalytics()
+	{
+		Blackboard.Instance.IncreaseCoinsCount(6000);
+		Blackboard.Instance.IncreaseCreditsCount(7);
+		GarageScene s = GarageScene.Build();
+		Host.Run(0.5f);
+		var events = GameAnalyticsSDK.GameAnalytics.events;
+		Assert.Contains("design:balance:softcoin:6000", events);
+		Assert.Contains("design:balance:hardcoin:7", events);
+
+		Scene.Press(s.menu.buttonVehiculos);
+		Scene.Press(s.cars.transform.Find("Button Van").GetComponent<UIControl>());
+		Scene.Press(ChangeCarMenu.coinsButton);
+		Assert.Contains("resource:Sink:softcoin:5000:Unlock:Van", events);
+
+		string pack = Blackboard.storeProductIds[(int)Blackboard.ProductId.Credits500];
+		Blackboard.Instance.BuyProduct(Blackboard.ProductId.Credits500);
+		Assert.Contains("resource:Source:hardcoin:500:IAP:" + pack, events);
+		Assert.Contains("business:EUR:299:pack:" + pack + ":Store", events);
+		UnityPurchasing.PayFor("com.elmenex.riprally.zombierace.gems500");
+		Assert.Equal("dimension02:minnow", events.Last());
 	}
 }
