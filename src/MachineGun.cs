@@ -164,8 +164,6 @@ public class MachineGun : Weapon {
 
     public override void SetStats(ItemSettings.ItemConfig config, int level)
     {
-        // If both operands are integers this division truncates, giving 0 below the max level and
-        // 1 at it.
         float levelratio = level / Blackboard.MAX_ITEM_LEVEL;
         // Stats blend linearly between the min and max config by level ratio, for example ratio
         // 0.5 gives the average of both.

@@ -213,8 +213,6 @@ public class RailGun : Weapon {
 
     public override void SetStats(ItemSettings.ItemConfig config, int level)
     {
-        // If both operands are integers this division truncates, giving 0 below the max level and
-        // 1 at it.
         float levelratio = level / Blackboard.MAX_ITEM_LEVEL;
         ItemSettings.ItemStats stats = config.min * (1.0f - levelratio) + config.max * levelratio;
 

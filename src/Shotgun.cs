@@ -166,8 +166,6 @@ public class Shotgun : Weapon {
 	
 	public override void SetStats(ItemSettings.ItemConfig config, int level)
 	{
-		// If both operands are integers this division truncates, so progressFactor is 0 below the
-		// max level and 1 at it.
 		float progressFactor = level / Blackboard.MAX_ITEM_LEVEL;
 		ItemSettings.ItemStats stats 
 			= config.min * (1.0f - progressFactor) + config.max * progressFactor;
