@@ -236,7 +236,9 @@ public class ArenaScene
 			Scene.Add<ToggleSpriteButton>("Next Unlock Sprite/Icon", s.hud.unlockMenu.transform);
 			Scene.Add<BravoTextEx2D>("Texts/ReviveCountDown", s.hud.reviveMenu.transform);
 			Transform stats = s.hud.statsMenu.transform;
-			Scene.MissionMenu(Scene.Add<MissionProgressMenu>("MissionProgress", stats)).misiones2.AddComponent<Animator>();
+			MissionProgressMenu missions = Scene.MissionMenu(Scene.Add<MissionProgressMenu>("MissionProgress", stats));
+			missions.misiones2.AddComponent<Animator>();
+			missions.rewardComplete.AddComponent<Animator>();
 			Scene.Obj("OffLine", stats);
 			Scene.Add<exSpriteFont>("FacebookFirstTime/Cash", stats);
 			Scene.Add<SpriteButton>("FacebookFirstTime/Button", stats);

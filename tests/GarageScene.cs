@@ -201,6 +201,7 @@ public class GarageScene
 					s.checkpoint.candados[i] = Scene.Obj("Candado" + i, s.checkpoint.transform);
 			}
 			Scene.Wire(s.checkpoint);
+			s.checkpoint.botonVideo.onClick.AddListener(s.checkpoint.DoVideo);
 			Scene.Absent = new Type[0];
 			if (configure != null)
 				configure(s);

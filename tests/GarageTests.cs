@@ -329,6 +329,19 @@ public class GarageTests : GameTest
 		Host.Run(2f);
 		Assert.Equal("Desert", Application.loadedLevelName);
 		Assert.Equal(8, Blackboard.Instance.CurrentSceneData.currentZombieBurst);
+
+		// A watched video starts the chosen wave for free.
+		Restart();
+		s = GarageScene.Build();
+		Host.Run(0.5f);
+		Scene.Press(s.menu.playButton);
+		Host.Step(0.02f);
+		s.checkpoint.botonesCheckPoint[1].onClick.Invoke();
+		s.checkpoint.botonVideo.onClick.Invoke();
+		Host.Run(2f);
+		Assert.Equal("Arena", Application.loadedLevelName);
+		Assert.Equal(5, Blackboard.Instance.CurrentSceneData.currentZombieBurst);
+		Assert.Equal(0, Blackboard.Instance.GetCreditsCount());
 	}
 
 	[Fact]

@@ -40,7 +40,13 @@ public class MissionTests : GameTest
 		Host.Run(16f);
 		Assert.Equal(MissionProgressMenu.States.Waitting, menu.state);
 		Assert.Equal("250", menu.rewardAmountComplete.text);
+
+		// A watched video adds the shown reward less 25.
 		int coins = Blackboard.Instance.GetCoinsCount();
+		Scene.Press(menu.DuplicarMision);
+		Host.Run(0.1f);
+		Assert.Equal(coins + 225, Blackboard.Instance.GetCoinsCount());
+		coins = Blackboard.Instance.GetCoinsCount();
 		Scene.Press(menu.ContinueGameOver);
 		Host.Run(4f);
 		Assert.Equal(1, Blackboard.Instance.GetNumberMissionsAcomplished());
