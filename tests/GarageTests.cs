@@ -9,11 +9,6 @@ public class GarageTests : GameTest
 		Blackboard.Instance.SetFirstUpgradeConsumed();
 	}
 
-	static string Shown(BravoText label)
-	{
-		return label.GetComponent<exSpriteFont>().text;
-	}
-
 	[Fact]
 	public void J02_GarageTabsOpenTheirPanels()
 	{
@@ -28,7 +23,7 @@ public class GarageTests : GameTest
 		Assert.True(MainMenu.flechaAtras.activeSelf);
 		Assert.False(MainMenu.orbitalCamera.enabled);
 		Data.Id weapon = Blackboard.Instance.GetCurrentItem(VehicleConfiguration.ItemSlot.Weapon);
-		Assert.Equal(LocalizationManager.getInstance().GetText(Data.GetItemNameKey(weapon)), Shown(ItemSelectionMenu.itemTitle));
+		Assert.Equal(LocalizationManager.getInstance().GetText(Data.GetItemNameKey(weapon)), Scene.Shown(ItemSelectionMenu.itemTitle));
 		Quaternion before = MainMenu.gameCamera.transform.rotation;
 		Host.Run(0.5f);
 		Assert.NotEqual(before, MainMenu.gameCamera.transform.rotation);
@@ -43,7 +38,7 @@ public class GarageTests : GameTest
 		Scene.Press(s.menu.buttonFrontal);
 		Assert.False(s.cars.gameObject.activeSelf);
 		// No frontal item is fitted, so the first one is shown.
-		Assert.Equal(LocalizationManager.getInstance().GetText(Data.GetItemNameKey(Data.Id.FrontalSteelWall)), Shown(ItemSelectionMenu.itemTitle));
+		Assert.Equal(LocalizationManager.getInstance().GetText(Data.GetItemNameKey(Data.Id.FrontalSteelWall)), Scene.Shown(ItemSelectionMenu.itemTitle));
 
 		// Escape goes back to the garage from anywhere.
 		Input.SetKey(KeyCode.Escape, true);
@@ -191,7 +186,7 @@ public class GarageTests : GameTest
 
 		Scene.Press(s.items.moveRight2);
 		Assert.Equal(Data.Id.GrenadeLauncher, Blackboard.Instance.GetCurrentItem(VehicleConfiguration.ItemSlot.Weapon));
-		Assert.Equal(LocalizationManager.getInstance().GetText(Data.GetItemNameKey(Data.Id.GrenadeLauncher)), Shown(ItemSelectionMenu.itemTitle));
+		Assert.Equal(LocalizationManager.getInstance().GetText(Data.GetItemNameKey(Data.Id.GrenadeLauncher)), Scene.Shown(ItemSelectionMenu.itemTitle));
 		Assert.True(s.items.transform.Find("UpgradeBar").gameObject.activeSelf);
 
 		// Back past the first item wraps to the last.
@@ -367,16 +362,16 @@ public class GarageTests : GameTest
 		Assert.True(MusicManager.Instance.GetComponentInChildren<AudioSource>().volume > 0f);
 
 		// Spanish, then English; after Italian it wraps to Spanish.
-		Assert.Equal("Ametralladora", Shown(ItemSelectionMenu.itemTitle));
+		Assert.Equal("Ametralladora", Scene.Shown(ItemSelectionMenu.itemTitle));
 		Scene.Press(s.options.languageButton);
 		Host.Step(0.02f);
 		Assert.Equal(2, PlayerPrefs.GetInt("Idioma"));
-		Assert.Equal("Machine gun", Shown(ItemSelectionMenu.itemTitle));
+		Assert.Equal("Machine gun", Scene.Shown(ItemSelectionMenu.itemTitle));
 		for (int i = 0; i < 4; i++)
 			Scene.Press(s.options.languageButton);
 		Host.Step(0.02f);
 		Assert.Equal(1, MainMenu.lengua);
-		Assert.Equal("Ametralladora", Shown(ItemSelectionMenu.itemTitle));
+		Assert.Equal("Ametralladora", Scene.Shown(ItemSelectionMenu.itemTitle));
 	}
 
 	[Fact]
@@ -391,9 +386,9 @@ public class GarageTests : GameTest
 		Mission mission = Blackboard.Instance.Mission;
 		Assert.NotNull(mission);
 		Assert.True(panel.gameObject.activeSelf);
-		Assert.EndsWith("#1", Shown(panel.labelCurrentMission));
+		Assert.EndsWith("#1", Scene.Shown(panel.labelCurrentMission));
 		for (int i = 0; i < 3; i++)
-			Assert.Equal(mission.objectives[i].GetPhrase(false, false), Shown(panel.objectiveLabel[i]));
+			Assert.Equal(mission.objectives[i].GetPhrase(false, false), Scene.Shown(panel.objectiveLabel[i]));
 
 		// Pressed again it hides; the mission is kept.
 		Scene.Press(button);

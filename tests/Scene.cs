@@ -159,6 +159,12 @@ public static class Scene
 		return transition;
 	}
 
+	/// <summary>The text a label shows.</summary>
+	public static string Shown(BravoText label)
+	{
+		return label.GetComponent<exSpriteFont>().text;
+	}
+
 	/// <summary>A press and release on a control, as InputManager delivers them.</summary>
 	public static void Press(UIControl control)
 	{

@@ -96,7 +96,7 @@ public class ServicesTests : GameTest
 		s.garage.messageDialog.onExit += () => exited = true;
 		s.garage.ShowMessageDialog("PURCHASE_SUCCESS_TITLE", "PURCHASE_SUCCESS_MESSAGE", input);
 		Assert.False(s.garage.confirmationDialogUnlock.gameObject.activeSelf);
-		Assert.Equal(LocalizationManager.getInstance().GetText("PURCHASE_SUCCESS_MESSAGE"), s.garage.messageDialog.message.GetComponent<exSpriteFont>().text);
+		Assert.Equal(LocalizationManager.getInstance().GetText("PURCHASE_SUCCESS_MESSAGE"), Scene.Shown(s.garage.messageDialog.message));
 		Assert.True(input.ignoreInput);
 		Scene.Press(s.garage.messageDialog.continueButton);
 		Assert.True(exited);

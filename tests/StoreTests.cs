@@ -11,11 +11,6 @@ public class StoreTests : GameTest
 		Blackboard.Instance.SetFirstUpgradeConsumed();
 	}
 
-	static string Shown(BravoText label)
-	{
-		return label.GetComponent<exSpriteFont>().text;
-	}
-
 	[Fact]
 	public void J27_UnpaidPurchasesGrantNothingPaidOnesAreKept()
 	{
@@ -39,10 +34,10 @@ public class StoreTests : GameTest
 		Scene.Press(s.garage.removeAdsPopup.buyButton);
 		Host.Run(0.1f);
 		Assert.False(Blackboard.Instance.GetAdsFreePurchased());
-		Assert.Equal(LocalizationManager.getInstance().GetText("PURCHASE_FAIL_TITLE"), Shown(s.shop.informationPopup.title));
+		Assert.Equal(LocalizationManager.getInstance().GetText("PURCHASE_FAIL_TITLE"), Scene.Shown(s.shop.informationPopup.title));
 		IABAndroidManager.PayFor(Blackboard.storeProductIds[(int)Blackboard.ProductId.AdsFree]);
 		Assert.True(Blackboard.Instance.GetAdsFreePurchased());
-		Assert.Equal(LocalizationManager.getInstance().GetText("PURCHASE_SUCCESS_TITLE"), Shown(s.shop.informationPopup.title));
+		Assert.Equal(LocalizationManager.getInstance().GetText("PURCHASE_SUCCESS_TITLE"), Scene.Shown(s.shop.informationPopup.title));
 		Host.Step(0.02f);
 		Assert.False(s.garage.removeAdsButton.gameObject.activeSelf);
 
@@ -50,7 +45,7 @@ public class StoreTests : GameTest
 		s.garage.removeAdsPopup.Activate();
 		Scene.Press(s.garage.removeAdsPopup.restoreButton);
 		Host.Run(0.1f);
-		Assert.Equal(LocalizationManager.getInstance().GetText("RESTORESUCCESSMESSAGE"), Shown(s.shop.informationPopup.message));
+		Assert.Equal(LocalizationManager.getInstance().GetText("RESTORESUCCESSMESSAGE"), Scene.Shown(s.shop.informationPopup.message));
 
 		Restart();
 		Assert.Equal(100, Blackboard.Instance.GetCreditsCount());
