@@ -86,8 +86,11 @@ public class ParseTests : GameTest
 	{
 		using (ParseServer server = new ParseServer())
 		{
-			WWW.Redirect = url => server.Url + "/";
+			// The probe's state outlives a scene, so the run starts from no network.
 			api = Scene.Add<ParseRestApi>("Parse");
+			Until(() => !NetworkStatus.Instance.HasConnection);
+			WWW.Redirect = url => server.Url + "/";
+			NetworkStatus.Instance.OnApplicationPause();
 			Until(() => api.ServiceAvailible);
 			Assert.True(NetworkStatus.HasConnectionHard());
 

@@ -31,7 +31,7 @@ public class SocialTests : GameTest
 		// A device without GameCenter: nobody signs in and nothing opens.
 		GameCenterBinding.available = false;
 		RankingMenu ranking = Ranking();
-		Host.Step(0.1f);
+		Until(() => !NetworkStatus.Instance.HasConnection);
 		ranking.Show();
 		Assert.True(ranking.transform.Find("OffLine").gameObject.activeSelf);
 		Scene.Press(Button(ranking, "BottomFrame/LeaderboardsButton"));
@@ -73,7 +73,6 @@ public class SocialTests : GameTest
 			Blackboard.Instance.SetFirstUpgradeConsumed();
 			ArenaScene.Mission(new Mission.GameObjective(Mission.GameObjective.ObjectiveType.ReachWave, 99, Data.VehicleId.None, Data.LevelId.None, Zombie.ZombieType.None, PickableItem.ItemType.None, Data.Id.None, false, 99));
 			ArenaScene s = ArenaScene.Build(configure: a => a.minionPrefab.GetComponent<Zombie>().scoreValue = 1000);
-			Until(() => NetworkStatus.Instance.HasConnection);
 			Host.Run(2f);
 			s.KillAll();
 			Host.Run(8f);
@@ -82,6 +81,8 @@ public class SocialTests : GameTest
 			Scene.Press(s.hud.reviveMenu.cancelButton);
 			Host.Run(0.1f);
 			int coins = Blackboard.Instance.GetCoinsCount();
+			// The game's clock outruns the probe's request, so the connection is awaited here.
+			Until(() => NetworkStatus.Instance.HasConnection);
 
 			// Not signed in: the stats screen offers the login, which pays once.
 			Scene.Press(s.hud.statsMenu.transform.Find("FacebookFirstTime/Button").GetComponent<SpriteButton>());

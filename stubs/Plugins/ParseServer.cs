@@ -57,10 +57,17 @@ public sealed class ParseServer : IDisposable
 			lock (classes)
 				body = Handle(context.Request, ref status);
 			byte[] bytes = Encoding.UTF8.GetBytes(body.ToString(Formatting.None));
-			context.Response.StatusCode = status;
-			context.Response.ContentType = "application/json";
-			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-			context.Response.Close();
+			try
+			{
+				context.Response.StatusCode = status;
+				context.Response.ContentType = "application/json";
+				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+				context.Response.Close();
+			}
+			catch (Exception)
+			{
+				// The server was closed or the client left while the answer was written.
+			}
 		}
 	}
 
