@@ -178,7 +178,7 @@ public class StatsMenu : MonoBehaviour {
 		}
 		hasFinished = false;
 		counterIndex = 0;
-        if (Blackboard.Instance.GetCurrentGameMode() == GameState.GameMode.RegularGame) {
+        if (Blackboard.Instance.GetCurrentGameMode() == GameState.GameMode.Tutorial) {
 			continueButton.gameObject.SetActiveRecursively(true);
         } else {
 			missionProgressMenu.ShowMissionComplete();
@@ -237,7 +237,7 @@ public class StatsMenu : MonoBehaviour {
 			continueButton.gameObject.GetComponent<BoxCollider> ().enabled = true;
 		}
 		ZombiesLabelNuevo.text = hitTracker.TotalZombiesKilled.ToString ();
-    	if (Blackboard.Instance.GetCurrentGameMode() == GameState.GameMode.RegularGame) {
+    	if (Blackboard.Instance.GetCurrentGameMode() == GameState.GameMode.Tutorial) {
 		  	videoDuplica.gameObject.SetActive(false);
     	}
 		//if we cant show the missions info we should count the amount of money

@@ -180,6 +180,17 @@ public class ArenaScene
 		return stick;
 	}
 
+	/// <summary>The arena as a player reaches it in the regular game: loaded after a garage visit.</summary>
+	public static ArenaScene AfterGarage(Action<ArenaScene> configure = null)
+	{
+		GarageScene.Build();
+		Host.Step(0.02f);
+		ArenaScene s = null;
+		Host.SceneBuilder = name => s = Build(configure: configure);
+		Host.LoadScene("Arena");
+		return s;
+	}
+
 	/// <summary>Builds the arena; configure runs last, before the scene wakes.</summary>
 	public static ArenaScene Build(int zombiesPerWave = 2, int waves = 3, Action<ArenaScene> configure = null)
 	{

@@ -310,6 +310,15 @@ public class ReviveTests : GameTest
 		Scene.Press(s.hud.reviveMenu.creditsButton);
 		Assert.Equal(0f, s.vehicle.Health);
 		Assert.True(s.hud.reviveMenu.gameObject.activeSelf);
+
+		// The offer's countdown runs out: the stats, then the garage.
+		Host.Run(6f);
+		Assert.False(s.hud.reviveMenu.gameObject.activeSelf);
+		Assert.True(s.hud.statsMenu.gameObject.activeSelf);
+		Host.Run(16f);
+		Scene.Press(StatsMenu.continueButton);
+		Host.Run(1.5f);
+		Assert.Equal("Garage", Application.loadedLevelName);
 	}
 }
 
@@ -318,10 +327,13 @@ public class GameOverTests : GameTest
 	[Fact]
 	public void J24_GameOverSetsHighScoresPaysCoinsAndGoesToTheGarage()
 	{
-		Blackboard.Instance.EnableRegularGame();
 		Blackboard.Instance.SetCurrentScenario(Data.LevelId.Arena);
-		ArenaScene.Mission(new Mission.GameObjective(Mission.GameObjective.ObjectiveType.ReachWave, 99, Data.VehicleId.None, Data.LevelId.None, Zombie.ZombieType.None, PickableItem.ItemType.None, Data.Id.None, false, 99));
-		ArenaScene s = ArenaScene.Build(configure: a => a.minionPrefab.GetComponent<Zombie>().scoreValue = 1000);
+		ArenaScene s = ArenaScene.AfterGarage(a =>
+		{
+			a.minionPrefab.GetComponent<Zombie>().scoreValue = 1000;
+			ArenaScene.Mission(new Mission.GameObjective(Mission.GameObjective.ObjectiveType.ReachWave, 99, Data.VehicleId.None, Data.LevelId.None, Zombie.ZombieType.None, PickableItem.ItemType.None, Data.Id.None, false, 99));
+		});
+		int coins = Blackboard.Instance.GetCoinsCount();
 		Host.Run(2f);
 		s.KillAll();
 		Host.Run(0.5f);
@@ -337,12 +349,12 @@ public class GameOverTests : GameTest
 		Assert.Equal(3000, Blackboard.Instance.GetAlwaysHighScore());
 		Assert.Equal(3000, Blackboard.Instance.GetScenarioBestScore(Data.LevelId.Arena));
 		Assert.Equal(3000, GameCenterBinding.scores[Blackboard.LEADERBOARD_ID]);
-		Assert.Equal(36, Blackboard.Instance.GetCoinsCount());
+		Assert.Equal(coins + 36, Blackboard.Instance.GetCoinsCount());
 
 		// A watched video pays the run's coins again.
 		Scene.Press(s.hud.statsMenu.videoDuplica);
 		Host.Run(0.1f);
-		Assert.Equal(72, Blackboard.Instance.GetCoinsCount());
+		Assert.Equal(coins + 72, Blackboard.Instance.GetCoinsCount());
 
 		Scene.Press(StatsMenu.continueButton);
 		Host.Run(1.5f);

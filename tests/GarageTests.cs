@@ -96,8 +96,14 @@ public class GarageTests : GameTest
 		Scene.Press(Control(s.cars, "Back Button"));
 		Assert.True(s.garage.vehiclesList[0].activeSelf);
 
-		// The arrows step through the vehicles; an unlocked one is kept.
+		// The arrows show with the upgrades menu and do nothing while its item panel is open.
 		Blackboard.Instance.UnlockVehicle(Data.VehicleId.Jeep);
+		Scene.Press(s.menu.buttonMejorasMenu);
+		Scene.Press(s.menu.buttonRight);
+		Assert.True(s.garage.vehiclesList[0].activeSelf);
+
+		// With the vehicle view they step through the vehicles; an unlocked one is kept.
+		Scene.Press(s.menu.buttonVehiculos);
 		Scene.Press(s.menu.buttonRight);
 		Scene.Press(s.menu.buttonRight);
 		Assert.Equal(Data.VehicleId.Jeep, Blackboard.Instance.GetCurrentVehicleId());

@@ -12,10 +12,8 @@ public class MissionTests : GameTest
 	[Fact]
 	public void J26_MissionIsGeneratedTrackedRewardedAndSkipped()
 	{
-		// Past the tutorial plays, a run in the first game mode ends on the mission sequence.
-		Blackboard.Instance.IncrementTutorialPlay();
-		Blackboard.Instance.IncrementTutorialPlay();
-		ArenaScene s = ArenaScene.Build(configure: a =>
+		// In the regular game a run ends on the mission sequence.
+		ArenaScene s = ArenaScene.AfterGarage(a =>
 		{
 			a.minionPrefab.GetComponent<Zombie>().scoreValue = 0;
 			Scene.Add<MissionManager>("Missions").costManager = Scene.Add<CostManager>("Missions");
@@ -36,7 +34,11 @@ public class MissionTests : GameTest
 		Assert.True(mission.AllObjectivesRulesAcomplished(true));
 
 		MissionProgressMenu menu = s.hud.statsMenu.GetComponentsInChildren<MissionProgressMenu>(true)[0];
+		// The car dies in the next wave and the revive is declined.
+		Host.Run(7.5f);
 		s.vehicle.GetComponent<DriverDamageable>().DoDamage(10000, Vector3.zero, true, true);
+		Host.Run(3.5f);
+		Scene.Press(s.hud.reviveMenu.cancelButton);
 		Host.Run(16f);
 		Assert.Equal(MissionProgressMenu.States.Waitting, menu.state);
 		Assert.Equal("250", menu.rewardAmountComplete.text);

@@ -165,9 +165,10 @@ public static class Scene
 		return label.GetComponent<exSpriteFont>().text;
 	}
 
-	/// <summary>A press and release on a control, as InputManager delivers them.</summary>
+	/// <summary>A press and release on a control that is shown, as InputManager delivers them.</summary>
 	public static void Press(UIControl control)
 	{
+		Xunit.Assert.True(control.gameObject.activeInHierarchy, control.name + " is not shown");
 		control.OnTouchDown(new DeviceInput(), control.gameObject);
 		control.OnTouchUp(new DeviceInput(), control.gameObject);
 	}

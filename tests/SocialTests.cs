@@ -28,20 +28,23 @@ public class SocialTests : GameTest
 	[Fact]
 	public void J29_RankingReportsAndShowsTheLeaderboard()
 	{
-		// A device without GameCenter: nobody signs in and nothing opens.
+		// Offline the leaderboard is not offered.
 		GameCenterBinding.available = false;
 		RankingMenu ranking = Ranking();
 		Until(() => !NetworkStatus.Instance.HasConnection);
 		ranking.Show();
 		Assert.True(ranking.transform.Find("OffLine").gameObject.activeSelf);
-		Scene.Press(Button(ranking, "BottomFrame/LeaderboardsButton"));
-		Assert.Empty(GameCenterBinding.shown);
+		Assert.False(Button(ranking, "BottomFrame/LeaderboardsButton").gameObject.activeSelf);
 
 		using (ParseServer network = new ParseServer())
 		{
 			WWW.Redirect = url => network.Url + "/";
 			NetworkStatus.Instance.OnApplicationPause();
 			Until(() => NetworkStatus.HasConnectionHard());
+			// A device without GameCenter: nobody signs in and nothing opens.
+			ranking.Show();
+			Scene.Press(Button(ranking, "BottomFrame/LeaderboardsButton"));
+			Assert.Empty(GameCenterBinding.shown);
 			GameCenterBinding.available = true;
 			bool scoresRead = false;
 			Blackboard.Instance.GameCenter.onScoresUpdated += () => scoresRead = true;
@@ -76,13 +79,13 @@ public class SocialTests : GameTest
 			Host.Run(2f);
 			s.KillAll();
 			Host.Run(8f);
+			// The game's clock outruns the probe's request, so the connection is awaited here.
+			Until(() => NetworkStatus.Instance.HasConnection);
 			s.vehicle.GetComponent<DriverDamageable>().DoDamage(10000, Vector3.zero, true, true);
 			Host.Run(3.5f);
 			Scene.Press(s.hud.reviveMenu.cancelButton);
 			Host.Run(0.1f);
 			int coins = Blackboard.Instance.GetCoinsCount();
-			// The game's clock outruns the probe's request, so the connection is awaited here.
-			Until(() => NetworkStatus.Instance.HasConnection);
 
 			// Not signed in: the stats screen offers the login, which pays once.
 			Scene.Press(s.hud.statsMenu.transform.Find("FacebookFirstTime/Button").GetComponent<SpriteButton>());

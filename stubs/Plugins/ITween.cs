@@ -1,7 +1,9 @@
 // Stand-in for the iTween plug-in: each tween applies its end value at once; its oncomplete
 // message (with oncompleteparams) goes to its oncompletetarget, the tweened object unless set,
 // once the tween's delay and time have passed, as iTween does. A new tween of the same kind on an
-// object replaces the older one. Nothing is animated in between.
+// object replaces the running one when their arguments differ; when they are the same, the new one
+// is dropped and the running one kept; a finished tween is no longer running. Nothing is animated
+// in between.
 using System.Collections;
 using UnityEngine;
 
@@ -50,18 +52,34 @@ public class iTween : MonoBehaviour
 	object completeParams;
 
 	string kind;
+	Hashtable args;
+
+	static bool Same(Hashtable a, Hashtable b)
+	{
+		if (a.Count != b.Count)
+			return false;
+		foreach (DictionaryEntry e in a)
+			if (!b.Contains(e.Key) || !Equals(e.Value, b[e.Key]))
+				return false;
+		return true;
+	}
 
 	static void Complete(GameObject target, Hashtable args, [System.Runtime.CompilerServices.CallerMemberName] string kind = "")
 	{
 		foreach (iTween older in target.GetComponents<iTween>())
-			if (older.kind == kind)
+			if (older.kind == kind && older.enabled)
+			{
+				if (Same(older.args, args))
+					return;
 				DestroyImmediate(older);
+			}
 		if (args.Contains("onupdate") && args.Contains("to"))
 			Send(args["onupdatetarget"] as GameObject ?? target, (string)args["onupdate"], args["to"]);
 		if (!args.Contains("oncomplete"))
 			return;
 		iTween tween = target.AddComponent<iTween>();
 		tween.kind = kind;
+		tween.args = args;
 		tween.remaining = Float(args, "delay", 0) + Float(args, "time", 1);
 		tween.realTime = args.Contains("ignoretimescale") && (bool)args["ignoretimescale"];
 		tween.completeTarget = args["oncompletetarget"] as GameObject ?? target;
@@ -74,6 +92,7 @@ public class iTween : MonoBehaviour
 		remaining -= realTime ? Time.unscaledDeltaTime : Time.deltaTime;
 		if (remaining > 0)
 			return;
+		enabled = false;
 		Destroy(this);
 		Send(completeTarget, completeMethod, completeParams);
 	}
