@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The garage configure panel: each category opens the item selection menu in its mode; the
-/// vehicle, mission and garage views close it.
+/// vehicle, mission and garage views close it and put the car's own items back, and the mission
+/// view shows the mission panel.
 /// </summary>
 public class ConfigureMenu : MonoBehaviour
 {
@@ -51,6 +52,7 @@ public class ConfigureMenu : MonoBehaviour
 	public void ShowMisiones()
 	{
 		HideItems();
+		(FindObjectOfType(typeof(ShowMissionProgressMenu)) as ShowMissionProgressMenu).ShowMission();
 	}
 
 	private void ShowItems(ItemSelectionMenu.MenuMode _mode)
@@ -62,5 +64,6 @@ public class ConfigureMenu : MonoBehaviour
 	private void HideItems()
 	{
 		itemSelectionMenu.gameObject.SetActive(false);
+		(FindObjectOfType(typeof(GarageManager)) as GarageManager).ActivateItems(true);
 	}
 }

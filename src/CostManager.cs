@@ -44,7 +44,8 @@ public class CostManager : MonoBehaviour
 	};
 
 	/// <summary>
-	/// Indexed by VehicleId. The Tank is unlocked by videos, so it costs nothing.
+	/// Indexed by VehicleId. The Tank is unlocked by videos, so it costs no credits and more coins
+	/// than any balance.
 	/// </summary>
 	public LevelCost[] vehicleCosts = new LevelCost[]
 	{
@@ -52,7 +53,7 @@ public class CostManager : MonoBehaviour
 		new LevelCost(5000, 50),
 		new LevelCost(10000, 100),
 		new LevelCost(20000, 200),
-		new LevelCost(0, 0),
+		new LevelCost(int.MaxValue, 0),
 	};
 
 	public LevelCost GetItemAttrLevelCost(Data.Id _stat, Data.VehicleId _vehicle, int _level)

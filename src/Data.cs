@@ -97,7 +97,8 @@ public static class Data
 	}
 
 	/// <summary>
-	/// One row per Id, in Id order.
+	/// One row per Id, in Id order. The garage never sells the rows from Spikes on, so their coin
+	/// price is above any balance.
 	/// </summary>
 	public static ItemInfo[] itemTable = new ItemInfo[]
 	{
@@ -124,13 +125,13 @@ public static class Data
 		new ItemInfo("VW_Location", "", false, 0, 0, 0),
 		new ItemInfo("Body1", "", false, 0, 0, 0),
 		new ItemInfo("Wheel1", "", false, 0, 0, 0),
-		new ItemInfo("Spikes", "", false, 0, 0, 0),
-		new ItemInfo("SmallShield", "", false, 0, 0, 0),
-		new ItemInfo("BackSpike", "", false, 0, 0, 0),
-		new ItemInfo("EMP", "", false, 0, 0, 0),
-		new ItemInfo("Mine", "", false, 0, 0, 0),
-		new ItemInfo("MineLauncher", "", false, 0, 0, 0),
-		new ItemInfo("NitroFuel", "", false, 0, 0, 0),
+		new ItemInfo("Spikes", "", false, int.MaxValue, 0, 0),
+		new ItemInfo("SmallShield", "", false, int.MaxValue, 0, 0),
+		new ItemInfo("BackSpike", "", false, int.MaxValue, 0, 0),
+		new ItemInfo("EMP", "", false, int.MaxValue, 0, 0),
+		new ItemInfo("Mine", "", false, int.MaxValue, 0, 0),
+		new ItemInfo("MineLauncher", "", false, int.MaxValue, 0, 0),
+		new ItemInfo("NitroFuel", "", false, int.MaxValue, 0, 0),
 	};
 
 	public static bool IsAttr(Id _id)

@@ -641,6 +641,7 @@ public class ItemSelectionMenu : MonoBehaviour
 				if(Blackboard.Instance.GetCurrentItem(itemSlotAssociated) != itemId)
 				{
 					manager.SetEquipment(itemSlotAssociated, itemId);
+					Blackboard.Instance.SetCurrentItem(currentItemSlot,itemId);
 				}					
 			}
 		}

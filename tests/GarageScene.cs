@@ -202,6 +202,7 @@ public class GarageScene
 			}
 			Scene.Wire(s.checkpoint);
 			s.checkpoint.botonVideo.onClick.AddListener(s.checkpoint.DoVideo);
+			s.shop.creditsStorePopup.gameObject.SetActive(false);
 			Scene.Absent = new Type[0];
 			if (configure != null)
 				configure(s);

@@ -27,10 +27,19 @@ public class GarageTests : GameTest
 		Quaternion before = MainMenu.gameCamera.transform.rotation;
 		Host.Run(0.5f);
 		Assert.NotEqual(before, MainMenu.gameCamera.transform.rotation);
+		// Closing the panel after a locked preview puts the car's own weapon back.
+		Scene.Press(s.items.moveRight2);
 		Scene.Press(s.menu.buttonBackGarage);
 		Assert.False(s.items.gameObject.activeSelf);
 		Assert.False(MainMenu.flechaAtras.activeSelf);
 		Assert.True(MainMenu.orbitalCamera.enabled);
+		Assert.True(s.garage.weaponItemList[0].activeSelf);
+		Assert.False(s.garage.weaponItemList[Data.Id.Shotgun - Data.Id.MachineGun].activeSelf);
+
+		// The missions tab shows the mission panel.
+		Scene.Press(s.menu.buttonMisiones);
+		Assert.True(s.missionPanel.gameObject.activeSelf);
+		Assert.NotNull(Blackboard.Instance.Mission);
 
 		// A tab closes the open vehicle menu and shows its items.
 		Scene.Press(s.menu.buttonVehiculos);
@@ -65,11 +74,11 @@ public class GarageTests : GameTest
 		Assert.False(s.items.transform.Find("ShowFirstUpgrade").gameObject.activeSelf);
 
 		// The hints light only while something costs less than the balance.
-		Blackboard.Instance.DecreaseCoinsCount(250);
+		Blackboard.Instance.DecreaseCoinsCount(150);
 		s.menu.BackGarage();
 		Assert.False(s.menu.exclamacionVehiculo.activeSelf);
 		Assert.False(s.menu.exclamacionItem.activeSelf);
-		Blackboard.Instance.IncreaseCoinsCount(6000);
+		Blackboard.Instance.IncreaseCoinsCount(5900);
 		s.menu.BackGarage();
 		Assert.True(s.menu.exclamacionVehiculo.activeSelf);
 		Assert.True(s.menu.exclamacionItem.activeSelf);
@@ -233,6 +242,7 @@ public class GarageTests : GameTest
 		Assert.True(Blackboard.Instance.IsItemUnlocked(Data.Id.FrontalSteelWall));
 		Assert.Equal(0, Blackboard.Instance.GetCreditsCount());
 		Assert.True(s.garage.frontalItemList[0].activeSelf);
+		Assert.Equal(Data.Id.FrontalSteelWall, Blackboard.Instance.GetCurrentItem(VehicleConfiguration.ItemSlot.Frontal));
 		Assert.False(GameObject.Find("ScrollBarFrontal").transform.Find("Viewport/Content/ButtonFrontalSteelWall/Locked").gameObject.activeSelf);
 	}
 

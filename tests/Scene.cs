@@ -109,9 +109,13 @@ public static class Scene
 		return control;
 	}
 
-	/// <summary>The credits store: pack buttons named Pack_1 to Pack_4 with their price labels.</summary>
+	/// <summary>
+	/// The credits store: pack buttons named Pack_1 to Pack_4 with their price labels; its
+	/// purchaser sits outside it and runs while the store is closed.
+	/// </summary>
 	public static PopUpCredits Credits(PopUpCredits store)
 	{
+		Add<Purchaser>("Purchaser");
 		Wire(store);
 		store.purchase.creditsStorePopup = store;
 		SpriteButton[] packs = { store.credtis1Button, store.credtis2Button, store.credtis3Button, store.credtis4Button };
