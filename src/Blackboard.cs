@@ -117,6 +117,8 @@ public class Blackboard : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
+		// The device's lowest quality setting is the low-quality hardware.
+		qualityLevel = QualitySettings.GetQualityLevel() == 0 ? QualityLevel.LOW : QualityLevel.HIGH;
 		CurrentScenario = Data.LevelId.None;
 		gameState = DataSerializer.Load<GameState>();
 		if (gameState == null)

@@ -18,7 +18,8 @@ public class DriverVehicle : Vehicle
 	private ParticleControllerShuriken particleController;
 	private Weapon weapon;
 	private EquipableItem frontalItem;
-	private EquipableItem lateralItem;
+	private EquipableItem lateralLeftItem;
+	private EquipableItem lateralRightItem;
 	private Hud hud;
 	private Data.VehicleId vehicleId;
 	private int handlingLevel = 1;
@@ -63,8 +64,8 @@ public class DriverVehicle : Vehicle
 		frontalItem = Equip(Mount("FrontalSlot", frontal == Data.Id.FrontalMachineGun ? Data.Id.None : frontal), frontal, _itemSettings);
 		EquipableItem frontalGun = Equip(Mount("FrontalWeaponSlot", frontal == Data.Id.FrontalMachineGun ? frontal : Data.Id.None), frontal, _itemSettings);
 		frontalItem = frontalItem ?? frontalGun;
-		lateralItem = Equip(Mount("LateralSlot Left", _config.currentLateral), _config.currentLateral, _itemSettings);
-		Equip(Mount("LateralSlot Right", _config.currentLateral), _config.currentLateral, _itemSettings);
+		lateralLeftItem = Equip(Mount("LateralSlot Left", _config.currentLateral), _config.currentLateral, _itemSettings);
+		lateralRightItem = Equip(Mount("LateralSlot Right", _config.currentLateral), _config.currentLateral, _itemSettings);
 
 		hud = FindObjectOfType(typeof(Hud)) as Hud;
 		if (weapon != null)
@@ -164,8 +165,8 @@ public class DriverVehicle : Vehicle
 	}
 
 	/// <summary>
-	/// Damage from the front goes through the frontal item, from the sides through the lateral
-	/// one; each lets through its share.
+	/// Damage from the front goes through the frontal item, from a side through the lateral item on
+	/// that side; each lets through its share.
 	/// </summary>
 	public void ReceiveDamage(float _damage, Vector3 _position)
 	{
@@ -190,6 +191,7 @@ public class DriverVehicle : Vehicle
 	{
 		Vector3 toPosition = _position - transform.position;
 		toPosition.y = 0f;
+		EquipableItem lateralItem = Vector3.Dot(toPosition, transform.right) > 0f ? lateralRightItem : lateralLeftItem;
 		EquipableItem item = Vector3.Dot(toPosition.normalized, transform.forward) > 0.5f ? frontalItem : lateralItem;
 		return item != null && item.gameObject.activeInHierarchy ? item : null;
 	}

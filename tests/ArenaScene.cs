@@ -65,6 +65,26 @@ public class ArenaScene
 		return prefab;
 	}
 
+	/// <summary>The boss prefab: an animated body whose box holds its pivot, with its life bar and smash shot.</summary>
+	public static GameObject BossPrefab()
+	{
+		GameObject prefab = Scene.Prefab("Zombie Boss", typeof(BoxCollider), typeof(Rigidbody), typeof(NavMeshAgent), typeof(MeshRenderer), typeof(Animation), typeof(ZombieBoss));
+		prefab.layer = LayerMask.NameToLayer("Enemy");
+		prefab.GetComponent<BoxCollider>().center = new Vector3(0, 1.5f, 0);
+		prefab.GetComponent<BoxCollider>().size = new Vector3(3, 4, 3);
+		foreach (string clip in new[] { "Idle", "PoseCae", "CaidaSuelo", "AtaqueLejos", "AtaqueCerca", "Caminando2", "Muere" })
+			prefab.GetComponent<Animation>().AddClip(new AnimationClip { length = 1 }, clip);
+		Scene.Add<ProgressiveBar>("Lifebar", prefab.transform).levelBarTransform = Scene.Obj("Lifebar/Level", prefab.transform).transform;
+		prefab.GetComponent<NavMeshAgent>().speed = 20;
+		ZombieBoss boss = prefab.GetComponent<ZombieBoss>();
+		boss.SmashPrefab = Scene.Prefab("Smash", typeof(BoxCollider), typeof(Smash));
+		boss.SmashPrefab.GetComponent<Smash>().trailParticlesPrefab = Scene.Prefab("Smash Trail", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		boss.SmashParticlesPrefab = Scene.Prefab("Smash Particles", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		boss.health = 1000;
+		boss.attackDamage = 10;
+		return prefab;
+	}
+
 	/// <summary>The player's car with its slots; the machine gun waits in the weapon slot.</summary>
 	public static DriverVehicle Car(Transform parent = null)
 	{

@@ -57,6 +57,17 @@ public class ArenaTests : GameTest
 	}
 
 	[Fact]
+	public void J17_TheBossFallsOntoTheGroundAndHitsTheCar()
+	{
+		ArenaScene s = ArenaScene.Build(zombiesPerWave: 1, configure: a => a.burst.zombies = new List<Zombie> { ArenaScene.BossPrefab().GetComponent<Zombie>() });
+		Host.Run(4f);
+		ZombieBoss boss = s.Zombies().OfType<ZombieBoss>().Single();
+		Assert.Equal(0f, boss.transform.position.y, 2);
+		Host.Run(6f);
+		Assert.True(s.vehicle.GetHealthPercentage() < 1f);
+	}
+
+	[Fact]
 	public void J16_LeftJoystickDrivesTheCar()
 	{
 		ArenaScene s = ArenaScene.Build(zombiesPerWave: 0);
@@ -132,7 +143,7 @@ public class EquipmentTests : GameTest
 		Blackboard.Instance.EnableRegularGame();
 		Blackboard.Instance.SetCurrentItem(VehicleConfiguration.ItemSlot.Frontal, Data.Id.FrontalSpikes);
 		Blackboard.Instance.SetCurrentItem(VehicleConfiguration.ItemSlot.Lateral, Data.Id.LateralLightning);
-		ArenaScene s = ArenaScene.Build(zombiesPerWave: 4);
+		ArenaScene s = ArenaScene.Build(zombiesPerWave: 5);
 		Host.Run(2f);
 		Zombie[] zombies = s.Zombies();
 		Spikes spikes = s.vehicle.GetComponentInChildren<Spikes>();
@@ -148,7 +159,18 @@ public class EquipmentTests : GameTest
 		Assert.True(zombies[0].isDead());
 		Assert.False(spikes.gameObject.activeSelf);
 
-		// A zombie at the side sets off the lightning, which stuns it and the one beside it.
+		// Three hits on the left break the left lightning.
+		Lightning left = s.vehicle.transform.Find("LateralSlot Left/LateralLightning").GetComponent<Lightning>();
+		for (int i = 0; i < 3; i++)
+		{
+			zombies[4].gameObject.SetActive(true);
+			zombies[4].transform.position = new Vector3(-3, 0, 0);
+			zombies[4].SendMessage("OnCollisionEnter", new Collision { gameObject = s.vehicle.gameObject });
+			Host.Run(0.1f);
+		}
+		Assert.False(left.gameObject.activeSelf);
+
+		// A zombie at the right sets off the right lightning, which stuns it and the one beside it.
 		zombies[3].transform.position = new Vector3(3, 0, 0);
 		zombies[2].gameObject.SetActive(true);
 		zombies[2].transform.position = new Vector3(5, 0, 0);
@@ -427,8 +449,8 @@ public class QualityTests : GameTest
 	[Fact]
 	public void J36_LowQualityDropsSceneryFogAndAvoidance()
 	{
+		QualitySettings.SetQualityLevel(0);
 		Blackboard.Instance.EnableRegularGame();
-		Blackboard.Instance.qualityLevel = Blackboard.QualityLevel.LOW;
 		RenderSettings.fog = true;
 		ScenarioQuality quality = null;
 		ArenaScene s = ArenaScene.Build(configure: a =>

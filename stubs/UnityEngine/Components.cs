@@ -289,6 +289,7 @@ namespace UnityEngine
 		public float length { get; set; } = 1;
 	}
 
+	[Serializable]
 	public class AnimationState
 	{
 		internal float startedAt = -1;
@@ -300,7 +301,8 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
-		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+		// Not read-only, so that a copy made by Instantiate keeps the clips.
+		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		AnimationState current;
 
 		public AnimationClip clip { get; set; }

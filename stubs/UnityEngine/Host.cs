@@ -73,6 +73,7 @@ namespace UnityEngine
 			Input.Clear();
 			Screen.width = 960;
 			Screen.height = 640;
+			QualitySettings.SetQualityLevel(5);
 			Application.loadedLevelName = "";
 			Application.loadedLevel = 0;
 			Application.openedURLs.Clear();

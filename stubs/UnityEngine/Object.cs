@@ -434,6 +434,13 @@ namespace UnityEngine
 					l.Add(CopyValue(e, map, depth + 1));
 				return l;
 			}
+			if (v is IDictionary)
+			{
+				IDictionary d = (IDictionary)Activator.CreateInstance(t);
+				foreach (DictionaryEntry e in (IDictionary)v)
+					d[CopyValue(e.Key, map, depth + 1)] = CopyValue(e.Value, map, depth + 1);
+				return d;
+			}
 			if (t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null)
 			{
 				object n = Activator.CreateInstance(t);

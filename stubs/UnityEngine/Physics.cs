@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's physics: colliders and rigidbodies keep the values set on them;
-// ray casts and overlap queries test enabled colliders' world bounds with layer masks. There is
-// no simulation and no collision or trigger message.
+// ray casts and overlap queries test enabled colliders' world bounds with layer masks; a ray that
+// starts inside a collider does not hit it. There is no simulation and no collision or trigger
+// message.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -206,6 +207,9 @@ namespace UnityEngine
 			foreach (Collider c in Colliders(layerMask))
 			{
 				float d;
+				Vector3 inside = ray.origin - c.bounds.center;
+				if (Math.Abs(inside.x) < c.bounds.extents.x && Math.Abs(inside.y) < c.bounds.extents.y && Math.Abs(inside.z) < c.bounds.extents.z)
+					continue;
 				if (c.bounds.IntersectRay(ray, out d) && d <= maxDistance)
 					hits.Add(Hit(c, ray, d));
 			}

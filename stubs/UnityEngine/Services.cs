@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's services: Debug (to the console), Application (settable
 // paths, platform and language; scene loading), PlayerPrefs (kept in a file), Resources
-// (TextAssets read from the Resources folder, prefabs from the host's hook), Screen and Input
-// (set by the host or a test), WWW (a real HTTP request), and the attributes the game uses.
+// (TextAssets read from the Resources folder, prefabs from the host's hook), Screen,
+// QualitySettings and Input (set by the host or a test), WWW (a real HTTP request), and the attributes the game uses.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -171,6 +171,14 @@ namespace UnityEngine
 		public static int width { get; set; } = 960;
 		public static int height { get; set; } = 640;
 		public static float dpi { get; set; } = 160;
+	}
+
+	/// <summary>The device's quality level: an index into six levels, 0 the lowest; the top by default.</summary>
+	public static class QualitySettings
+	{
+		static int level = 5;
+		public static int GetQualityLevel() { return level; }
+		public static void SetQualityLevel(int index) { level = index; }
 	}
 
 	public enum TouchPhase
