@@ -207,10 +207,11 @@ namespace UnityEngine
 			foreach (Collider c in Colliders(layerMask))
 			{
 				float d;
-				Vector3 inside = ray.origin - c.bounds.center;
-				if (Math.Abs(inside.x) < c.bounds.extents.x && Math.Abs(inside.y) < c.bounds.extents.y && Math.Abs(inside.z) < c.bounds.extents.z)
+				Bounds b = c.bounds;
+				Vector3 inside = ray.origin - b.center;
+				if (Math.Abs(inside.x) < b.extents.x && Math.Abs(inside.y) < b.extents.y && Math.Abs(inside.z) < b.extents.z)
 					continue;
-				if (c.bounds.IntersectRay(ray, out d) && d <= maxDistance)
+				if (b.IntersectRay(ray, out d) && d <= maxDistance)
 					hits.Add(Hit(c, ray, d));
 			}
 			return hits.ToArray();
