@@ -157,6 +157,7 @@ public class PopUpCredits : MonoBehaviour
             offerwallButton.Enable = false;
 
 		cancelButton.Enable = false;
+		StatsMenu.noActivoShop = false;
 
         // The popup is hidden immediately here anyway, without a closing animation.
         gameObject.SetActiveRecursively(false);

@@ -17,12 +17,16 @@ public class StoreTests : GameTest
 		GarageScene s = GarageScene.Build();
 		Host.Run(0.5f);
 		PopUpCredits store = s.shop.creditsStorePopup;
-		store.Activate();
+		Scene.Press(s.shop.buyButton);
 		Scene.Press(store.credtis1Button);
 		Assert.False(store.credtis1Button.Enable);
 		Host.Run(0.1f);
 		Assert.True(store.credtis1Button.Enable);
 		Assert.Equal(0, Blackboard.Instance.GetCreditsCount());
+		// A cancel after a declined pack closes the store for good.
+		Scene.Press(store.cancelButton);
+		Host.Run(0.1f);
+		Assert.False(store.gameObject.activeSelf);
 
 		UnityPurchasing.PayFor("com.elmenex.riprally.zombierace.gems100");
 		Assert.Equal(100, Blackboard.Instance.GetCreditsCount());
