@@ -654,12 +654,12 @@ public class ArenaMode : MonoBehaviour
 	{
 		// find an available spawn zone
 		_spawnZoneToInstantiate = -1;
-		int spawnZoneIdx = UnityEngine.Random.Range(0, _spawnZones.Length);
+		int firstZoneIdx = UnityEngine.Random.Range(0, _spawnZones.Length);
 		for (int i = 0; i < _spawnZones.Length; ++i)
 		{
 			// The search wraps around the array. The out index stays -1 when every zone already
 			// holds an item, and the caller then spawns nothing.
-			spawnZoneIdx = (spawnZoneIdx + i) % _spawnZones.Length;
+			int spawnZoneIdx = (firstZoneIdx + i) % _spawnZones.Length;
 			if (_spawnZones[spawnZoneIdx].itemType2 == PickableItem.ItemType.None)
 			{
 				_spawnZoneToInstantiate = spawnZoneIdx;

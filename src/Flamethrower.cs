@@ -123,6 +123,8 @@ public class Flamethrower : Weapon
 			if((mask & (1 << _other.gameObject.layer)) != 0)
 			{
 				Damageable damageable = _other.gameObject.GetComponent<Damageable>();
+				if (damageable == null)
+					return;
 
 				if(!damageable.IsOnFire)
 				{
@@ -140,6 +142,8 @@ public class Flamethrower : Weapon
 			if((mask & (1 << _other.gameObject.layer)) != 0)
 			{
 				Damageable damageable = _other.gameObject.GetComponent<Damageable>();
+				if (damageable == null)
+					return;
 
 				if(!damageable.IsOnFire)
 				{

@@ -137,7 +137,7 @@ public class Gatling : Weapon
 	{
 		cannonRotationVelocity += (targetVelocity - cannonRotationVelocity) * 5 * Time.deltaTime;
 
-		cannonRotationAngle += cannonRotationVelocity;
+		cannonRotationAngle += cannonRotationVelocity * Time.deltaTime;
 		Quaternion quat = Quaternion.AngleAxis(cannonRotationAngle, Vector3.forward);
 		cannonTransform.rotation = (transform.rotation * quat);
 	}
@@ -174,7 +174,7 @@ public class Gatling : Weapon
 		cooldownTimer -= Time.deltaTime;
 		cooldownTimer = (cooldownTimer < 0) ? 0 : cooldownTimer;
 
-		if(cooldownTimer == 0 && currentAmmunition > 0)
+		if(cooldownTimer == 0 && currentAmmunition > 0 && isInputEnabled)
 		{
 			ChangeState(State.Fire);
 		}
@@ -264,6 +264,8 @@ public class Gatling : Weapon
 				GameObject go = _other.gameObject;
 
 				Damageable damageable = go.GetComponent<Damageable>();
+				if (damageable == null)
+					return;
 				Vector3 heightOffset = damageable.GetHeightOffset() / 2;
 			
 				objectDirection = ((go.transform.position + heightOffset) - (this.cachedTransform.position)).normalized;
@@ -282,6 +284,8 @@ public class Gatling : Weapon
 				GameObject go = _other.gameObject;
 				
 				Damageable damageable = go.GetComponent<Damageable>();
+				if (damageable == null)
+					return;
 				Vector3 heightOffset = damageable.GetHeightOffset() / 2;
 
 				objectDirection = ((go.transform.position + heightOffset) - (this.cachedTransform.position)).normalized;	

@@ -79,7 +79,7 @@ public class GrenadeLauncher : Weapon
 			Vector3 dir = Vector3.RotateTowards(cachedTransform.forward, rightAdjust, (float)(Mathf.Deg2Rad * Random.Range(-2.5f,2.5f)), 0);
 
 			Grenade newGrenade = grenadeList.getAvailable();
-			newGrenade.Reset(pos, (dir * forceToApplyToGrenade) + vehicleRigidbody.velocity * 0.75f);
+			newGrenade.Reset(pos, (dir * forceToApplyToGrenade) + (vehicleRigidbody != null ? vehicleRigidbody.velocity * 0.75f : Vector3.zero));
 
 			cooldownTimer = cooldownTime;
 

@@ -9,7 +9,7 @@ public class HitTracker : MonoBehaviour
 		public const float minTimeBetweenBoring=10f;
 		
 		private ArenaHost arenaHost;
-		private float stateTimer;
+		private float stateTimer = minTimeBetweenBoring;
 		
 		static Vector3 VAR_POS_TRACKER = new Vector3(2f,2.5f,0);
 
@@ -49,7 +49,7 @@ public class HitTracker : MonoBehaviour
 
 		#region State variables
 		
-		private State previousState;
+		private State previousState = State.None;
 		private State currentState;
 
 		#endregion

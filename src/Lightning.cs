@@ -73,7 +73,7 @@ public class Lightning : EquipableItem
 					zombie = (Zombie)damageable;
 				}
 				
-				if (damageable.gameObject.active == true && zombie != null && zombie.CanBeAffectedByLightning() == true)
+				if (damageable.gameObject.active == true && (zombie == null || zombie.CanBeAffectedByLightning() == true))
 				{
 					damagedPosition = objectsToDamage[floorGrowthIndex].transform.position;
 					if (currentRayIndex < LINE_RENDERERS_POOL_SIZE)

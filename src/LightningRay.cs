@@ -24,9 +24,9 @@ public class LightningRay : MonoBehaviour
 		if (rayCasted)
 		{
 			Vector3 distance = endPos - startPos;
-			// Points are spaced a tenth of the length apart; a 20-unit ray puts them 2 units
-			// apart.
-			float distanceBetweenPoints = distance.magnitude / LINE_RENDERER_POINTS;
+			// Points are spaced so that the last one lands on endPos; an 18-unit ray puts them 2
+			// units apart.
+			float distanceBetweenPoints = distance.magnitude / (LINE_RENDERER_POINTS - 1);
 			distance.Normalize();
 		
 			for (int i = 0; i < LINE_RENDERER_POINTS; i ++)

@@ -140,6 +140,8 @@ public class MachineGun : Weapon {
             {
                 GameObject go = _other.gameObject;
                 Damageable damageable = go.GetComponent<Damageable>();
+                if (damageable == null)
+                    return;
                 Vector3 centerOffset = damageable.GetHeightOffset() / 2;
                 objectDirection = (go.transform.position + centerOffset - cachedTransform.position).normalized;
             }
@@ -156,6 +158,8 @@ public class MachineGun : Weapon {
             {
                 GameObject go = _other.gameObject;
                 Damageable damageable = go.GetComponent<Damageable>();
+                if (damageable == null)
+                    return;
                 Vector3 centerOffset = damageable.GetHeightOffset() / 2;
                 objectDirection = (go.transform.position + centerOffset - cachedTransform.position).normalized;
             }

@@ -177,7 +177,7 @@ public class ParticleController : MonoBehaviour {
 			{
 				// numberOfRepetitions 0 repeats without limit, because the counter goes negative
 				// and never equals 0 again.
-				if (particlesSystem[childIndex].currentRepetitions >= 0 || particlesSystem[childIndex].numberOfRepetitions == 0)
+				if (particlesSystem[childIndex].currentRepetitions > 0 || particlesSystem[childIndex].numberOfRepetitions == 0)
 				{
 					particlesSystem[childIndex].currentRepetitions--;
 					yield return new WaitForSeconds(particlesSystem[childIndex].timeOff);

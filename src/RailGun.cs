@@ -190,6 +190,8 @@ public class RailGun : Weapon {
             {
                 GameObject go = _other.gameObject;
                 Damageable damageable = go.GetComponent<Damageable>();
+                if (damageable == null)
+                    return;
                 Vector3 centerOffset = damageable.GetHeightOffset() / 2;
                 objectDirection = (go.transform.position + centerOffset - cachedTransform.position).normalized;
             }
@@ -205,6 +207,8 @@ public class RailGun : Weapon {
             {
                 GameObject go = _other.gameObject;
                 Damageable damageable = go.GetComponent<Damageable>();
+                if (damageable == null)
+                    return;
                 Vector3 centerOffset = damageable.GetHeightOffset() / 2;
                 objectDirection = (go.transform.position + centerOffset - cachedTransform.position).normalized;
             }

@@ -121,13 +121,15 @@ public class RocketLauncher : Weapon {
         if (isInputEnabled)
         {
             // While aiming, point at the middle height of an enemy or damageable object in range;
-            // the object must carry a Damageable component.
+            // a collider without a Damageable component is not aimed at.
             int GO_LAYER_MASK = (1 << LayerMask.NameToLayer("Enemy")) | (1 << LayerMask.NameToLayer("Damageable"));
 
             if ((GO_LAYER_MASK & (1 << _other.gameObject.layer)) != 0)
             {
                 GameObject go = _other.gameObject;
                 Damageable damageable = go.GetComponent<Damageable>();
+                if (damageable == null)
+                    return;
                 Vector3 centerOffset = damageable.GetHeightOffset() / 2;
                 objectDirection = (go.transform.position + centerOffset - cachedTransform.position).normalized;
             }
@@ -143,6 +145,8 @@ public class RocketLauncher : Weapon {
             {
                 GameObject go = _other.gameObject;
                 Damageable damageable = go.GetComponent<Damageable>();
+                if (damageable == null)
+                    return;
                 Vector3 centerOffset = damageable.GetHeightOffset() / 2;
                 objectDirection = (go.transform.position + centerOffset - cachedTransform.position).normalized;
             }

@@ -133,6 +133,8 @@ public class Shotgun : Weapon {
 			{
 				GameObject target = _other.gameObject;
 				Damageable targetDamageable = target.GetComponent<Damageable>();
+				if (targetDamageable == null)
+					return;
 				Vector3 heightOffset = targetDamageable.GetHeightOffset();
 				// Aim at half the target's height offset, roughly its middle, instead of its
 				// pivot.
@@ -156,6 +158,8 @@ public class Shotgun : Weapon {
 			{
 				GameObject target = _other.gameObject;
 				Damageable targetDamageable = target.GetComponent<Damageable>();
+				if (targetDamageable == null)
+					return;
 				Vector3 heightOffset = targetDamageable.GetHeightOffset();
 				heightOffset /= 2.0f;
 				

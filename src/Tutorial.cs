@@ -85,10 +85,8 @@ public class Tutorial : MonoBehaviour
                     if (onTutorialEnd != null)
                     {
                         AdmobMelriDex.vengoSplash = true;
+                        onTutorialEnd.Invoke();
                     }
-					// Invoked without the null check above, so this throws when nothing is
-					// subscribed.
-					onTutorialEnd.Invoke();
                     break;      
 
             }

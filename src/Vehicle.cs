@@ -253,8 +253,7 @@ public class Vehicle : MonoBehaviour {
 		if(collision.impactForceSum.sqrMagnitude > 500)
 		{
 			
-			// soundsBank is dereferenced here without the null check used in Awake.
-			var explosionSound = soundsBank.getHeavyHit();
+			var explosionSound = soundsBank != null ? soundsBank.getHeavyHit() : null;
 			if (explosionSound != null)
 			{
 				var explosionSoundSource = audioSourcePool.getAudioSource();
@@ -267,7 +266,7 @@ public class Vehicle : MonoBehaviour {
 		{
 			if(collision.impactForceSum.sqrMagnitude < 500)
 			{
-				var collisionSound = soundsBank.getMediumHit();
+				var collisionSound = soundsBank != null ? soundsBank.getMediumHit() : null;
 				
 				if (collisionSound != null)
 				{
@@ -304,7 +303,7 @@ public class Vehicle : MonoBehaviour {
 			ambientalSoundSource = null;
 		}
 		
-		if(engineSoundSource != null && engineSoundSource.isPlaying)
+		if(engineSoundSource != null && engineSoundSource.isPlaying && engineSoundSource.clip != turnOffEngine)
 		{
 			engineSoundSource.loop = false;
 			engineSoundSource.Stop();
@@ -422,7 +421,7 @@ public class Vehicle : MonoBehaviour {
 		WheelModelFL.localRotation = Quaternion.Euler(wheelFLRotation, Wheel_FL.steerAngle, 0.0f);
 		
 		wheelFRRotation = Mathf.Repeat(wheelFRRotation + Time.deltaTime * Wheel_FR.rpm * 360.0f / 60.0f, 360.0f);
-		WheelModelFR.localRotation = Quaternion.Euler(wheelFLRotation, Wheel_FR.steerAngle, 0.0f);
+		WheelModelFR.localRotation = Quaternion.Euler(wheelFRRotation, Wheel_FR.steerAngle, 0.0f);
 		
 		RaycastHit hit;
 		

@@ -41,7 +41,7 @@ public class Wing : MonoBehaviour {
         }
     }
 
-	void Update () {
+	void FixedUpdate () {
         if (myRigidbody != null)
         {
             // Only horizontal speed counts; vertical velocity adds no force. Speed 10 m/s on x
@@ -56,7 +56,7 @@ public class Wing : MonoBehaviour {
                 downForce = 0.5f * Area * angleOfAttack * dragCoefficient * rho * magnitudeSquared;
                 dragForce = 0.5f * dragCoefficient * Area * rho * magnitudeSquared;
                 myRigidbody.AddForceAtPosition(-downForce * myTransform.up, myTransform.position);
-                myRigidbody.AddForceAtPosition(-dragForce * myTransform.forward, myTransform.position);
+                myRigidbody.AddForceAtPosition(-dragForce * myTransform.forward * Mathf.Sign(myTransform.InverseTransformDirection(myRigidbody.velocity).z), myTransform.position);
             }
         }
 	}

@@ -427,10 +427,12 @@ public class ZombieBoss : Zombie {
         stateTimer = stateTimer < 0.0f ? 0.0f : stateTimer;
         // The stored lightning damage is applied once, when the stun ends, not when it starts.
         if(stateTimer == 0.0f) {
-            currentElectricitySystem.Stop();
+            if(currentElectricitySystem != null) {
+                currentElectricitySystem.Stop();
+            }
             currentElectricitySystem = null;
-            DoDamage(lightningDamage, cachedTransform.position, false, false, Data.Id.LateralElectricPulse, true);
             ChangeState(State.Move);
+            DoDamage(lightningDamage, cachedTransform.position, false, false, Data.Id.LateralElectricPulse, true);
         }
     }
 
@@ -494,8 +496,8 @@ public class ZombieBoss : Zombie {
         lifebar.setAt(ratio);
 
         // Health is clamped at zero, so any killing blow lands exactly on 0 and ChangeState(Die)
-        // is requested.
-        if(currentHealth == 0) {
+        // is requested; a boss already dying is not counted again.
+        if(currentHealth == 0 && currentState != State.Die) {
             if(Blackboard.Instance.Mission != null) {
                 Blackboard.Instance.Mission.ThreatZombieKilled(this, _weapon);
             }
@@ -504,13 +506,13 @@ public class ZombieBoss : Zombie {
     }
 
     public override bool CanBeAffectedByLightning() {
-        // Already stunned or dying bosses are not valid lightning targets, matching Electrify's
+        // Falling, stunned or dying bosses are not valid lightning targets, matching Electrify's
         // guard.
-        return ((gameObject.active == true) && (currentState != State.Die) && (currentState != State.Electricity));
+        return ((gameObject.active == true) && (currentState != State.Spawn) && (currentState != State.Die) && (currentState != State.Electricity));
     }
     
     public override void Electrify(float _damage, float _time) {
-        if(currentState != State.Die && currentState != State.Electricity) {
+        if(currentState != State.Spawn && currentState != State.Die && currentState != State.Electricity) {
             stateTimer = _time;
             lightningDamage = _damage;
             ChangeState(State.Electricity);

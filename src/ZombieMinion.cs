@@ -693,12 +693,15 @@ public class ZombieMinion : Zombie
 		this.stateTimer = ((this.stateTimer >= 0f) ? this.stateTimer : 0f);
 		if (this.stateTimer == 0f)
 		{
-			this.currentElectricitySystem.Stop();
+			if (this.currentElectricitySystem != null)
+			{
+				this.currentElectricitySystem.Stop();
+			}
 			this.currentElectricitySystem = null;
 			// The lightning damage is applied only when the electrified time runs out, then the
-			// zombie resumes chasing.
-			this.DoDamage(this.lightningDamage, this.cachedTransform.position, false, false, Data.Id.LateralElectricPulse, true);
+			// zombie resumes chasing unless that damage killed it.
 			this.ChangeState(ZombieMinion.State.Move);
+			this.DoDamage(this.lightningDamage, this.cachedTransform.position, false, false, Data.Id.LateralElectricPulse, true);
 		}
 	}
 

@@ -80,6 +80,8 @@ public class ArenaScene
 		boss.SmashPrefab = Scene.Prefab("Smash", typeof(BoxCollider), typeof(Smash));
 		boss.SmashPrefab.GetComponent<Smash>().trailParticlesPrefab = Scene.Prefab("Smash Trail", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		boss.SmashParticlesPrefab = Scene.Prefab("Smash Particles", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		boss.electricityPrefab = Scene.Particles("Boss Electricity");
+		boss.bloodExplosionPrefab = Scene.Particles("Boss Blood");
 		boss.health = 1000;
 		boss.attackDamage = 10;
 		return prefab;

@@ -60,11 +60,32 @@ public class ArenaTests : GameTest
 	public void J17_TheBossFallsOntoTheGroundAndHitsTheCar()
 	{
 		ArenaScene s = ArenaScene.Build(zombiesPerWave: 1, configure: a => a.burst.zombies = new List<Zombie> { ArenaScene.BossPrefab().GetComponent<Zombie>() });
+		Mission.GameObjective kills = new Mission.GameObjective(Mission.GameObjective.ObjectiveType.Killing, 2, Data.VehicleId.None, Data.LevelId.None, Zombie.ZombieType.None, PickableItem.ItemType.None, Data.Id.None, true, 2);
+		ArenaScene.Mission(kills);
+		ZombieBoss boss = null;
+		while (boss == null)
+		{
+			Host.Step(0.02f);
+			boss = s.Zombies().OfType<ZombieBoss>().SingleOrDefault();
+		}
+
+		// Lightning while it falls does not stop the landing.
+		Assert.False(boss.CanBeAffectedByLightning());
+		boss.Electrify(0, 0.5f);
 		Host.Run(4f);
-		ZombieBoss boss = s.Zombies().OfType<ZombieBoss>().Single();
 		Assert.Equal(0f, boss.transform.position.y, 2);
+		Assert.True(boss.transform.Find("Lifebar").gameObject.activeSelf);
 		Host.Run(6f);
 		Assert.True(s.vehicle.GetHealthPercentage() < 1f);
+
+		// Lightning that kills it when the stun ends: it dies, and is counted once however often
+		// it is hit while dying.
+		boss.Electrify(100000, 0.1f);
+		Host.Run(0.2f);
+		boss.DoDamage(10, boss.transform.position, true, true, Data.Id.None, true);
+		Assert.Equal(0.5f, kills.GetProgressInstant());
+		Host.Run(2f);
+		Assert.True(boss.isDead());
 	}
 
 	[Fact]
@@ -79,6 +100,9 @@ public class ArenaTests : GameTest
 		Assert.True(s.vehicle.Wheel_RL.motorTorque > 0f);
 		Assert.NotEqual(0f, s.vehicle.Wheel_FL.steerAngle);
 		Assert.Equal(0f, s.vehicle.Wheel_RL.brakeTorque);
+
+		// A hard knock on a car without a sounds bank.
+		s.vehicle.SendMessage("OnCollisionEnter", new Collision { gameObject = Scene.Obj("Wall"), impactForceSum = new Vector3(30, 0, 0) });
 
 		// Released, the engine brakes the car.
 		Finger.At(s.hudCamera, center + new Vector3(1.5f, 1.5f, 0), TouchPhase.Ended);
@@ -126,6 +150,13 @@ public class WeaponTests : GameTest
 		}
 		Assert.True(zombie.isDead());
 		Assert.True(weapon.Ammunition < ammo);
+
+		// A collider on the enemy layer without a Damageable, such as a part of a zombie, is passed over.
+		GameObject part = Scene.Obj("Zombie Part");
+		part.layer = LayerMask.NameToLayer("Enemy");
+		Collider partCollider = part.AddComponent<BoxCollider>();
+		weapon.SendMessage("OnTriggerEnter", partCollider, SendMessageOptions.DontRequireReceiver);
+		weapon.SendMessage("OnTriggerStay", partCollider, SendMessageOptions.DontRequireReceiver);
 
 		// Out of ammunition the weapon does not fire.
 		weapon.Ammunition = 0;
@@ -177,6 +208,10 @@ public class EquipmentTests : GameTest
 		zombies[3].SendMessage("OnCollisionEnter", new Collision { gameObject = s.vehicle.gameObject });
 		Host.Run(0.5f);
 		Assert.False(zombies[3].CanBeAffectedByLightning());
+
+		// The stored lightning damage, lethal here, kills it when the stun ends.
+		Host.Run(1f);
+		Assert.True(zombies[3].isDead());
 	}
 }
 
@@ -212,6 +247,27 @@ public class PickUpTests : GameTest
 		Assert.Equal(1, Blackboard.Instance.gameState.itemParts);
 		Assert.Equal(1f, collect.GetProgressInstant());
 	}
+
+	[Fact]
+	public void J20_AWaveEndFindsTheOneFreeItemZone()
+	{
+		Blackboard.Instance.EnableRegularGame();
+		ArenaScene s = ArenaScene.Build(configure: a => a.arena.itemsSpawnZones = Enumerable.Range(0, 5).Select(i => new ArenaMode.ItemSpawnZone { spawnZone = Scene.Add<SpawnZone>("Item Zone " + i) }).ToArray());
+		Host.Run(1f);
+		ArenaMode.ItemSpawnZone[] zones = s.arena.itemsSpawnZones;
+		for (int free = 0; free < zones.Length; free++)
+		{
+			foreach (ArenaMode.ItemSpawnZone zone in zones)
+				zone.itemType2 = PickableItem.ItemType.Gear;
+			zones[free].itemType2 = PickableItem.ItemType.None;
+			foreach (HealthItem health in s.arena.GetComponentsInChildren<HealthItem>())
+				health.gameObject.SetActive(false);
+			// The same first zone is drawn for each free zone.
+			Random.InitState(1);
+			s.arena.SendMessage("CastEndBurstItems");
+			Assert.Equal(PickableItem.ItemType.Health, zones[free].itemType2);
+		}
+	}
 }
 
 public class ScoreTests : GameTest
@@ -221,12 +277,19 @@ public class ScoreTests : GameTest
 	{
 		Blackboard.Instance.EnableRegularGame();
 		Blackboard.Instance.SetCurrentScenario(Data.LevelId.Arena);
-		ArenaScene s = ArenaScene.Build(zombiesPerWave: 2, waves: 8, configure: a => a.arena.currentZombieBurst = 5);
+		AudioClip cheer = new AudioClip();
+		ArenaScene s = ArenaScene.Build(zombiesPerWave: 2, waves: 8, configure: a =>
+		{
+			a.arena.currentZombieBurst = 5;
+			Object.FindObjectOfType<ArenaHost>().encouragedClips = new[] { cheer };
+		});
 		List<string> loads = new List<string>();
 		Host.SceneBuilder = name => loads.Add(name);
 		Host.Run(2f);
 		exSpriteFont wave = GameObject.Find("labelCurrentWave").GetComponent<exSpriteFont>();
 		Assert.Equal("6", wave.text);
+		// No combo has ended yet, so the host has not cheered.
+		Assert.NotEqual(cheer, GameObject.Find("Host").GetComponent<AudioSource>().clip);
 
 		// Two kills in a row: the second scores double.
 		s.KillAll();

@@ -13,6 +13,7 @@ public class VisualTests : GameTest
 		ParticleControllerShuriken particles = null;
 		ScalePulseAnim pulse = null; Thunder thunder = null; Rigidbody body = null; LaserSight laser = null; RailgunMark mark = null;
 		LockedMaterialChanger locked = null; ProgressiveBar bar = null; StatsBar stats = null; UpgradeBar upgrade = null; Spiral spiral = null;
+		ParticleController effect = null;
 		Host.Deferred(() =>
 		{
 			Scene.Add<Camera>("Camera").tag = "MainCamera";
@@ -42,6 +43,13 @@ public class VisualTests : GameTest
 			spiral = Scene.Add<Spiral>("Spiral");
 			particles = Scene.Add<ParticleControllerShuriken>("Particles");
 			particles.Register(sparks);
+			// An effect whose sparks repeat once while its smoke still runs.
+			effect = Scene.Add<ParticleController>("Effect");
+			effect.particlesSystem = new[]
+			{
+				new ParticleController.ParticleEmiterHandler { particleSystem = Scene.Add<ParticleEmitter>("Effect/Sparks"), timeActive = 0.1f, repeatable = true, numberOfRepetitions = 1, timeOff = 0.1f },
+				new ParticleController.ParticleEmiterHandler { particleSystem = Scene.Add<ParticleEmitter>("Effect/Smoke"), timeActive = 1f },
+			};
 		});
 		Host.Step(0.02f);
 
@@ -78,5 +86,21 @@ public class VisualTests : GameTest
 		Assert.Equal(1f, stats.levelBarTransform.localScale.x, 2);
 		// The spent coil winds up into its far end.
 		Assert.Equal(coil.positions[199], coil.positions[0]);
+
+		// The wing's drag is the same at any frame rate, and slows a car backing up too.
+		body.velocity = new Vector3(0, 0, 10);
+		Host.Step(0.1f);
+		float oneFrame = body.velocity.z;
+		body.velocity = new Vector3(0, 0, 10);
+		Host.Run(0.1f, 0.02f);
+		Assert.Equal(oneFrame, body.velocity.z, 3);
+		body.velocity = new Vector3(0, 0, -10);
+		Host.Step(0.1f);
+		Assert.InRange(body.velocity.z, -9.99f, 0f);
+
+		// The effect ends once its repeated sparks and its smoke are out.
+		effect.Activate(true);
+		Host.Run(2f);
+		Assert.False(effect.gameObject.activeSelf);
 	}
 }
