@@ -118,7 +118,7 @@ public class ChangeCarMenu : MonoBehaviour
     {
         // Si estoy en el popup no dejar darle a nada del coche del fondo
 
-		if (GarageManager.popUpNoVideo.activeSelf)
+		if (GarageManager.popUpNoVideo.activeSelf || GarageManager.LoadingVideoGarage.activeSelf)
         {
             Debug.Log("esta activado el popup");
 			mainMenu.playButton.gameObject.GetComponent<BoxCollider>().enabled = false;
@@ -426,8 +426,9 @@ public class ChangeCarMenu : MonoBehaviour
 
         }
 
-		if(enoughMoney) {
+		if(enoughMoney || alreadyBought) {
 			coinsButton.Enable = true;
+			coinsButtonIconCredits.GetComponent<MeshRenderer>().enabled = true;
 			
 			coinsButtonText.topColor = Color.white;
 			coinsButtonText.botColor = Color.white;

@@ -656,8 +656,7 @@ public class GarageManager : MonoBehaviour
 		if(_item != Data.Id.None)
 		{
 			Blackboard.Instance.UnlockItem(_item);
-			// The coin charge uses the credits figure from CreditsForUnlockAttr.
-			int cost = Blackboard.Instance.CreditsForUnlockAttr(_item, _vehicle);
+			int cost = Blackboard.Instance.CoinsForUnlockAttr(_item, _vehicle);
 			Blackboard.Instance.DecreaseCoinsCount(cost);
 			
 			if(onUpgradeBought != null)

@@ -484,7 +484,9 @@ public class ItemSelectionMenu : MonoBehaviour
 			// The analytics call takes a float, so the integer cost is converted.
 			float valorPasar = float.Parse(cost.ToString());
 
-			AnalyticsManager.LlamoResource(GameAnalyticsSDK.GAResourceFlowType.Sink,"softcoin",valorPasar,"Unlock",itemId.ToString());
+			// The spend is reported only when the coins cover it.
+			if(Blackboard.Instance.GetCoinsCount() >= cost)
+				AnalyticsManager.LlamoResource(GameAnalyticsSDK.GAResourceFlowType.Sink,"softcoin",valorPasar,"Unlock",itemId.ToString());
 
 			string _desinger = "balance";
 			string _category = "softcoin";
@@ -492,7 +494,8 @@ public class ItemSelectionMenu : MonoBehaviour
 			// subtracts the cost. For example, a balance of 500 and a cost of 120 reports 380.
 			float _savecoin = float.Parse(Blackboard.Instance.GetCoinsCount().ToString());
 
-			AnalyticsManager.LlamoDesign(_desinger+":"+_category,_savecoin-valorPasar);
+			if(Blackboard.Instance.GetCoinsCount() >= cost)
+				AnalyticsManager.LlamoDesign(_desinger+":"+_category,_savecoin-valorPasar);
 
 		}
 		else
@@ -1405,7 +1408,8 @@ public class ItemSelectionMenu : MonoBehaviour
 			creditsButton.gameObject.SetActiveRecursively(true);
 		}
 		
-		manager.SetEquipment(currentItemSlot, itemId);
+		if(!Data.IsAttr(itemId))
+			manager.SetEquipment(currentItemSlot, itemId);
 		UpdateItemStatistics(itemId,level);
 	}
 

@@ -446,8 +446,7 @@ public class MainMenu : MonoBehaviour
 
 
 	/// <summary>
-	/// Handlers are added on every enable. OnDisable removes only some of them, so buttons from
-	/// buttonLeft onward gain an extra subscription each time the menu is re-enabled.
+	/// Handlers are added on every enable and removed again in OnDisable.
 	/// </summary>
 	private void OnEnable()
 	{
@@ -551,6 +550,36 @@ public class MainMenu : MonoBehaviour
     	
     	if (optionsButton != null)
     		optionsButton.onTouch 					-= OptionsButtonTouch;
+
+        if (buttonLeft != null)
+            buttonLeft.onTouch -= ButtonLeft_onTouch;
+
+        if (buttonRight != null)
+            buttonRight.onTouch -= ButtonRight_onTouch;
+
+        if (buttonArmas != null)
+            buttonArmas.onTouch -= ButtonArmas_onTouch;
+
+        if (buttonFrontal != null)
+            buttonFrontal.onTouch -= ButtonFrontal_onTouch;
+
+        if (buttonLateral != null)
+            buttonLateral.onTouch -= ButtonLateral_onTouch;
+
+        if (buttonBackGarage != null)
+            buttonBackGarage.onTouch -= ButtonBackGarage_onTouch;
+
+        if (buttonMejoras != null)
+            buttonMejoras.onTouch -= ButtonMejoras_onTouch;
+
+        if (buttonMisiones != null)
+            buttonMisiones.onTouch -= ButtonMisiones_onTouch;
+
+        if (buttonVehiculos != null)
+            buttonVehiculos.onTouch -= ButtonVehiculos_onTouch;
+
+        if (buttonMejorasMenu != null)
+            buttonMejorasMenu.onTouch -= ButtonMejorasMenu_onTouch;
 
         if (botonIntersticial != null)
             botonIntersticial.onTouch -= BotonIntersticial_onTouch;
@@ -787,7 +816,7 @@ public class MainMenu : MonoBehaviour
 		
 		changeCarMenu.Show();
 		
-		mission.HideMission();
+		HideMission();
 	}
 
 
@@ -1129,7 +1158,7 @@ public class MainMenu : MonoBehaviour
 	/// <summary>
 	/// Lights the item exclamation if any item's next cost is strictly below the coin balance. It
 	/// only ever switches the flag on, so callers clear it first; an unlocked item whose upgrade
-	/// cost comes back null reuses the previous item's cost, starting from zero.
+	/// cost comes back null, at the top level, does not raise it.
 	/// </summary>
 	private void ComprueboPrecios ()
 	{
@@ -1152,6 +1181,10 @@ public class MainMenu : MonoBehaviour
 				if ( _cost != null)
 				{
 					_costAux = _cost.coinsCost;					
+				}
+				else
+				{
+					_costAux = int.MaxValue;
 				}
 			}
 			else

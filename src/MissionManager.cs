@@ -195,7 +195,7 @@ public class MissionManager : MonoBehaviour
                 if (Blackboard.Instance.CoinsForUnlockNoAttr((Data.Id)j) < minCost)
                 {
                     minWeapon = (Data.Id)j;
-                    minCost = Blackboard.Instance.CreditsForUnlockNoAttr(minWeapon);
+                    minCost = Blackboard.Instance.CoinsForUnlockNoAttr(minWeapon);
                 }
 
         // When every weapon is already unlocked, a random unlocked weapon is returned instead.

@@ -498,12 +498,13 @@ public class MissionProgressMenu : MonoBehaviour
 								// only when the current mission is accomplished. A skipped mission
 								// reaches here without payment and is simply replaced.
 								if (Blackboard.Instance.Mission.AllObjectivesRulesAcomplished (true)) {
-										int numMissions = Blackboard.Instance.GetNumberMissionsAcomplished ();
+										// The count includes the mission just accomplished.
+										int numMissions = Blackboard.Instance.GetNumberMissionsAcomplished () + 1;
 				
 										// Each achievement is reported only up to its own
-										// threshold, as a percentage. For example, 4 missions
-										// report 80% for the 5-mission achievement and 40% for the
-										// 10-mission one.
+										// threshold, as a percentage. For example, the fourth
+										// mission reports 80% for the 5-mission achievement and
+										// 40% for the 10-mission one.
 										if (numMissions <= 5) {
 												GameCenterBinding.reportAchievement (Blackboard.ACHIEVEMENT_COMPLETE_5_MISSIONS, (numMissions * 100f / 5f));
 										}		

@@ -98,7 +98,7 @@ public class PopUpCredits : MonoBehaviour
 	{
         // XOR is true only when the button visibility differs from the cached offerwall state, so
         // visibility is changed only on a mismatch.
-        if (offerwallButton.gameObject.activeSelf ^ BurstlyBinding.GetOfferwallCached())
+        if (offerwallButton != null && (offerwallButton.gameObject.activeSelf ^ BurstlyBinding.GetOfferwallCached()))
         {
             Utils.SetActiveRecursively(offerwallButton, BurstlyBinding.GetOfferwallCached());
             Utils.SetActiveRecursively(offerwallLeftTitle.gameObject, BurstlyBinding.GetOfferwallCached());

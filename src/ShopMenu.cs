@@ -297,7 +297,7 @@ public class ShopMenu : MonoBehaviour {
     /// </summary>
     private void Update()
     {
-        if (offerwallButton.gameObject.activeSelf ^ BurstlyBinding.GetOfferwallCached())
+        if (offerwallButton != null && (offerwallButton.gameObject.activeSelf ^ BurstlyBinding.GetOfferwallCached()))
             Utils.SetActiveRecursively(offerwallButton, BurstlyBinding.GetOfferwallCached());
     }
 

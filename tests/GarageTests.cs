@@ -144,6 +144,9 @@ public class GarageTests : GameTest
 		Assert.Equal(1000, Blackboard.Instance.GetCoinsCount());
 		Assert.Equal(Data.VehicleId.Van, Blackboard.Instance.GetCurrentVehicleId());
 		Assert.False(s.cars.transform.Find("Button Van/Locked").gameObject.activeSelf);
+		// Chosen again, the bought Van is not greyed out though it costs more than is left.
+		Scene.Press(Control(s.cars, "Button Van"));
+		Assert.False(ChangeCarMenu.relleno.gameObject.activeSelf);
 		Restart();
 		Assert.False(Blackboard.Instance.IsVehicleLocked(Data.VehicleId.Van));
 		Assert.Equal(1000, Blackboard.Instance.GetCoinsCount());
@@ -210,6 +213,12 @@ public class GarageTests : GameTest
 		Scene.Press(s.items.moveLeft2);
 		Assert.True(s.garage.weaponItemList[Data.Id.FlameThrower - Data.Id.MachineGun].activeSelf);
 		Assert.Equal(Data.Id.MachineGun, Blackboard.Instance.GetCurrentItem(VehicleConfiguration.ItemSlot.Weapon));
+
+		// The frontal spikes show their damage row.
+		Scene.Press(s.menu.buttonFrontal);
+		Scene.Press(s.items.moveRight2);
+		Assert.Equal(LocalizationManager.getInstance().GetText(Data.GetItemNameKey(Data.Id.FrontalSpikes)), Scene.Shown(ItemSelectionMenu.itemTitle));
+		Assert.Equal("15", GameObject.Find("Stat2").GetComponent<exSpriteFont>().text);
 	}
 
 	[Fact]
@@ -264,6 +273,8 @@ public class GarageTests : GameTest
 		Scene.Press(ItemButton(s, "CreditsButton"));
 		Assert.Equal(life + 1, Blackboard.Instance.GetCurrentLifeLevel());
 		Assert.Equal(0, Blackboard.Instance.GetCreditsCount());
+		// The car keeps its weapon: an attribute is not fitted to a slot.
+		Assert.True(s.garage.weaponItemList[0].activeSelf);
 		Restart();
 		Assert.Equal(life + 1, Blackboard.Instance.GetCurrentLifeLevel());
 

@@ -53,7 +53,7 @@ public class MissionTests : GameTest
 		Host.Run(4f);
 		Assert.Equal(1, Blackboard.Instance.GetNumberMissionsAcomplished());
 		Assert.Equal(coins + Blackboard.Instance.Mission.Reward(), Blackboard.Instance.GetCoinsCount());
-		Assert.True(GameCenterBinding.achievements.ContainsKey(Blackboard.ACHIEVEMENT_COMPLETE_5_MISSIONS));
+		Assert.Equal(20f, GameCenterBinding.achievements[Blackboard.ACHIEVEMENT_COMPLETE_5_MISSIONS]);
 		Assert.NotSame(mission, Blackboard.Instance.Mission);
 
 		// A skip costs 60 coins after one mission and is offered only while they can be paid.

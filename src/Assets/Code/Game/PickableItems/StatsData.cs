@@ -135,7 +135,7 @@ namespace Assets.Code.Game.PickableItems
 					new Dictionary<StatId, Stat[]>
 					{
 						{StatId.DMG, new []{new Stat("25", "1", 25), new Stat("26", "1", 26), new Stat("27", "1", 27), new Stat("28", "1", 28), new Stat("29", "1", 29), new Stat("30", string.Empty, 30)}},
-						{StatId.Cooldown, new []{new Stat("0.40", "-0.3", 40), new Stat("0.37", "-0.3", 37), new Stat("0.34", "-0.3", 34), new Stat("0.31", "-0.3", 31), new Stat("0.28", "-0.3", 28), new Stat("0.25", string.Empty, 25)}},
+						{StatId.Cooldown, new []{new Stat("0.40", "-0.03", 40), new Stat("0.37", "-0.03", 37), new Stat("0.34", "-0.03", 34), new Stat("0.31", "-0.03", 31), new Stat("0.28", "-0.03", 28), new Stat("0.25", string.Empty, 25)}},
 						{StatId.Ammo, new []{new Stat("150", string.Empty, 150), new Stat("150", string.Empty, 150), new Stat("150", string.Empty, 150), new Stat("150", string.Empty, 150), new Stat("150", string.Empty, 150), new Stat("150", string.Empty, 150)}}
 					}
 				},
@@ -267,9 +267,8 @@ namespace Assets.Code.Game.PickableItems
 				{StatId.AmmoMult, 300}
 			};
 
-			// Spikes and LateralElectricPulse define ImpactDMG rows but are not in this list, so
-			// GetDmgType returns DMG for them.
-			ImpactDmg = new List<Data.Id> {Data.Id.FrontalSpikes, Data.Id.LateralSpikes};
+			// The items whose rows hold ImpactDMG rather than DMG.
+			ImpactDmg = new List<Data.Id> {Data.Id.Spikes, Data.Id.LateralElectricPulse};
 		}
 
 		/// <summary>
