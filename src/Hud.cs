@@ -277,7 +277,6 @@ public class Hud : MonoBehaviour
         if (pauseButton != null)
             pauseButton.onTouch += OnTouchPauseButton;
 
-        // infoMenu.onExit is added here but not removed in OnDisable.
         if (infoMenu != null)
             infoMenu.onExit += OnInfoExit;
 
@@ -321,6 +320,9 @@ public class Hud : MonoBehaviour
     {
         if (pauseButton != null)
             pauseButton.onTouch -= OnTouchPauseButton;
+
+        if (infoMenu != null)
+            infoMenu.onExit -= OnInfoExit;
 
 		if (pauseMenu != null)
 		{
@@ -444,8 +446,9 @@ public class Hud : MonoBehaviour
             joystickLeft.gameObject.SetActiveRecursively(false);
             joystickRight.gameObject.SetActiveRecursively(false);
         }
-        else
+        else if (pauseButton != null && pauseButton.gameObject.activeSelf)
         {
+            // Only while the HUD is up: Hide and the pause take the pause button down.
             joystickLeft.gameObject.SetActiveRecursively(true);
             joystickRight.gameObject.SetActiveRecursively(true);
 
@@ -1098,9 +1101,7 @@ public class Hud : MonoBehaviour
     public void
     DamageFlash()
     {
-        // Stopping by name does not stop a coroutine started with an IEnumerator, as on the
-        // StartCoroutine call below, so a flash already fading keeps its own chain running
-        // alongside the new one.
+        // The chain is started by name, so stopping it by name ends a flash already fading.
         StopCoroutine("DamageFlashMaterialChanger");
 
         // Reset the initial alpha before starting the fade
@@ -1109,7 +1110,7 @@ public class Hud : MonoBehaviour
         damageFlashRenderer.material.color = _c;
 
         damageFlash.active = true;
-        StartCoroutine(DamageFlashMaterialChanger());
+        StartCoroutine("DamageFlashMaterialChanger");
     }
 
     /// <summary>
@@ -1133,7 +1134,7 @@ public class Hud : MonoBehaviour
         }
         else
         {
-            StartCoroutine(DamageFlashMaterialChanger());
+            StartCoroutine("DamageFlashMaterialChanger");
         }
     }
 

@@ -103,13 +103,14 @@ public class LevelSelectMenu : MonoBehaviour
 		gameObject.SetActiveRecursively(true);
 		// Init buttons
 
-		prevLevel = Blackboard.Instance.CurrentScenario;
-		arenaButton.setState(prevLevel == Data.LevelId.Arena ? SpriteButton.ButtonState.Selected : SpriteButton.ButtonState.Normal);
-		desertButton.setState(prevLevel == Data.LevelId.Desert ? SpriteButton.ButtonState.Selected : SpriteButton.ButtonState.Normal);
+		// prevLevel keeps the scenario from when the menu opened (OnEnable).
+		Data.LevelId currentLevel = Blackboard.Instance.CurrentScenario;
+		arenaButton.setState(currentLevel == Data.LevelId.Arena ? SpriteButton.ButtonState.Selected : SpriteButton.ButtonState.Normal);
+		desertButton.setState(currentLevel == Data.LevelId.Desert ? SpriteButton.ButtonState.Selected : SpriteButton.ButtonState.Normal);
 
 		if (Blackboard.Instance.GetVolcanoUnlocked())
 		{
-			iceButton.setState(prevLevel == Data.LevelId.IceVolcano ? SpriteButton.ButtonState.Selected : SpriteButton.ButtonState.Normal);
+			iceButton.setState(currentLevel == Data.LevelId.IceVolcano ? SpriteButton.ButtonState.Selected : SpriteButton.ButtonState.Normal);
 			Utils.SetActiveRecursively(iceLockStick.gameObject, false);
 		} 
 		else 
@@ -132,7 +133,7 @@ public class LevelSelectMenu : MonoBehaviour
 		}
 
 		// With no current scenario, IsShowing stays false even though the menu is active.
-		if ( prevLevel != Data.LevelId.None )
+		if ( currentLevel != Data.LevelId.None )
 		{
 			isShowing = true;
 		}

@@ -29,7 +29,8 @@ public class PopUpError : MonoBehaviour
 		retryButton.onTouch += AcceptOnTouch;
 		cancelButton.onTouch += CancelOnTouch;
 		
-		// Every enable resets scale to zero and grows it over 0.3 s after a 0.5 s delay.
+		// Every enable resets scale to zero and grows it over 0.3 s after a 0.5 s delay, in real
+		// time so that it also grows while the game is paused.
 		transform.localScale = Vector3.zero;
 		
 		iTween.ScaleTo(gameObject,
@@ -37,7 +38,8 @@ public class PopUpError : MonoBehaviour
                                    "y", 1,
                                    "z", 1,
                                    "time", 0.3f,
-                                   "delay", 0.5f));
+                                   "delay", 0.5f,
+                                   "ignoretimescale", true));
 
 		// Buttons are re-enabled on each show because both handlers disable them.
 		retryButton.Enable = true;

@@ -269,9 +269,7 @@ public class ReviveMenu : MonoBehaviour
 	
 	void HandleCancelButtononTouch(DeviceInput _touchInfo, GameObject button)
 	{
-		// Checks onRevive but calls onCancel, so nothing fires unless a revive handler is also
-		// subscribed.
-		if( onRevive != null )
+		if( onCancel != null )
 		{
 			onCancel();
 		}

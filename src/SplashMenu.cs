@@ -47,8 +47,11 @@ public class SplashMenu : MonoBehaviour
 
     void HandleSplashTouch(DeviceInput _touchInfo, GameObject button)
     {
-        isTransitioning = true;
-        StartGame();
+        if (!isTransitioning)
+        {
+            isTransitioning = true;
+            StartGame();
+        }
     }
 
 

@@ -230,7 +230,7 @@ public class StatsMenu : MonoBehaviour {
 	
 	public void Update () {
 		
-		if (ArenaMode.popUpNoVideo.activeSelf) {
+		if (ArenaMode.popUpNoVideo.activeSelf || Hud.popUpLoadingVideo.activeSelf) {
 			Debug.Log ("esta activado el popup");
 			continueButton.gameObject.GetComponent<BoxCollider> ().enabled = false;
 		} else {

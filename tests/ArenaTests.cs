@@ -364,6 +364,8 @@ public class ReviveTests : GameTest
 		Host.Run(3.5f);
 		Assert.True(s.vehicle.isExploded());
 		Assert.True(s.hud.reviveMenu.gameObject.activeSelf);
+		// The joysticks stay hidden behind the menu.
+		Assert.False(s.hud.joystickLeft.gameObject.activeSelf);
 		return s;
 	}
 
@@ -436,8 +438,10 @@ public class GameOverTests : GameTest
 		Assert.Equal(3000, GameCenterBinding.scores[Blackboard.LEADERBOARD_ID]);
 		Assert.Equal(coins + 36, Blackboard.Instance.GetCoinsCount());
 
-		// A watched video pays the run's coins again.
+		// A watched video pays the run's coins again; while it loads, the run can't be left.
 		Scene.Press(s.hud.statsMenu.videoDuplica);
+		Host.Step(0.02f);
+		Assert.False(StatsMenu.continueButton.GetComponent<BoxCollider>().enabled);
 		Host.Run(0.1f);
 		Assert.Equal(coins + 72, Blackboard.Instance.GetCoinsCount());
 
