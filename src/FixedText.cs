@@ -149,7 +149,7 @@ public abstract class FixedText : MonoBehaviour {
                 String wordBuilder = String.Empty;
                 foreach (string tmpWord in tmpWords) {
                     float expSize = getWordLenghtInPixels(wordBuilder + " " + tmpWord);
-                    if (expSize > drawableZone.x) {                    
+                    if (expSize > drawableZone.x && wordBuilder != String.Empty) {                    
                         sentenceBuilder += wordBuilder + "\n";
                         wordBuilder = tmpWord;
                     }

@@ -56,11 +56,18 @@ public class InputField : UIControl {
             textComponent = GetComponent<FixedSpriteFont>();
         }
 
-        // currentText is reloaded from the displayed text every time the field is enabled.
-        currentText = textComponent.text;
+        // currentText is reloaded from the displayed text every time the field is enabled; a
+        // password field shows only the mask, so it keeps its real text.
+        if (!isPassword) {
+            currentText = textComponent.text;
+        }
     }
 
     void OnDisable() {
+        // An edit still open is cancelled.
+        if (opened) {
+            StopWritting(true);
+        }
         if (openedKeyboard != null) {
             // Closes the keyboard so it doesn't stay open after the field is disabled.
             openedKeyboard.active = false;
@@ -104,7 +111,8 @@ public class InputField : UIControl {
     void Update() {
         if ((openedKeyboard != null) && (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)) {
             if (opened && openedKeyboard.done) {
-                StopWritting(false);
+                Write(openedKeyboard.text);
+                StopWritting(openedKeyboard.wasCanceled);
             }
             // After a commit, opened is false, so this is skipped in the same frame.
             if (opened && !openedKeyboard.done) {
@@ -139,15 +147,15 @@ public class InputField : UIControl {
     }
 
     /// <summary>
-    /// Cancel puts originalText back into textComponent.text and raises no event. A commit restores
-    /// originalText if the result is empty and empty strings are not allowed. It then raises
-    /// OnInputFieldEvent with the displayed text, which holds the mask when isPassword is set.
+    /// Cancel writes originalText back and raises no event. A commit restores originalText if the
+    /// result is empty and empty strings are not allowed. It then raises OnInputFieldEvent with the
+    /// real text, not the mask.
     /// </summary>
     private void StopWritting(bool cancel) {
         opened = false;
         Debug.Log("STOP");
         if (cancel) {
-            textComponent.text = originalText;
+            Write(originalText);
         }
         else {
             if (string.IsNullOrEmpty(GetCurrentText()) && !allowEmptyStrings) {
@@ -155,7 +163,7 @@ public class InputField : UIControl {
             }
 
             if (OnInputFieldEvent != null) {
-                OnInputFieldEvent(textComponent.text);
+                OnInputFieldEvent(GetCurrentText());
             }           
         }
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Turns the device's touches, or the mouse when there are none, into DeviceInput once per frame.
-/// Touches of fingers 5 and up are dropped and a cancelled touch ends. While Enable is false, for
+/// Touches of fingers 5 and up are dropped. While Enable is false, for
 /// example during a scene transition, there are no touches.
 /// </summary>
 public class InputHandler
@@ -90,7 +90,7 @@ public class InputHandler
 				d.fingerId = t.fingerId;
 				d.position = t.position;
 				d.deltaPosition = t.deltaPosition;
-				d.phase = t.phase == TouchPhase.Canceled ? DeviceInput.Phase.Ended : (DeviceInput.Phase)t.phase;
+				d.phase = (DeviceInput.Phase)t.phase;
 				touches.Add(d);
 			}
 			return;

@@ -122,9 +122,9 @@ public class InputManager : MonoBehaviour
 	static List<InputManager> sortedInputManagers;
 	public void Update()
 	{
-		// Only the first manager in the list does the work, so every enabled camera handles
-		// touches once per frame, frontmost first.
-		if(this == sortedInputManagers[0])
+		// Only the first enabled manager in the list does the work, so every enabled camera
+		// handles touches once per frame, frontmost first.
+		if(this == sortedInputManagers.Find(m => m.isActiveAndEnabled))
 		{
 			for(int i=0; i<sortedInputManagers.Count; i++)
 			{
@@ -253,6 +253,18 @@ public class InputManager : MonoBehaviour
 							//Call the listerners
 							currentTouched.uicontrol.OnTouchMoved(deviceInput,vec);
 						}
+					}
+					break;
+				}
+				case DeviceInput.Phase.Canceled:
+				{
+					// A touch the system cancels releases its control without a tap.
+					if(currentTouched.uicontrol != null)
+					{
+						currentTouched.uicontrol.OnTouchCancelled(deviceInput);
+						currentTouched.uicontrol.touchesIds.Remove(deviceInput.fingerId);
+						currentTouched.uicontrol = null;
+						currentTouched.camera = null;
 					}
 					break;
 				}

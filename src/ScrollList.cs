@@ -707,7 +707,7 @@ public class ScrollList : UIControl
 
     /// <summary>
     /// Only the scroll-axis component of the offset is applied, so the cross-axis position is
-    /// unchanged. The axis sign can flip that component, so the resulting target is in local space.
+    /// unchanged.
     /// </summary>
     public void Snap(int _elementIndex)
     {
@@ -716,7 +716,7 @@ public class ScrollList : UIControl
         scrollState = ScrollStates.SNAPPING;
 
         Vector3 dist = snapPosition.position - element.transform.position;
-        dist.Scale(scrollListAxis);
+        dist.Scale(new Vector3(Mathf.Abs(scrollListAxis.x), Mathf.Abs(scrollListAxis.y), Mathf.Abs(scrollListAxis.z)));
 
         snappedPosition = scrollableRoot.localPosition + dist;
     }
@@ -904,7 +904,7 @@ public class ScrollList : UIControl
 
     /// <summary>
     /// Returns to the start position and forgets the elements without destroying them.
-    /// scrollableElements is null afterwards, so it must be initialised again before use.
+    /// scrollableElements is empty afterwards until it is initialised again.
     /// </summary>
     public void Reset()
     {
@@ -913,7 +913,7 @@ public class ScrollList : UIControl
             scrollableRoot.transform.localPosition = scrollPositionUpperReminder;
         }
 
-        scrollableElements = null;
+        scrollableElements = new GameObject[0];
         currentAcceleration = Vector3.zero;
         softClip.Clear();
         

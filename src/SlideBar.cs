@@ -137,9 +137,8 @@ public class SlideBar : MonoBehaviour
                 // Length of one step; e.g. maxDistance 100 over a 0..10 range gives 10 units per
                 // step.
                 float distance = maxDistance / minMaxDifference;
-                // This distance is measured back from the far end, so currentPosition counts steps
-                // from the far end.
-                float currentDistance = GetCurrentDistance();
+                // The distance from the origin, so currentPosition counts steps from the origin.
+                float currentDistance = GetCurrentPercentage() * maxDistance;
 
 
                 currentPosition = Mathf.RoundToInt(currentDistance / distance);

@@ -43,12 +43,11 @@ public class SpriteButton : UIControl
                  }
                  else
                  {
-                    // The disabled look is set straight on the sprite without changing
-                    // currentState; -1 means the name is not in the atlas.
-                    int index = buttonDisable.atlas.GetIndexByName(buttonDisable.name);
-                    if ((index != -1) && (cachedSprite != null))
+                    // The disabled look, from an atlas or a single texture, is set straight on the
+                    // sprite without changing currentState.
+                    if (cachedSprite != null)
                     {
-                      cachedSprite.SetSprite(buttonDisable.atlas, index, false);
+                      setSpriteInfo(buttonDisable);
                     }
                  }
               }

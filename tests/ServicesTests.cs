@@ -65,6 +65,141 @@ public class ServicesTests : GameTest
 		Finger.At(ui, new Vector3(-5, 3, 10), TouchPhase.Moved);
 		Finger.At(ui, new Vector3(-5, 3, 10), TouchPhase.Ended);
 		Assert.Equal(1, taps);
+
+		// A touch the system cancels is no tap, and frees the finger for the next one.
+		Finger.At(ui, button.transform.position, TouchPhase.Began);
+		Finger.At(ui, button.transform.position, TouchPhase.Canceled);
+		Assert.Equal(1, taps);
+		Assert.Empty(button.touchesIds);
+		Finger.At(ui, button.transform.position, TouchPhase.Began);
+		Finger.At(ui, button.transform.position, TouchPhase.Ended);
+		Assert.Equal(2, taps);
+
+		// A switched-off camera in front leaves the touches to the one behind it.
+		Camera top = Scene.Add<Camera>("Top Camera");
+		top.depth = 5;
+		top.gameObject.AddComponent<InputManager>().enabled = false;
+		Finger.At(ui, button.transform.position, TouchPhase.Began);
+		Finger.At(ui, button.transform.position, TouchPhase.Ended);
+		Assert.Equal(3, taps);
+
+		// Switched off, a button takes its single-texture disabled look.
+		Texture2D off = new Texture2D(8, 8);
+		button.buttonDisable = new SpriteInfo { name = "Off", singleTexture = off };
+		button.Enable = false;
+		Assert.Same(off, button.GetComponent<Renderer>().material.mainTexture);
+	}
+
+	[Fact]
+	public void J38_PasswordFieldKeepsItsTextThroughEditsAndCancels()
+	{
+		InputField field = null;
+		Host.Deferred(() =>
+		{
+			Scene.Add<Camera>("UI Camera").gameObject.AddComponent<InputManager>();
+			Scene.Add<exSpriteFont>("Password");
+			Scene.Add<FixedSpriteFont>("Password");
+			field = Scene.Add<InputField>("Password");
+			field.isPassword = true;
+			field.transform.position = new Vector3(0, 0, 10);
+		});
+		Host.Step(0.02f);
+		exSpriteFont shown = field.GetComponent<exSpriteFont>();
+		string committed = null;
+		field.OnInputFieldEvent += text => committed = text;
+
+		// Typed and committed with Enter: listeners get the text, the screen the mask.
+		Finger.Tap(field);
+		Input.inputString = "abc\n";
+		Host.Step(0.02f);
+		Assert.Equal("abc", committed);
+		Assert.Equal("***", shown.text);
+
+		// Switched off and on again, it keeps the text.
+		field.gameObject.SetActive(false);
+		field.gameObject.SetActive(true);
+		Assert.Equal("abc", field.GetCurrentText());
+
+		// A tap while editing cancels back to the text, still masked.
+		Finger.Tap(field);
+		Input.inputString = "x";
+		Host.Step(0.02f);
+		Finger.Tap(field);
+		Assert.Equal("abc", field.GetCurrentText());
+		Assert.Equal("***", shown.text);
+
+		// Switched off while editing, the edit is dropped, and typing waits for the next tap.
+		Finger.Tap(field);
+		field.gameObject.SetActive(false);
+		field.gameObject.SetActive(true);
+		Input.inputString = "y";
+		Host.Step(0.02f);
+		Assert.Equal("abc", field.GetCurrentText());
+
+		// On a phone, the keyboard's last text is committed; a cancelled keyboard commits nothing.
+		Application.platform = RuntimePlatform.Android;
+		Finger.Tap(field);
+		TouchScreenKeyboard.last.text = "abcd";
+		TouchScreenKeyboard.last.done = true;
+		Host.Step(0.02f);
+		Assert.Equal("abcd", committed);
+		Finger.Tap(field);
+		TouchScreenKeyboard.last.text = "zz";
+		TouchScreenKeyboard.last.done = true;
+		TouchScreenKeyboard.last.wasCanceled = true;
+		Host.Step(0.02f);
+		Assert.Equal("abcd", field.GetCurrentText());
+		Assert.Equal("abcd", committed);
+	}
+
+	[Fact]
+	public void J38_ListAndBarSnapToTheirSteps()
+	{
+		ScrollList list = null;
+		SlideBar bar = null;
+		GameObject[] rows = new GameObject[3];
+		Host.Deferred(() =>
+		{
+			list = Scene.Add<ScrollList>("List");
+			list.scrollType = ScrollList.ScrollType.VERTICAL;
+			list.snapping = true;
+			list.scrollListLayer = "UI";
+			Scene.Wire(list);
+			for (int i = 0; i < 3; i++)
+			{
+				rows[i] = Scene.Obj("Row" + i);
+				rows[i].transform.position = new Vector3(0, -2 * i, 0);
+			}
+			list.scrollableElements = rows;
+			list.snapPosition.position = new Vector3(0, -1.5f, 0);
+			list.upperLimit.position = new Vector3(0, -1, 0);
+			list.lowerLimit.position = new Vector3(0, -3, 0);
+
+			bar = Scene.Add<SlideBar>("Bar");
+			bar.transform.position = new Vector3(100, 0, 0);
+			bar.dragableAnchor = Scene.Add<SlideBarDragableAnchor>("Bar/Anchor");
+			bar.maxValue = 10;
+			bar.maxDistance = 10;
+			bar.movementAxis = Vector3.right;
+			bar.snap = true;
+			bar.snapUmbral = 0.5f;
+		});
+		Host.Step(0.02f);
+
+		// Released, the list eases its nearest row onto the snap point.
+		Scene.Press(list);
+		Host.Run(2f);
+		Assert.Equal(-1.5f, rows[1].transform.position.y, 2);
+
+		// Cleared twice, the list still takes a touch.
+		list.Reset();
+		list.Reset();
+		Scene.Press(list);
+
+		// Dragged forward from the start, the bar steps to its next value.
+		bar.dragableAnchor.OnTouchMoved(new DeviceInput(), new Vector3(100.1f, 0, 0));
+		bar.dragableAnchor.OnTouchMoved(new DeviceInput(), new Vector3(102f, 0, 0));
+		Assert.Equal(1, bar.GetRoundedCurrentValue());
 	}
 
 	[Fact]

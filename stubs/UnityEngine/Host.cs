@@ -74,6 +74,7 @@ namespace UnityEngine
 			Screen.width = 960;
 			Screen.height = 640;
 			QualitySettings.SetQualityLevel(5);
+			Application.platform = RuntimePlatform.LinuxPlayer;
 			Application.loadedLevelName = "";
 			Application.loadedLevel = 0;
 			Application.openedURLs.Clear();

@@ -278,6 +278,7 @@ namespace UnityEngine
 	{
 		public string text { get; set; }
 		public bool done { get; set; }
+		public bool wasCanceled { get; set; }
 		public bool active { get; set; }
 		public static TouchScreenKeyboard last { get; private set; }
 
