@@ -275,8 +275,8 @@ public class FyberManager: Singleton<FyberManager> {
 	IEnumerator   OnAdFinishedInEditor()
 	{
 		yield return new WaitForSeconds(3);
-		// Calls onVideoFinish without a null check; it throws if nothing has subscribed.
-		onVideoFinish();
+		if (onVideoFinish != null)
+			onVideoFinish();
 		ClearAllSubscriptions();
 	}
 
@@ -293,8 +293,7 @@ public class FyberManager: Singleton<FyberManager> {
 			Debug.Log ("video closed with result: " + result.Status + "and message: "
 			                + result.Message);
 			// The outcome is told apart by the message string: only CLOSE_FINISHED fires the
-			// reward and CLOSE_ABORTED the failure, while any other message fires neither yet
-			// still clears the subscriptions.
+			// reward, and any other message the failure.
 			if (result.Message == "CLOSE_FINISHED")
 			{
 				// The completion analytics event is skipped while ReviveMenu.pulsoButtonVideo is
@@ -302,16 +301,18 @@ public class FyberManager: Singleton<FyberManager> {
 				if(!ReviveMenu.pulsoButtonVideo)
 				AnalyticsManager.LlamoDesign("ads:video:complete:Status_OK",0);
 
-				onVideoFinish();
+				if (onVideoFinish != null)
+					onVideoFinish();
 			}
-			else if (result.Message == "CLOSE_ABORTED")
+			else
 			{
 					abortoVideo = true;
 					AnalyticsManager.LlamoDesign("ads:video:fail:Status_FAIL:no_complete",0);
 					// Re-enables the stats continue button's collider so the player can go on
 					// after skipping.
 					StatsMenu.continueButton.GetComponent<BoxCollider>().enabled = true;
-					onVideoFail();
+					if (onVideoFail != null)
+						onVideoFail();
 			}
 			// Runs after the callbacks, so handlers fire before being cleared and a second
 			// AdFinished finds none.

@@ -55,8 +55,7 @@ public class ManagerFyber : MonoBehaviour {
 	}
 
 	void ButtonVideo_onTouch (DeviceInput _touchInfo, GameObject _sender)	{
-		// Routes the stored ad through OnAdAvailable, which plays it via ShowVideo before the
-		// format check.
+		// Routes the stored ad, if any, through OnAdAvailable, which plays it via ShowVideo.
 		OnAdAvailable(rewardedVideoAd);
 		Debug.Log("deberiamos mostras video");
 	}
@@ -90,12 +89,12 @@ public class ManagerFyber : MonoBehaviour {
 
 	void OnAdAvailable(Ad ad)
 	{
-		// Any previously stored ad is played before the new one is kept.
-		ShowVideo();
-		if (ad.AdFormat == AdFormat.REWARDED_VIDEO)
+		// The new ad is kept, then played.
+		if (ad != null && ad.AdFormat == AdFormat.REWARDED_VIDEO)
 		{
 			rewardedVideoAd = ad;
 		}	
+		ShowVideo();
 	}
 	
 	private void OnAdNotAvailable(AdFormat adFormat)

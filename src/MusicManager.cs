@@ -34,7 +34,9 @@ public class MusicManager : MonoBehaviour {
     /// from affecting the music. DontDestroyOnLoad keeps the music running across scene loads.
     /// </summary>
     public void Awake() {
-        playList = new List<AudioClip>();
+        // Songs assigned in the editor are kept.
+        if (playList == null)
+            playList = new List<AudioClip>();
         instance = GetComponent<MusicManager>();
         GameObject tmpGameObject = new GameObject("MusicAudioSource");
         tmpGameObject.transform.parent = transform;
@@ -48,20 +50,20 @@ public class MusicManager : MonoBehaviour {
     #endregion
 
     /// <summary>
-    /// When the clip reaches its end, another song is chosen. With two or more songs the current
-    /// clip is never picked again straight away. With one song it is replayed, and with none
-    /// nothing happens.
+    /// When the clip reaches its end, another song is chosen. While the list holds a different
+    /// song the current clip is never picked again straight away. Otherwise the first song is
+    /// replayed, and with none nothing happens.
     /// </summary>
     private void Update() {
         if (audioSource.clip != null && audioSource.time >= audioSource.clip.length) {
             AudioClip tmpAudioClip = null;
-            if (playList.Count > 1) {
+            if (playList.Exists(song => song != audioSource.clip)) {
                 do {
                     tmpAudioClip = playList[Random.Range(0, playList.Count)];
                 }
                 while (tmpAudioClip == audioSource.clip);
             }
-            else if(playList.Count == 1) {
+            else if(playList.Count >= 1) {
                 tmpAudioClip = playList[0];
             }
             if (tmpAudioClip != null)
@@ -155,11 +157,10 @@ public class MusicManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Tween values are multiplied by the volume stored by setVolume. For example, a stored volume
-    /// of 0.5 and a tween value of 0.8 give 0.4.
+    /// Tween values are the volume itself: the fades run from and to actual volumes.
     /// </summary>
     public void updateVolume(float volume) {
-        audioSource.volume = this.volume * volume;
+        audioSource.volume = volume;
     }
 
     /// <summary>

@@ -140,13 +140,15 @@ public class NetworkStatus : MonoBehaviour {
 	
 	private void connectionLostMethod() {
 		if(connectionLostEvent != null){
-			StartCoroutine(connectionLostEvent());
+			foreach(connectionLost listener in connectionLostEvent.GetInvocationList())
+				StartCoroutine(listener());
 		}
 	}
 	
 	private void connectionRecoveryMethod() {
 		if(connectionRecoveredEvent != null){
-			StartCoroutine(connectionRecoveredEvent());
+			foreach(connectionRecovered listener in connectionRecoveredEvent.GetInvocationList())
+				StartCoroutine(listener());
 		}
 	}
 }

@@ -137,6 +137,10 @@ public class ParseObject<T> {
 
 			string jsonString = Converter<T>.GetJsonFromObject(updatedObject);
 
+			// The identity goes back at once, so a failed update leaves it in place.
+			model.createdAt = savedCreatedAt;
+			model.objectId = savedObjectId;
+
 			yield return ParseRestApi.Instance.StartCoroutine(ParseRestApi.Instance.UpdateObject(typeof(T),objectId,jsonString, result, ParseRestApi.ParseService.CLASSES));
 			UpdatedResponse response = result.GetUpdatedResponse();
 

@@ -106,7 +106,7 @@ public class ParseQuery<T>{
 		
 		finished = true;
 		
-		if (ParseObjectsContainer.Count == 0 && ParseRestApi.Instance.debug){
+		if ((ParseObjectsContainer == null || ParseObjectsContainer.Count == 0) && ParseRestApi.Instance.debug){
 			DebugConsole.LogError("No user with facebook user name: "+_facebookUserName+" found");
 		}
 	}

@@ -166,6 +166,10 @@ public class ParseRestApi : MonoBehaviour {
 			yield return new WaitForSeconds(0.1f);
 		}
 
+		if (request.response == null){
+			Debug.LogError("Request has not responde. It can be a connection problem");
+			yield break;
+		}
 		result.SetParseResult(request.response.Text);
 		
 		if (debug){
@@ -203,6 +207,10 @@ public class ParseRestApi : MonoBehaviour {
 
 		}
 
+		if (request.response == null){
+			Debug.LogError("Request has not responde. It can be a connection problem");
+			yield break;
+		}
 		result.SetParseResult(request.response.Text);
 
 		if (debug){
@@ -231,6 +239,10 @@ public class ParseRestApi : MonoBehaviour {
 			yield return new WaitForSeconds(0.1f);
 		}
 
+		if (request.response == null){
+			Debug.LogError("Request has not responde. It can be a connection problem");
+			yield break;
+		}
 		result.SetParseResult(request.response.Text);
 
 		if (debug){
@@ -431,6 +443,10 @@ public class ParseRestApi : MonoBehaviour {
 			yield return new WaitForSeconds(0.1f);
 		}
 		
+		if (request.response == null){
+			Debug.LogError("Request has not responde. It can be a connection problem");
+			yield break;
+		}
 		result.SetParseResult(request.response.Text);
 		
 		if (debug){
@@ -469,6 +485,10 @@ public class ParseRestApi : MonoBehaviour {
 			yield return new WaitForSeconds(0.1f);
 		}
 		
+		if (request.response == null){
+			Debug.LogError("Request has not responde. It can be a connection problem");
+			yield break;
+		}
 		result.SetParseResult(request.response.Text);
 		
 		if (debug){
@@ -503,6 +523,10 @@ public class ParseRestApi : MonoBehaviour {
 			yield return new WaitForSeconds(0.1f);
 		}
 
+		if (request.response == null){
+			Debug.LogError("Request has not responde. It can be a connection problem");
+			yield break;
+		}
 		result.SetParseResult(request.response.Text);
 
 		if (debug){
@@ -541,6 +565,10 @@ public class ParseRestApi : MonoBehaviour {
 			yield return new WaitForSeconds(0.1f);
 		}
 		
+		if (request.response == null){
+			Debug.LogError("Request has not responde. It can be a connection problem");
+			yield break;
+		}
 		result.SetParseResult(request.response.Text);
 		
 		if (debug){
@@ -579,6 +607,10 @@ public class ParseRestApi : MonoBehaviour {
 			yield return new WaitForSeconds(0.1f);
 		}
 		
+		if (request.response == null){
+			Debug.LogError("Request has not responde. It can be a connection problem");
+			yield break;
+		}
 		result.SetParseResult(request.response.Text);
 		
 		if (debug){

@@ -58,11 +58,16 @@ public class ParseTests : GameTest
 			Await(query.GetAll(null, where));
 			Assert.Equal(20, Assert.Single(query.ParseObjectsContainer).points);
 
-			// A deleted object is not found: the error answer fills nothing in.
+			// A deleted object is not found: the error answer fills nothing in, and a failed
+			// update leaves the object its identity.
 			Await(new ParseObject<Score>().Delete(score.objectId));
 			read = new ParseObject<Score>();
 			Await(read.Get(score.objectId));
 			Assert.Null(read.ParseObjectContainer.objectId);
+			string id = score.objectId;
+			Await(new ParseObject<Score>().Update(score, id));
+			Assert.Equal(id, score.objectId);
+			Assert.NotNull(score.createdAt);
 
 			Player player = new Player { username = "ana", password = "secret" };
 			ParseObject<Player> account = new ParseObject<Player>();
@@ -79,6 +84,12 @@ public class ParseTests : GameTest
 			Await(login.Login("ana", "wrong"));
 			Assert.Null(login.ParseObjectContainer.sessionToken);
 		}
+
+		// With no server to answer, a call ends with no result.
+		api.domain = "http://127.0.0.1:9";
+		ParseResult none = new ParseResult();
+		Await(api.GetObjects(typeof(Score), none, null, null));
+		Assert.Null(none.GetJsonResult());
 	}
 
 	[Fact]
@@ -88,10 +99,12 @@ public class ParseTests : GameTest
 		{
 			// The probe's state outlives a scene, so the run starts from no network.
 			api = Scene.Add<ParseRestApi>("Parse");
+			ParseRestApi second = Scene.Add<ParseRestApi>("Parse 2");
 			Until(() => !NetworkStatus.Instance.HasConnection);
 			WWW.Redirect = url => server.Url + "/";
 			NetworkStatus.Instance.OnApplicationPause();
-			Until(() => api.ServiceAvailible);
+			// Every listener hears of it.
+			Until(() => api.ServiceAvailible && second.ServiceAvailible);
 			Assert.True(NetworkStatus.HasConnectionHard());
 
 			// The network goes: a pause makes the next probe come at once.

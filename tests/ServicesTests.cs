@@ -8,9 +8,9 @@ public class ServicesTests : GameTest
 	public void J35_MusicRotatesAndSoundsPlayOnPooledSources()
 	{
 		AudioClip first = new AudioClip { length = 2 }, second = new AudioClip { length = 2 };
+		// The songs are put in the play list in the editor.
+		Host.Deferred(() => Scene.Add<MusicManager>("Music").playList = new System.Collections.Generic.List<AudioClip> { first, second });
 		MusicManager music = MusicManager.Instance;
-		music.playList.Add(first);
-		music.playList.Add(second);
 		music.playMusic(first, true);
 		Host.Step(0.02f);
 		Assert.Same(first, music.getCurrentMusic());
@@ -20,6 +20,10 @@ public class ServicesTests : GameTest
 		music.setVolume(2f);
 		Assert.Equal(1f, source.volume);
 		music.setVolume(0.5f);
+		Assert.Equal(0.5f, source.volume);
+		// A faded switch ends at the set volume.
+		music.playMusic(first, true, 1f, true);
+		Host.Run(1f);
 		Assert.Equal(0.5f, source.volume);
 
 		// A button's click and a second sound at once take two pooled sources.

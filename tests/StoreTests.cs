@@ -85,6 +85,27 @@ public class StoreTests : GameTest
 	}
 
 	[Fact]
+	public void J28_RewardedVideosPlayWhenTheyArrive()
+	{
+		ManagerFyber videos = Scene.Wire(Scene.Add<ManagerFyber>("Videos"));
+		Host.Step(0.02f);
+
+		// No video yet: the button does nothing; one that arrives is played once.
+		Scene.Press(videos.buttonVideo);
+		FyberPlugin.RewardedVideoRequester.Create().Request();
+		Host.Step(0.02f);
+		Assert.Single(FyberPlugin.Fyber.calls, "Start REWARDED_VIDEO");
+		Scene.Press(videos.buttonVideo);
+		Assert.Single(FyberPlugin.Fyber.calls, "Start REWARDED_VIDEO");
+
+		// With no reward waiting, a video asked for with a currency requester plays to its end.
+		videos.gameObject.SetActive(false);
+		Singleton<FyberManager>.Instance.RewardedVideoRequest(FyberPlugin.VirtualCurrencyRequester.Create());
+		Host.Run(0.1f);
+		Assert.Equal(2, FyberPlugin.Fyber.calls.Count(c => c == "Start REWARDED_VIDEO"));
+	}
+
+	[Fact]
 	public void J37_BalancesPurchasesAndSpendsReachAnalytics()
 	{
 		Blackboard.Instance.IncreaseCoinsCount(6000);
