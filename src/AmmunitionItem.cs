@@ -17,7 +17,7 @@ public class AmmunitionItem : PickableItem
 	{
 		base.setCurrentSpawnZone(_spawnZone);
 		
-		_spawnZone.itemType2 = ItemType.Ammunition;
+		_spawnZone.itemType = ItemType.Ammunition;
 	}
 	
 	/// <summary>

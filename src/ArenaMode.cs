@@ -35,7 +35,7 @@ public class ArenaMode : MonoBehaviour
 	public class ItemSpawnZone {
         public SpawnZone spawnZone;
 		[HideInInspector]
-        public PickableItem.ItemType itemType2 = PickableItem.ItemType.None;
+        public PickableItem.ItemType itemType = PickableItem.ItemType.None;
 	}
 	
 	public ItemSpawnZone[] itemsSpawnZones;
@@ -660,7 +660,7 @@ public class ArenaMode : MonoBehaviour
 			// The search wraps around the array. The out index stays -1 when every zone already
 			// holds an item, and the caller then spawns nothing.
 			int spawnZoneIdx = (firstZoneIdx + i) % _spawnZones.Length;
-			if (_spawnZones[spawnZoneIdx].itemType2 == PickableItem.ItemType.None)
+			if (_spawnZones[spawnZoneIdx].itemType == PickableItem.ItemType.None)
 			{
 				_spawnZoneToInstantiate = spawnZoneIdx;
 				break;
@@ -791,9 +791,9 @@ public class ArenaMode : MonoBehaviour
 				for(int j = arenaConfig.bursts[_burstIndex].zombieTroops[i]; j > 0; --j)
 				{
 					Zombie zombieInstance = GetAvailableZombie(arenaConfig.zombies[i].name);
-					bool isDamnBoss = (zombieInstance as ZombieBoss) != null;
+					bool isBoss = (zombieInstance as ZombieBoss) != null;
 					Vector3 initialPosition = Vector3.zero;
-					if (isDamnBoss)
+					if (isBoss)
 					{
 						// A boss spawns in the zone closest to the vehicle. Other zombies spawn in
 						// a random zone that does not contain the player.
@@ -1050,8 +1050,8 @@ public class ArenaMode : MonoBehaviour
 	{
 		for (int i = 0; i < itemsSpawnZones.Length; ++i)
 		{
-			// A zone counts as holding an item while its itemType2 is not None.
-			if (itemsSpawnZones[i].itemType2 == _item)
+			// A zone counts as holding an item while its itemType is not None.
+			if (itemsSpawnZones[i].itemType == _item)
 			{
 				return true;
 			}
@@ -1215,9 +1215,9 @@ public class ArenaMode : MonoBehaviour
 					
 					// Non-boss types that appear in the burst respawn whenever a pooled instance
 					// is free. A boss respawns only from pendingTroops.
-					bool typeOfZombieIsBossFiht = zombieTypeAvailability && arenaConfig.zombies[i].name != "Zombie Boss";
+					bool isNonBossInBurst = zombieTypeAvailability && arenaConfig.zombies[i].name != "Zombie Boss";
 					
-					if(typeOfZombieIsBossFiht || arenaConfig.pendingTroops[i] > 0)
+					if(isNonBossInBurst || arenaConfig.pendingTroops[i] > 0)
 					{
 						Zombie zombieInstance = GetAvailableZombie(arenaConfig.zombies[i].name);
 						if (zombieInstance != null)
@@ -1814,10 +1814,10 @@ public class ArenaMode : MonoBehaviour
 	{
 		foreach (GameObject dynamicObject in dynamicObjects)
 		{
-			ScalePulseAnim[] xd = dynamicObject.GetComponentsInChildren<ScalePulseAnim>(true);
+			ScalePulseAnim[] pulseAnims = dynamicObject.GetComponentsInChildren<ScalePulseAnim>(true);
 			// Each dynamic object needs at least one ScalePulseAnim child, inactive ones included.
 			// Only the first is toggled.
-			xd[0].gameObject.active = _enable;
+			pulseAnims[0].gameObject.active = _enable;
 		}
 	}
 	

@@ -157,7 +157,7 @@ public class Flamethrower : Weapon
 
 	public override void SetStats(ItemSettings.ItemConfig config, int level)
 	{
-		float step = (float)level / Blackboard.MAX_ITEM_LEVEL;
+		float step = level / Blackboard.MAX_ITEM_LEVEL;
 
 		ItemSettings.ItemStats finalStats = config.min * (1 - step) + config.max * step;
 		baseAmmunition 				= finalStats.baseAmmunition;

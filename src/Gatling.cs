@@ -202,7 +202,7 @@ public class Gatling : Weapon
 
 					Vector3 rightAdjust = cachedTransform.right * posX;
 					rightAdjust.Normalize();
-					Vector3 dir = Vector3.RotateTowards(cachedTransform.forward, rightAdjust, (float)(Mathf.Deg2Rad * Random.Range(-1.5f,1.5f)), 0);
+					Vector3 dir = Vector3.RotateTowards(cachedTransform.forward, rightAdjust, Mathf.Deg2Rad * Random.Range(-1.5f,1.5f), 0);
 
 					if(newShot != null)
 					{
@@ -295,7 +295,7 @@ public class Gatling : Weapon
 
 	public override void SetStats(ItemSettings.ItemConfig config, int level)
 	{
-		float step = (float)level / Blackboard.MAX_ITEM_LEVEL;
+		float step = level / Blackboard.MAX_ITEM_LEVEL;
 
 		ItemSettings.ItemStats finalStats = config.min * (1 - step) + config.max * step;
 		baseAmmunition 				= finalStats.baseAmmunition;

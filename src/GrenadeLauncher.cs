@@ -76,7 +76,7 @@ public class GrenadeLauncher : Weapon
 			float posX = Random.Range(-0.5f, 0.5f);
 			Vector3 rightAdjust = cachedTransform.right * posX;
 			rightAdjust.Normalize();
-			Vector3 dir = Vector3.RotateTowards(cachedTransform.forward, rightAdjust, (float)(Mathf.Deg2Rad * Random.Range(-2.5f,2.5f)), 0);
+			Vector3 dir = Vector3.RotateTowards(cachedTransform.forward, rightAdjust, Mathf.Deg2Rad * Random.Range(-2.5f,2.5f), 0);
 
 			Grenade newGrenade = grenadeList.getAvailable();
 			newGrenade.Reset(pos, (dir * forceToApplyToGrenade) + (vehicleRigidbody != null ? vehicleRigidbody.velocity * 0.75f : Vector3.zero));
@@ -96,7 +96,7 @@ public class GrenadeLauncher : Weapon
 
 	public override void SetStats(ItemSettings.ItemConfig config, int level)
 	{
-		float step = (float)level / Blackboard.MAX_ITEM_LEVEL;
+		float step = level / Blackboard.MAX_ITEM_LEVEL;
 
 		ItemSettings.ItemStats finalStats = config.min * (1 - step) + config.max * step;
 		baseAmmunition 				= finalStats.baseAmmunition;

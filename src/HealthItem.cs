@@ -17,7 +17,7 @@ public class HealthItem : PickableItem
 	{
 		base.setCurrentSpawnZone(_spawnZone);
 		
-		_spawnZone.itemType2 = ItemType.Health;
+		_spawnZone.itemType = ItemType.Health;
 	}
 	
 	/// <summary>

@@ -99,7 +99,7 @@ public class ItemSettings : MonoBehaviour {
 				damageReductionMultiplier = c1.damageReductionMultiplier * number, 
 				damageMultiplier = c1.damageMultiplier * number, 
 				duration = c1.duration * number, 
-				maxHits = (int)System.Math.Floor((double)(c1.maxHits * number)), 
+				maxHits = (int)System.Math.Floor(c1.maxHits * number), 
 				cooldown = c1.cooldown * number, 
 				damage = c1.damage * number, 
 				radius = c1.radius * number, 
@@ -107,7 +107,7 @@ public class ItemSettings : MonoBehaviour {
 				fireDamagePerSecond = c1.fireDamagePerSecond * number, 
 				fireDuration = c1.fireDuration * number, 
 				shotAngle = c1.shotAngle * number,
-				numberOfShotsPerTrigger = (int)System.Math.Floor((double)(c1.numberOfShotsPerTrigger * number))
+				numberOfShotsPerTrigger = (int)System.Math.Floor(c1.numberOfShotsPerTrigger * number)
 			};
 		}
 	}

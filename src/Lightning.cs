@@ -206,9 +206,8 @@ public class Lightning : EquipableItem
 	
 	public override void SetStats(ItemSettings.ItemConfig config, int level)
 	{
-		// Casts avoid integer division; for example, level 5 of a max of 10 gives stats halfway
-		// between min and max.
-		float ratio = ((float)level) / ((float)Blackboard.MAX_ITEM_LEVEL);
+		// For example, level 5 of a max of 10 gives stats halfway between min and max.
+		float ratio = level / Blackboard.MAX_ITEM_LEVEL;
 		ItemSettings.ItemStats stats = (config.min * (1 - ratio) + config.max * ratio);
 
 		electrifyTime = stats.duration;

@@ -40,7 +40,7 @@ public class MachineGun : Weapon {
         {
             // Gamepad axes are normalised and then scaled to the on-screen joystick radius, so
             // both inputs pass the same squared-magnitude threshold below.
-            joystickInputDirection.x = MogaController.Instance.getAxisValue(11);
+            joystickInputDirection.x = MogaController.Instance.getAxisValue(AndroidAxis.Z);
             joystickInputDirection.z = -MogaController.Instance.getAxisValue(14);
             joystickInputDirection.Normalize();
             joystickInputDirection *= inputJoystick.movementSphereRadius;
@@ -103,9 +103,8 @@ public class MachineGun : Weapon {
                     Vector3 initialDirection = cachedTransform.right * shotOppisitePosition;
                     initialDirection.Normalize();
                     float shotPrecision = Random.Range(-1.5f, 1.5f);
-                    // 0.017453292 converts degrees to radians, so shots spread up to 1.5 degrees
-                    // toward a random side.
-                    Vector3 shotDirection = Vector3.RotateTowards(currentDirection, initialDirection, 0.017453292f * shotPrecision, 0);
+                    // Shots spread up to 1.5 degrees toward a random side.
+                    Vector3 shotDirection = Vector3.RotateTowards(currentDirection, initialDirection, Mathf.Deg2Rad * shotPrecision, 0);
                     MachineGunShot shot = shotList.getAvailable();
                     shot.Reset(shotPosition, shotDirection);
                     burstShotCount--;

@@ -39,9 +39,9 @@ public class MiniMachineGun : EquipableItem
 		weaponCooldownTimer = 0f;
 		weaponTipTransform = cachedTransform.FindChild("WeaponTip");
 
-		GameObject temp = new GameObject("miniMachineGunShots");
-		temp.transform.position = Vector3.zero;
-		shotList = new Pool<MachineGunShot>(10, MachineGunShotPrefab, temp.transform, "miniMachineGunShots", false);
+		GameObject shotListGameObject = new GameObject("miniMachineGunShots");
+		shotListGameObject.transform.position = Vector3.zero;
+		shotList = new Pool<MachineGunShot>(10, MachineGunShotPrefab, shotListGameObject.transform, "miniMachineGunShots", false);
 		// Each pooled shot receives shotDamage as it is set at this point, so SetStats has to run
 		// before Start for the level's damage to reach the shots.
 		shotList.Initialize(InitializeShotsPool);
@@ -110,9 +110,9 @@ public class MiniMachineGun : EquipableItem
 			float random = Random.Range(-0.5f, 0.5f);
 			Vector3 spawnPosition = weaponTipTransform.position;
 			spawnPosition.x += random;
-			Vector3 temp = cachedTransform.right * random;
-			temp.Normalize();
-			Vector3 shotDirection = Vector3.RotateTowards(cachedTransform.forward, temp, (Mathf.PI / 180f) * Random.Range(-1.5f, 1.5f), 0f);
+			Vector3 rightAdjust = cachedTransform.right * random;
+			rightAdjust.Normalize();
+			Vector3 shotDirection = Vector3.RotateTowards(cachedTransform.forward, rightAdjust, (Mathf.PI / 180f) * Random.Range(-1.5f, 1.5f), 0f);
 			MachineGunShot shot = shotList.getAvailable();
 			shot.Reset(spawnPosition, shotDirection);
 

@@ -79,7 +79,7 @@ public abstract class PickableItem : MonoBehaviour
 					                               "hardcoin",
 					                               amount,
 					                               "Untyped",
-					                               pickupPrefab.name.ToString());
+					                               pickupPrefab.name);
 				}
 
 				if (particleController != null && pickupPrefab != null) 
@@ -96,7 +96,7 @@ public abstract class PickableItem : MonoBehaviour
 				if (spawnZone != null)
 				{
 					// Set the spawn zone as available
-					spawnZone.itemType2 = ItemType.None;
+					spawnZone.itemType = ItemType.None;
 					spawnZone = null;
 				}
 			}

@@ -49,7 +49,7 @@ public class RailGun : Weapon {
         Vector3 joystickInputDirection = new Vector3();
         if(MogaController.Instance != null)
         {
-            joystickInputDirection.x = MogaController.Instance.getAxisValue(11);
+            joystickInputDirection.x = MogaController.Instance.getAxisValue(AndroidAxis.Z);
             joystickInputDirection.z = -MogaController.Instance.getAxisValue(14);
             joystickInputDirection.Normalize();
             joystickInputDirection *= inputJoystick.movementSphereRadius;

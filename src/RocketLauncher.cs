@@ -40,7 +40,7 @@ public class RocketLauncher : Weapon {
         Vector3 joystickInputDirection = new Vector3();
         if(MogaController.Instance != null)
         {
-            joystickInputDirection.x = MogaController.Instance.getAxisValue(11);
+            joystickInputDirection.x = MogaController.Instance.getAxisValue(AndroidAxis.Z);
             joystickInputDirection.z = -MogaController.Instance.getAxisValue(14);
             joystickInputDirection.Normalize();
             joystickInputDirection *= inputJoystick.movementSphereRadius;
@@ -94,7 +94,7 @@ public class RocketLauncher : Weapon {
                 float shotPrecision = Random.Range(-1.5f, 1.5f);
                 // Spread is taken from the transform's forward, up to 1.5 degrees toward a random
                 // side.
-                Vector3 shotDirection = Vector3.RotateTowards(cachedTransform.forward, initialDirection, 0.017453292f * shotPrecision, 0);
+                Vector3 shotDirection = Vector3.RotateTowards(cachedTransform.forward, initialDirection, Mathf.Deg2Rad * shotPrecision, 0);
                 Rocket shot = shotList.getAvailable();
                 shot.Reset(shotPosition, shotDirection);
                 cooldownTimer = cooldownTime;

@@ -51,7 +51,7 @@ public class Shotgun : Weapon {
 		Vector3 tempDir = Vector3.zero;
 		if(MogaController.Instance != null) // Using moga controller.
 		{
-			tempDir.x = MogaController.Instance.getAxisValue(11);
+			tempDir.x = MogaController.Instance.getAxisValue(AndroidAxis.Z);
 			tempDir.z = -MogaController.Instance.getAxisValue(14);
 			tempDir.Normalize();
 			// Scaling to the joystick's sphere radius lets the dead-zone test below treat the

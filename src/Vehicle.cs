@@ -640,10 +640,8 @@ public class Vehicle : MonoBehaviour {
 
 		if(directionArrow != null)
 		{
-			float tmpValue = speedMultiplier;
-
 			directionArrow.ActivateDirectionArrow(true);
-			directionArrow.SetDirectionArrowParameters(turnTo, tmpValue);
+			directionArrow.SetDirectionArrowParameters(turnTo, speedMultiplier);
 		}
 	}
 	
@@ -701,8 +699,6 @@ public class Vehicle : MonoBehaviour {
 	
 	public void Accelerate(float accelerationMultiplier)
 	{
-		float tmpAccelerationModifier = accelerationMultiplier;
-
 		foreach(WheelCollider wc in wheelColliders)
 		{
 			// Brakes set by Stop must be cleared, or they fight the motor torque.
@@ -711,14 +707,14 @@ public class Vehicle : MonoBehaviour {
 		
 		if(carSpecs.WheelDrive == CarSpecs.WheelDriveType.Front || carSpecs.WheelDrive == CarSpecs.WheelDriveType.All)
 		{
-			Wheel_FR.motorTorque = carSpecs.torque * carSpecs.FrontTorqueMultiplier * tmpAccelerationModifier * torqueModifier;
-			Wheel_FL.motorTorque = carSpecs.torque * carSpecs.FrontTorqueMultiplier * tmpAccelerationModifier * torqueModifier;
+			Wheel_FR.motorTorque = carSpecs.torque * carSpecs.FrontTorqueMultiplier * accelerationMultiplier * torqueModifier;
+			Wheel_FL.motorTorque = carSpecs.torque * carSpecs.FrontTorqueMultiplier * accelerationMultiplier * torqueModifier;
 		}
 		
 		if(carSpecs.WheelDrive == CarSpecs.WheelDriveType.Rear || carSpecs.WheelDrive == CarSpecs.WheelDriveType.All)
 		{
-			Wheel_RL.motorTorque = carSpecs.torque * carSpecs.RearTorqueMultiplier * tmpAccelerationModifier * torqueModifier;
-			Wheel_RR.motorTorque = carSpecs.torque * carSpecs.RearTorqueMultiplier * tmpAccelerationModifier * torqueModifier;
+			Wheel_RL.motorTorque = carSpecs.torque * carSpecs.RearTorqueMultiplier * accelerationMultiplier * torqueModifier;
+			Wheel_RR.motorTorque = carSpecs.torque * carSpecs.RearTorqueMultiplier * accelerationMultiplier * torqueModifier;
 		}
 	}
 	

@@ -6,10 +6,10 @@ public class WaterZone : MonoBehaviour {
 	{
 		// Only colliders carrying a DriverVehicle on the same object are flagged; child colliders
 		// without one are ignored.
-		DriverVehicle temp = other.GetComponent<DriverVehicle>();
-		if(temp != null)
+		DriverVehicle driver = other.GetComponent<DriverVehicle>();
+		if(driver != null)
 		{
-			temp.setOnWater(true);
+			driver.setOnWater(true);
 		}
 	}
 
@@ -17,10 +17,10 @@ public class WaterZone : MonoBehaviour {
 	{
 		// Exit clears the flag unconditionally, so overlapping water zones would clear it when
 		// leaving either one.
-		DriverVehicle temp = other.GetComponent<DriverVehicle>();
-		if(temp != null)
+		DriverVehicle driver = other.GetComponent<DriverVehicle>();
+		if(driver != null)
 		{
-			temp.setOnWater(false);
+			driver.setOnWater(false);
 		}
 	}
 }

@@ -258,14 +258,14 @@ public class PickUpTests : GameTest
 		for (int free = 0; free < zones.Length; free++)
 		{
 			foreach (ArenaMode.ItemSpawnZone zone in zones)
-				zone.itemType2 = PickableItem.ItemType.Gear;
-			zones[free].itemType2 = PickableItem.ItemType.None;
+				zone.itemType = PickableItem.ItemType.Gear;
+			zones[free].itemType = PickableItem.ItemType.None;
 			foreach (HealthItem health in s.arena.GetComponentsInChildren<HealthItem>())
 				health.gameObject.SetActive(false);
 			// The same first zone is drawn for each free zone.
 			Random.InitState(1);
 			s.arena.SendMessage("CastEndBurstItems");
-			Assert.Equal(PickableItem.ItemType.Health, zones[free].itemType2);
+			Assert.Equal(PickableItem.ItemType.Health, zones[free].itemType);
 		}
 	}
 }
