@@ -10,22 +10,22 @@ public class BoneDebug : MonoBehaviour
 	/// Recursively draws, for each child bone, a white line to its parent trimmed by 10% at both
 	/// ends, plus its local X, Y and Z axes 0.05 units long.
 	/// </summary>
-	private void drawbone(Transform t)
+	private void drawbone(Transform bone)
 	{
-		foreach (Transform transform in t)
+		foreach (Transform child in bone)
 		{
-			float d = 0.05f;
-			Vector3 a = new Vector3(d, 0f, 0f);
-			Vector3 a2 = new Vector3(0f, d, 0f);
-			Vector3 a3 = new Vector3(0f, 0f, d);
-			a = transform.rotation * a;
-			a2 = transform.rotation * a2;
-			a3 = transform.rotation * a3;
-			Debug.DrawLine(t.position * 0.1f + transform.position * 0.9f, t.position * 0.9f + transform.position * 0.1f, Color.white);
-			Debug.DrawLine(transform.position, transform.position + a, Color.red);
-			Debug.DrawLine(transform.position, transform.position + a2, Color.green);
-			Debug.DrawLine(transform.position, transform.position + a3, Color.blue);
-			this.drawbone(transform);
+			float axisLength = 0.05f;
+			Vector3 xAxis = new Vector3(axisLength, 0f, 0f);
+			Vector3 yAxis = new Vector3(0f, axisLength, 0f);
+			Vector3 zAxis = new Vector3(0f, 0f, axisLength);
+			xAxis = child.rotation * xAxis;
+			yAxis = child.rotation * yAxis;
+			zAxis = child.rotation * zAxis;
+			Debug.DrawLine(bone.position * 0.1f + child.position * 0.9f, bone.position * 0.9f + child.position * 0.1f, Color.white);
+			Debug.DrawLine(child.position, child.position + xAxis, Color.red);
+			Debug.DrawLine(child.position, child.position + yAxis, Color.green);
+			Debug.DrawLine(child.position, child.position + zAxis, Color.blue);
+			this.drawbone(child);
 		}
 	}
 

@@ -5,7 +5,7 @@ public class ControllingCameraAspectScript : MonoBehaviour
 	void Start()
 	{
 		float targetaspect = 16.0f / 9.0f;
-		float windowaspect = (float)Screen.width / (float)Screen.height;
+		float windowaspect = (float)Screen.width / Screen.height;
 		float scaleheight = windowaspect / targetaspect;
 		Camera camera = GetComponent<Camera>();
 		// A window narrower than 16:9 gets letterboxed. For example 4:3 gives scaleheight 0.75, so

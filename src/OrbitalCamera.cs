@@ -45,11 +45,8 @@ public class OrbitalCamera : MonoBehaviour
 	  	// Start uses the inspector rotation; from then on LateUpdate rebuilds the pose from x and
 	  	// y each frame.
 	  	Vector3	pos = new Vector3(0, 0, -distance);
-	  	Vector3	pos1 = (Vector3) (transform.rotation * pos);
-	  	Vector3	pos2 = (Vector3) target.position;
-		Vector3 pos3 = (Vector3) (pos1 + pos2);
 			
-		transform.position 		= pos3;
+		transform.position 		= transform.rotation * pos + target.position;
 		transform.LookAt		(target);
     }
 
@@ -83,8 +80,8 @@ public class OrbitalCamera : MonoBehaviour
 	       
 			Quaternion rotation			= Quaternion.Euler(y, x, 0);
 	        Vector3 position			= new Vector3(0, 0, -distance);
-	        position					= (Vector3) (rotation * position);
-			position						= (Vector3) (position + target.position);
+	        position					= rotation * position;
+			position						= position + target.position;
 			
 	        this.transform.position		= position;
 			this.transform.LookAt		(target);

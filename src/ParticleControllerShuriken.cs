@@ -32,11 +32,11 @@ public class ParticleControllerShuriken : MonoBehaviour {
 	
 	public ParticleSystem GetParticles(ParticleSystem particles)
 	{
-		foreach (Pool<PoolableParticleSystem> obj in particleSystemPool) 
+		foreach (Pool<PoolableParticleSystem> pool in particleSystemPool) 
 		{
-			if (obj.Name == particles.name) 
+			if (pool.Name == particles.name) 
 			{
-				PoolableParticleSystem p = obj.getAvailable();
+				PoolableParticleSystem p = pool.getAvailable();
 				// getAvailable skips a locked clone until Release. PlayParticlesAt does not lock.
 				p.Lock();
 				return p.GetComponent<ParticleSystem>();
@@ -52,11 +52,11 @@ public class ParticleControllerShuriken : MonoBehaviour {
 	
 	public void PlayParticlesAt(ParticleSystem particles, Vector3 _position, Quaternion _rotation)
 	{
-		foreach (Pool<PoolableParticleSystem> obj in particleSystemPool) 
+		foreach (Pool<PoolableParticleSystem> pool in particleSystemPool) 
 		{
-			if (obj.Name == particles.name) 
+			if (pool.Name == particles.name) 
 			{
-				ParticleSystem p = obj.getAvailable().GetComponent<ParticleSystem>();
+				ParticleSystem p = pool.getAvailable().GetComponent<ParticleSystem>();
 				p.transform.position = _position;
 				p.transform.rotation = _rotation;
 				// Deactivating and then activating restarts a clone that may still be playing.

@@ -492,7 +492,7 @@ public class ZombieBoss : Zombie {
         giveScores = _giveScore;
         currentHealth -= hitDamage;
         currentHealth = currentHealth < 0 ? 0 : currentHealth;
-        float ratio = (float)currentHealth/health;
+        float ratio = currentHealth/health;
         lifebar.setAt(ratio);
 
         // Health is clamped at zero, so any killing blow lands exactly on 0 and ChangeState(Die)
@@ -553,14 +553,14 @@ public class ZombieBoss : Zombie {
         }
 
         // One random value sets both the sideways spawn offset and the turn direction of the shot.
-        float randomAngle = Random.Range(-0.5f, 0.5f);
+        float sideOffset = Random.Range(-0.5f, 0.5f);
         Vector3 position = cachedTransform.position;
-        position.x += randomAngle;
+        position.x += sideOffset;
         // Spawned 3 units up so the shockwave starts above the ground.
         position.y += 3.0f;
 
-        Vector3 rightOffset = cachedTransform.right * randomAngle;
-        // After normalizing only the sign of randomAngle matters, giving a unit vector left or
+        Vector3 rightOffset = cachedTransform.right * sideOffset;
+        // After normalizing only the sign of sideOffset matters, giving a unit vector left or
         // right.
         rightOffset.Normalize();
         // Turns forward by at most 1.5 degrees toward that side; a negative angle turns it away

@@ -209,23 +209,23 @@ public class ZombieMinion : Zombie
 		{
 			this.particleController.Register(this.explosionParameters.explosionPrefab);
 		}
-		GameObject gameObject = GameObject.Find("zombieWeapons");
+		GameObject weaponsParent = GameObject.Find("zombieWeapons");
 		// The shared parent is created only when some pool needs it. It may still be null further
 		// down when neither flag is set, but in that case it is never dereferenced.
-		if ((this.spitParameters.spits || this.sludgeParameters.explodesInSludge) && gameObject == null)
+		if ((this.spitParameters.spits || this.sludgeParameters.explodesInSludge) && weaponsParent == null)
 		{
-			gameObject = new GameObject("zombieWeapons");
-			gameObject.transform.position = Vector3.zero;
+			weaponsParent = new GameObject("zombieWeapons");
+			weaponsParent.transform.position = Vector3.zero;
 		}
 		if (this.spitParameters.spits)
 		{
-			this.spitList = new Pool<Spit>(2, this.spitParameters.SpitPrefab, gameObject.transform, "zombieSpit", false);
-			this.spitList.Initialize(new Pool<Spit>.Init(this.InitializeSpitPool));
+			this.spitList = new Pool<Spit>(2, this.spitParameters.SpitPrefab, weaponsParent.transform, "zombieSpit", false);
+			this.spitList.Initialize(this.InitializeSpitPool);
 		}
 		if (this.sludgeParameters.explodesInSludge)
 		{
-			this.sludgeList = new Pool<Sludge>(2, this.sludgeParameters.sludgePrefab, gameObject.transform, "zombieSludge", false);
-			this.sludgeList.Initialize(new Pool<Sludge>.Init(this.InitializeSludgePool));
+			this.sludgeList = new Pool<Sludge>(2, this.sludgeParameters.sludgePrefab, weaponsParent.transform, "zombieSludge", false);
+			this.sludgeList.Initialize(this.InitializeSludgePool);
 		}
 	}
 
@@ -438,20 +438,20 @@ public class ZombieMinion : Zombie
 
 	private void OnRangedAttackUpdate()
 	{
-		bool flag = this.IsAnimationPlaying(ZombieMinion.AnimationId.Attack2);
+		bool isAttack2Playing = this.IsAnimationPlaying(ZombieMinion.AnimationId.Attack2);
 		// The spit fires once, halfway through Attack2. The state returns to Move only after the
 		// spit has fired and the clip has ended.
-		if (!this.hasDamaged && flag)
+		if (!this.hasDamaged && isAttack2Playing)
 		{
-			float num = this.spriteAnimation.GetCurrentAnimation().time / this.spriteAnimation.GetCurrentAnimation().length;
-			if (num >= 0.5f)
+			float animationProgress = this.spriteAnimation.GetCurrentAnimation().time / this.spriteAnimation.GetCurrentAnimation().length;
+			if (animationProgress >= 0.5f)
 			{
 				this.Spit();
 				this.spitCooldownTimer = this.spitParameters.spitCooldownTime;
 				this.hasDamaged = true;
 			}
 		}
-		else if (this.hasDamaged && !flag)
+		else if (this.hasDamaged && !isAttack2Playing)
 		{
 			this.ChangeState(ZombieMinion.State.Move);
 		}
@@ -480,7 +480,7 @@ public class ZombieMinion : Zombie
 		if ((this.stateTimer -= Time.deltaTime) <= 0f)
 		{
 			float sqrMagnitude = (this.vehicleTransform.position - this.cachedTransform.position).sqrMagnitude;
-			Vector3 vector = this.vehicleTransform.position + new Vector3((float)UnityEngine.Random.Range(-10, 10), 0f, (float)UnityEngine.Random.Range(-10, 10));
+			Vector3 destination = this.vehicleTransform.position + new Vector3(UnityEngine.Random.Range(-10, 10), 0f, UnityEngine.Random.Range(-10, 10));
 			// 56.25 is 7.5 squared, 100 is 10 squared, 3600 is 60 squared and 1600 is 40 squared.
 			// Exploding zombies never melee; they keep chasing until a collision makes them
 			// explode.
@@ -491,7 +491,7 @@ public class ZombieMinion : Zombie
 			}
 			else if (sqrMagnitude < 100f)
 			{
-				vector = this.vehicleTransform.position + this.vehicleTransform.forward * 5f;
+				destination = this.vehicleTransform.position + this.vehicleTransform.forward * 5f;
 				this.stateTimer = UnityEngine.Random.Range(0.15f, 0.25f);
 			}
 			else if (sqrMagnitude > 3600f)
@@ -502,7 +502,7 @@ public class ZombieMinion : Zombie
 			{
 				this.stateTimer = UnityEngine.Random.Range(0.2f, 0.4f);
 			}
-			this.navMeshAgent.SetDestination(vector);
+			this.navMeshAgent.SetDestination(destination);
 		}
 		ZombieMinion.AnimationId anim = ZombieMinion.AnimationId.Walk;
 		if (this.runs)
@@ -521,15 +521,15 @@ public class ZombieMinion : Zombie
 			{
 				// Aims at where the vehicle will be: its position plus its forward direction
 				// scaled by its speed, which is about one second ahead.
-				Vector3 vector2 = this.vehicleTransform.position + this.vehicleTransform.forward * this.vehicleTransform.GetComponent<Rigidbody>().velocity.magnitude;
-				Vector3 vector3 = vector2 - this.cachedTransform.position;
-				float sqrMagnitude2 = vector3.sqrMagnitude;
-				vector3.Normalize();
-				float num = Vector3.Dot(vector3, this.cachedTransform.forward);
+				Vector3 aimPoint = this.vehicleTransform.position + this.vehicleTransform.forward * this.vehicleTransform.GetComponent<Rigidbody>().velocity.magnitude;
+				Vector3 toAimPoint = aimPoint - this.cachedTransform.position;
+				float aimSqrDistance = toAimPoint.sqrMagnitude;
+				toAimPoint.Normalize();
+				float facing = Vector3.Dot(toAimPoint, this.cachedTransform.forward);
 				// A spit needs the zombie to face the aim point almost directly (dot above 0.95),
 				// the point to be more than about 3.2 units away (sqrt 10), and the point to lie
 				// within spitDistance.
-				if (num > 0.95f && sqrMagnitude2 > 10f && sqrMagnitude2 <= this.spitParameters.spitDistance * this.spitParameters.spitDistance)
+				if (facing > 0.95f && aimSqrDistance > 10f && aimSqrDistance <= this.spitParameters.spitDistance * this.spitParameters.spitDistance)
 				{
 					this.ChangeState(ZombieMinion.State.RangedAttack);
 				}
@@ -553,41 +553,41 @@ public class ZombieMinion : Zombie
 
 	private void OnAttackUpdate()
 	{
-		bool flag = this.IsAnimationPlaying(ZombieMinion.AnimationId.Attack1) || this.IsAnimationPlaying(ZombieMinion.AnimationId.Attack2);
-		bool flag2 = false;
-		Vector3 vector = this.vehicleTransform.position - this.cachedTransform.position;
-		float sqrMagnitude = vector.sqrMagnitude;
-		vector.Normalize();
-		float num = Vector3.Dot(vector, this.cachedTransform.forward);
-		if (!flag && num >= 0.5f && sqrMagnitude < 100f)
+		bool isAttacking = this.IsAnimationPlaying(ZombieMinion.AnimationId.Attack1) || this.IsAnimationPlaying(ZombieMinion.AnimationId.Attack2);
+		bool attackedThisFrame = false;
+		Vector3 toVehicle = this.vehicleTransform.position - this.cachedTransform.position;
+		float sqrMagnitude = toVehicle.sqrMagnitude;
+		toVehicle.Normalize();
+		float facing = Vector3.Dot(toVehicle, this.cachedTransform.forward);
+		if (!isAttacking && facing >= 0.5f && sqrMagnitude < 100f)
 		{
 			// Random.Range with integers excludes the upper bound, so this yields 2 or 3: Attack1
 			// or Attack2.
 			int anim = UnityEngine.Random.Range(2, 4);
 			this.PlayAnimation((ZombieMinion.AnimationId)anim, false);
 			this.hasDamaged = false;
-			flag2 = true;
+			attackedThisFrame = true;
 		}
 		// Damage lands once per swing, at the halfway point of the clip, and only while the
 		// vehicle is within 10 units.
-		if (!this.hasDamaged && flag && sqrMagnitude <= 100f)
+		if (!this.hasDamaged && isAttacking && sqrMagnitude <= 100f)
 		{
-			flag2 = true;
-			float num2 = this.spriteAnimation.GetCurrentAnimation().time / this.spriteAnimation.GetCurrentAnimation().length;
-			if (num2 >= 0.5f)
+			attackedThisFrame = true;
+			float animationProgress = this.spriteAnimation.GetCurrentAnimation().time / this.spriteAnimation.GetCurrentAnimation().length;
+			if (animationProgress >= 0.5f)
 			{
 				this.vehicleDamageable.DoDamage(this.attackDamage * this.dificultyModifier, this.cachedTransform.position + this.GetHeightOffset(), true, true, Data.Id.None, true);
 				this.vehicleDamageable.ApplyForce(UnityEngine.Random.insideUnitSphere * 500f, this.cachedTransform.position);
 				if (this.attackSounds.Length > 0)
 				{
-					int num3 = UnityEngine.Random.Range(0, this.attackSounds.Length);
-					SoundManager.Instance.Play2DSound(this.attackSounds[num3]);
+					int soundIndex = UnityEngine.Random.Range(0, this.attackSounds.Length);
+					SoundManager.Instance.Play2DSound(this.attackSounds[soundIndex]);
 				}
 				this.hasDamaged = true;
 			}
 		}
 		// Return to Move only when no attack clip is playing and none started or hit this frame.
-		if (!flag2 && !flag)
+		if (!attackedThisFrame && !isAttacking)
 		{
 			this.ChangeState(ZombieMinion.State.Move);
 		}
@@ -722,12 +722,12 @@ public class ZombieMinion : Zombie
 	public override void DoDamage(float hitDamage, Vector3 _position, bool _playDamageParticles, bool _playHitAnimation, Data.Id _weapon, bool _giveScore)
 	{
 		this.giveScores = _giveScore;
-		bool flag = false;
+		bool wasDead = false;
 		// Records whether the zombie was already dead, so a repeat hit does not report the mission
 		// kill a second time.
 		if (this.currentHealth <= 0f)
 		{
-			flag = true;
+			wasDead = true;
 		}
 		this.currentHealth -= hitDamage;
 		this.currentHealth = ((this.currentHealth >= 0f) ? this.currentHealth : 0f);
@@ -737,7 +737,7 @@ public class ZombieMinion : Zombie
 			{
 				this.particleController.PlayParticlesAt(this.bloodExplosionPrefab, this.cachedTransform.position);
 			}
-			if (!flag && Blackboard.Instance.Mission != null)
+			if (!wasDead && Blackboard.Instance.Mission != null)
 			{
 				Blackboard.Instance.Mission.ThreatZombieKilled(this, _weapon);
 			}
@@ -801,23 +801,23 @@ public class ZombieMinion : Zombie
 			SoundManager.Instance.Play2DSound(this.explosionParameters.explosionAudioClip);
 		}
 		// One mask bit per layer: enemies, damageables and the player all take blast damage.
-		int num = 1 << LayerMask.NameToLayer("Enemy") | 1 << LayerMask.NameToLayer("Damageable") | 1 << LayerMask.NameToLayer("Player");
-		Collider[] array = Physics.OverlapSphere(base.transform.position, this.explosionParameters.radius, num);
-		for (int i = 0; i < array.Length; i++)
+		int mask = 1 << LayerMask.NameToLayer("Enemy") | 1 << LayerMask.NameToLayer("Damageable") | 1 << LayerMask.NameToLayer("Player");
+		Collider[] hits = Physics.OverlapSphere(base.transform.position, this.explosionParameters.radius, mask);
+		for (int i = 0; i < hits.Length; i++)
 		{
-			GameObject gameObject = array[i].gameObject;
-			Damageable component = gameObject.GetComponent<Damageable>();
-			if (component != null)
+			GameObject hitObject = hits[i].gameObject;
+			Damageable damageable = hitObject.GetComponent<Damageable>();
+			if (damageable != null)
 			{
-				float magnitude = (base.GetComponent<Collider>().ClosestPointOnBounds(gameObject.transform.position) - array[i].ClosestPointOnBounds(this.cachedTransform.position)).magnitude;
+				float gap = (base.GetComponent<Collider>().ClosestPointOnBounds(hitObject.transform.position) - hits[i].ClosestPointOnBounds(this.cachedTransform.position)).magnitude;
 				// Damage falls off linearly with the gap between the two colliders' bounds. With
 				// radius 10 and a gap of 4, the hit is 0.6 of full damage. A gap larger than the
 				// radius gives negative damage.
-				float hitDamage = (1f - magnitude / this.explosionParameters.radius) * this.explosionParameters.damage;
-				component.DoDamage(hitDamage * this.dificultyModifier, this.cachedTransform.position, true, false, Data.Id.None, true);
-				if (gameObject.tag == "Player")
+				float hitDamage = (1f - gap / this.explosionParameters.radius) * this.explosionParameters.damage;
+				damageable.DoDamage(hitDamage * this.dificultyModifier, this.cachedTransform.position, true, false, Data.Id.None, true);
+				if (hitObject.tag == "Player")
 				{
-					component.ApplyForce(UnityEngine.Random.insideUnitSphere * 3000f, this.cachedTransform.position);
+					damageable.ApplyForce(UnityEngine.Random.insideUnitSphere * 3000f, this.cachedTransform.position);
 				}
 			}
 		}
@@ -833,32 +833,32 @@ public class ZombieMinion : Zombie
 		{
 			SoundManager.Instance.Play2DSound(this.spitParameters.spitAudioClip);
 		}
-		float num = UnityEngine.Random.Range(-0.5f, 0.5f);
+		float sideOffset = UnityEngine.Random.Range(-0.5f, 0.5f);
 		Vector3 position = this.cachedTransform.position;
-		position.x += num;
+		position.x += sideOffset;
 		position.y += 3f;
-		Vector3 vector = this.cachedTransform.right * num;
-		vector.Normalize();
-		// The spit direction is turned toward the zombie's right by up to 1.5 degrees, converted
-		// to radians, and then flattened onto the ground plane.
-		Vector3 vector2 = Vector3.RotateTowards(this.cachedTransform.forward, vector, 0.0174532924f * UnityEngine.Random.Range(-1.5f, 1.5f), 0f);
-		vector2.y = 0f;
-		vector2.Normalize();
+		Vector3 rightAdjust = this.cachedTransform.right * sideOffset;
+		rightAdjust.Normalize();
+		// The spit direction is turned toward the zombie's right by up to 1.5 degrees and then
+		// flattened onto the ground plane.
+		Vector3 spitDirection = Vector3.RotateTowards(this.cachedTransform.forward, rightAdjust, Mathf.Deg2Rad * UnityEngine.Random.Range(-1.5f, 1.5f), 0f);
+		spitDirection.y = 0f;
+		spitDirection.Normalize();
 		Spit spit = this.spitList.getAvailable();
-		Vector3 to = position + vector2 * this.spitParameters.spitDistance;
+		Vector3 to = position + spitDirection * this.spitParameters.spitDistance;
 		spit.Reset(position, to);
 	}
 
 	private void OnCollisionEnter(UnityEngine.Collision collision)
 	{
-		GameObject gameObject = collision.gameObject;
-		if (gameObject.layer == LayerMask.NameToLayer("Player"))
+		GameObject other = collision.gameObject;
+		if (other.layer == LayerMask.NameToLayer("Player"))
 		{
 			if (this.explosionParameters.explodes)
 			{
 				// Touching the player detonates an exploding zombie by dealing float.MaxValue
 				// damage, which drops health to 0 and triggers Die.
-				this.DoDamage(3.40282347E+38f, this.cachedTransform.position, false, false, Data.Id.None, true);
+				this.DoDamage(float.MaxValue, this.cachedTransform.position, false, false, Data.Id.None, true);
 			}
 			this.vehicle.ProcessCollision(base.gameObject);
 		}
@@ -868,8 +868,8 @@ public class ZombieMinion : Zombie
 	{
 		if (anim != this.currentAnimation || force)
 		{
-			int num = (int)anim * 5 + (int)this.currentDirection;
-			string name = this.animationPrefix + "_" + this.animNames[num];
+			int animIndex = (int)anim * 5 + (int)this.currentDirection;
+			string name = this.animationPrefix + "_" + this.animNames[animIndex];
 			this.spriteAnimation.Play(name);
 			this.currentAnimation = anim;
 		}
@@ -877,8 +877,8 @@ public class ZombieMinion : Zombie
 
 	private bool IsAnimationPlaying(ZombieMinion.AnimationId anim)
 	{
-		int num = (int)anim * 5 + (int)this.currentDirection;
-		string name = this.animationPrefix + "_" + this.animNames[num];
+		int animIndex = (int)anim * 5 + (int)this.currentDirection;
+		string name = this.animationPrefix + "_" + this.animNames[animIndex];
 		return this.spriteAnimation.IsPlaying(name);
 	}
 
@@ -895,44 +895,44 @@ public class ZombieMinion : Zombie
 		// Dot with world forward: 0.92 is about cos 23 degrees and 0.38 about cos 68 degrees,
 		// which splits the circle into five bands. Directions facing left reuse the right-hand
 		// sprites, mirrored by the flip below.
-		float num = Vector3.Dot(forward, Vector3.forward);
+		float facing = Vector3.Dot(forward, Vector3.forward);
 		ZombieMinion.Direction direction = ZombieMinion.Direction.None;
-		if (num >= 0.92f)
+		if (facing >= 0.92f)
 		{
 			direction = ZombieMinion.Direction.Down;
 		}
-		else if (num < 0.92f && num >= 0.38f)
+		else if (facing < 0.92f && facing >= 0.38f)
 		{
 			direction = ZombieMinion.Direction.DownRight;
 		}
-		else if (num < 0.38f && num >= -0.38f)
+		else if (facing < 0.38f && facing >= -0.38f)
 		{
 			direction = ZombieMinion.Direction.Right;
 		}
-		else if (num < -0.38f && num >= -0.92f)
+		else if (facing < -0.38f && facing >= -0.92f)
 		{
 			direction = ZombieMinion.Direction.UpRight;
 		}
-		else if (num < -0.92f)
+		else if (facing < -0.92f)
 		{
 			direction = ZombieMinion.Direction.Up;
 		}
 		if (direction != this.currentDirection)
 		{
 			this.currentDirection = direction;
-			int num2 = (int)this.currentAnimation * 5 + (int)this.currentDirection;
-			string name = this.animationPrefix + "_" + this.animNames[num2];
+			int animIndex = (int)this.currentAnimation * 5 + (int)this.currentDirection;
+			string name = this.animationPrefix + "_" + this.animNames[animIndex];
 			int curFrameIndex = this.spriteAnimation.GetCurFrameIndex();
 			// Switching heading keeps the current frame index so the motion does not restart.
 			this.spriteAnimation.Play(name, curFrameIndex);
 		}
-		bool flag = Vector3.Dot(forward, Vector3.left) > 0f;
-		if (flag && !this.isFliped)
+		bool facesLeft = Vector3.Dot(forward, Vector3.left) > 0f;
+		if (facesLeft && !this.isFliped)
 		{
 			this.sprite.HFlip();
 			this.isFliped = true;
 		}
-		else if (!flag && this.isFliped)
+		else if (!facesLeft && this.isFliped)
 		{
 			this.sprite.HFlip();
 			this.isFliped = false;
