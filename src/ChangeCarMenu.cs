@@ -186,13 +186,13 @@ public class ChangeCarMenu : MonoBehaviour
 
             string from = "balance";
             string item = "softcoin";
-            float before = float.Parse(Blackboard.Instance.GetCoinsCount().ToString());
+            float before = Blackboard.Instance.GetCoinsCount();
 
             // Reports the balance that will remain after paying, e.g. 500 coins minus a cost of
             // 300 sends 200.
-            AnalyticsManager.LlamoDesign(from + ":" + item, before - (float)cost.coinsCost);
+            AnalyticsManager.LlamoDesign(from + ":" + item, before - cost.coinsCost);
 
-            float howMuch = float.Parse(cost.coinsCost.ToString());
+            float howMuch = cost.coinsCost;
             AnalyticsManager.LlamoResource(GameAnalyticsSDK.GAResourceFlowType.Sink, "softcoin", howMuch, "Unlock", selectedVehicle.ToString());
 
 			// Recorded before saving so the back button keeps the bought vehicle.
@@ -285,7 +285,7 @@ public class ChangeCarMenu : MonoBehaviour
 
 		string from = "balance";
 		string item = "hardcoin";
-		float before = float.Parse(Blackboard.Instance.GetCoinsCount().ToString());
+		float before = Blackboard.Instance.GetCoinsCount();
 
 		AnalyticsManager.LlamoDesign(from + ":" + item, before - 150);
 

@@ -482,7 +482,7 @@ public class ItemSelectionMenu : MonoBehaviour
 			cost = manager.GetUpgradeItemCost(itemId).coinsCost;
 
 			// The analytics call takes a float, so the integer cost is converted.
-			float valorPasar = float.Parse(cost.ToString());
+			float valorPasar = cost;
 
 			// The spend is reported only when the coins cover it.
 			if(Blackboard.Instance.GetCoinsCount() >= cost)
@@ -492,7 +492,7 @@ public class ItemSelectionMenu : MonoBehaviour
 			string _category = "softcoin";
 			// This balance is read before the upgrade spends coins, so the reported balance
 			// subtracts the cost. For example, a balance of 500 and a cost of 120 reports 380.
-			float _savecoin = float.Parse(Blackboard.Instance.GetCoinsCount().ToString());
+			float _savecoin = Blackboard.Instance.GetCoinsCount();
 
 			if(Blackboard.Instance.GetCoinsCount() >= cost)
 				AnalyticsManager.LlamoDesign(_desinger+":"+_category,_savecoin-valorPasar);
@@ -564,7 +564,7 @@ public class ItemSelectionMenu : MonoBehaviour
 					// itemSlotAssociated.
 					Blackboard.Instance.SetCurrentItem(currentItemSlot,itemId);
 
-					float myCOST= float.Parse(cost.ToString());
+					float myCOST= cost;
 
 					AnalyticsManager.LlamoResource(GameAnalyticsSDK.GAResourceFlowType.Sink,"softcoin",myCOST,"Unlock",itemId.ToString());
 										
@@ -572,7 +572,7 @@ public class ItemSelectionMenu : MonoBehaviour
 					string _category = "softcoin";
 					// Here the balance is read after UnlockItemNoAttrWithCoins, so it is reported
 					// as it stands.
-					float _savecoin = float.Parse(Blackboard.Instance.GetCoinsCount().ToString());
+					float _savecoin = Blackboard.Instance.GetCoinsCount();
 					
 					AnalyticsManager.LlamoDesign(_desinger+":"+_category,_savecoin);
 
@@ -704,7 +704,7 @@ public class ItemSelectionMenu : MonoBehaviour
 		for(int level = 0; level <= Blackboard.MAX_ITEM_LEVEL; ++level)
 		{
 			var stats = manager.itemSettings.GetItemConfig(itemId);
-			float idx = ((float)level) / Blackboard.MAX_ITEM_LEVEL;
+			float idx = level / Blackboard.MAX_ITEM_LEVEL;
 			
 			var finalStat = stats.min * (1 - idx) + stats.max * idx;
 			
@@ -821,12 +821,12 @@ public class ItemSelectionMenu : MonoBehaviour
 			{
 				var levelCost = manager.GetUpgradeItemCost(itemId);
 				
-				bool cu = Blackboard.Instance.GetCreditsCount() >= levelCost.creditsCost;
-				bool co = Blackboard.Instance.GetCoinsCount() >= levelCost.coinsCost;
+				bool hasEnoughCredits = Blackboard.Instance.GetCreditsCount() >= levelCost.creditsCost;
+				bool hasEnoughCoins = Blackboard.Instance.GetCoinsCount() >= levelCost.coinsCost;
 				
 				// The button stays enabled even when the balance is too low; only the text color
 				// turns grey.
-				if(cu)
+				if(hasEnoughCredits)
 				{
 					creditsButton.Enable = true;
 					creditsButtonText.topColor = Color.white;
@@ -839,9 +839,9 @@ public class ItemSelectionMenu : MonoBehaviour
 					creditsButtonText.botColor = Color.grey;
 				}
 
-				// Inside this branch, level is always below MAX_ITEM_LEVEL, so only co decides the
-				// outcome.
-				if(co && level != Blackboard.MAX_ITEM_LEVEL)
+				// Inside this branch, level is always below MAX_ITEM_LEVEL, so only hasEnoughCoins
+				// decides the outcome.
+				if(hasEnoughCoins && level != Blackboard.MAX_ITEM_LEVEL)
 				{
 					coinsButton.Enable = true;
 					coinsButtonText.topColor = Color.white;
@@ -1273,10 +1273,10 @@ public class ItemSelectionMenu : MonoBehaviour
 			{
 				var levelCost = manager.GetUpgradeItemCost(itemId);
 				
-				bool cu = Blackboard.Instance.GetCreditsCount() >= levelCost.creditsCost;
-				bool co = Blackboard.Instance.GetCoinsCount() >= levelCost.coinsCost;
+				bool hasEnoughCredits = Blackboard.Instance.GetCreditsCount() >= levelCost.creditsCost;
+				bool hasEnoughCoins = Blackboard.Instance.GetCoinsCount() >= levelCost.coinsCost;
 				
-				if(cu)
+				if(hasEnoughCredits)
 				{
 					creditsButton.Enable =true;
 					creditsButtonText.topColor = Color.white;
@@ -1289,7 +1289,7 @@ public class ItemSelectionMenu : MonoBehaviour
 					creditsButtonText.botColor = Color.grey;
 				}
 
-				if(co && level != Blackboard.MAX_ITEM_LEVEL)
+				if(hasEnoughCoins && level != Blackboard.MAX_ITEM_LEVEL)
 				{
 					flagDesactivo = false;
 					coinsButton.Enable =true;

@@ -13,7 +13,7 @@ public class LockedMaterialChanger : MonoBehaviour
 	private Material meshRendererMaterial;
 	private Shader defaultShader;
 	private Color defaultColor;
-	private bool wasLocked;
+	private bool wasUnlocked;
     /// <summary>
     /// Brown tint, RGB 105, 63, 36 out of 255.
     /// </summary>
@@ -25,35 +25,34 @@ public class LockedMaterialChanger : MonoBehaviour
 		// materials gives an instance copy, so the shared asset is left untouched.
 		meshRendererMaterial = meshRenderer.materials[0];
 		defaultShader = meshRendererMaterial.shader;
-		// wasLocked holds the IsItemUnlocked result, so true here means the default look.
-		wasLocked = Blackboard.Instance.IsItemUnlocked(itemId);
+		wasUnlocked = Blackboard.Instance.IsItemUnlocked(itemId);
 
-		meshRendererMaterial.shader = (wasLocked) ? defaultShader : lockedShader;
+		meshRendererMaterial.shader = (wasUnlocked) ? defaultShader : lockedShader;
 
 		if(meshRendererMaterial.HasProperty("_Color"))
 		{
 			defaultColor = meshRendererMaterial.color;
-            Color color = (wasLocked) ? defaultColor : lockedColor;
+            Color color = (wasUnlocked) ? defaultColor : lockedColor;
 			meshRendererMaterial.color = color;
 		}
 	}
 
 	void Update()
 	{
-		bool locked = Blackboard.Instance.IsItemUnlocked(itemId);
+		bool unlocked = Blackboard.Instance.IsItemUnlocked(itemId);
 
 		// The material is only touched when the state flips, not every frame.
-		if(locked != wasLocked)
+		if(unlocked != wasUnlocked)
 		{
-			meshRendererMaterial.shader = (locked) ? defaultShader : lockedShader;
+			meshRendererMaterial.shader = (unlocked) ? defaultShader : lockedShader;
 		
 			if(meshRendererMaterial.HasProperty("_Color"))
 			{
-                Color color = (locked) ? defaultColor : lockedColor;
+                Color color = (unlocked) ? defaultColor : lockedColor;
                 meshRendererMaterial.color = color;
 			}
 		}
 
-		wasLocked = locked;
+		wasUnlocked = unlocked;
 	}
 }

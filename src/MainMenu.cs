@@ -191,23 +191,18 @@ public class MainMenu : MonoBehaviour
         currentVehicleId = Blackboard.Instance.GetCurrentVehicleId();
 
         // Reports the soft and hard coin balances as analytics design events under
-        // "balance:softcoin" and "balance:hardcoin". Each count goes through ToString and
-        // float.Parse to get the float value.
+        // "balance:softcoin" and "balance:hardcoin".
         string debitCategory;
         string debitID;
         float debitValue;
-        var coinsCountSoft = Blackboard.Instance.GetCoinsCount();
-        string sCoinsCountSoft = coinsCountSoft.ToString();
         debitCategory = "balance";
         debitID = "softcoin";
-        debitValue = float.Parse(sCoinsCountSoft);
+        debitValue = Blackboard.Instance.GetCoinsCount();
         AnalyticsManager.LlamoDesign(debitCategory + ":" + debitID, debitValue);
 
-        var coinsCountHard = Blackboard.Instance.GetCreditsCount();
-        string sCoinsCountHard = coinsCountHard.ToString();
         debitCategory = "balance";
         debitID = "hardcoin";
-        debitValue = float.Parse(sCoinsCountHard);
+        debitValue = Blackboard.Instance.GetCreditsCount();
         AnalyticsManager.LlamoDesign(debitCategory + ":" + debitID, debitValue);
 
         if(Blackboard.Instance.GetCurrentGameMode().ToString().CompareTo("Tutorial")==0)

@@ -87,7 +87,7 @@ public class MissionProgressMenu : MonoBehaviour
 	{
 		// The garage button is allowed in mission-only view, or once the sequence has moved past
 		// Show_Skip, meaning End. This relies on the order of the States values.
-		return onlyMission || (int) state > (int) States.Show_Skip;
+		return onlyMission || state > States.Show_Skip;
 	}
 	
 	/// <summary>
@@ -525,7 +525,7 @@ public class MissionProgressMenu : MonoBehaviour
 										Blackboard.Instance.IncrementMissionsAcomplished ();
 										Blackboard.Instance.IncreaseCoinsCount (Blackboard.Instance.Mission.Reward ());
 				                                                                
-				                        float recompensa = float.Parse(Blackboard.Instance.Mission.Reward().ToString());
+				                        float recompensa = Blackboard.Instance.Mission.Reward();
 				                        
 				                        // Called after the increment, so the mission number logged
 				                        // is the one just completed.

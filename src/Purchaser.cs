@@ -125,23 +125,19 @@ public class Purchaser : MonoBehaviour, IStoreListener {
 				
 		if (dineroGastado == 0){
 			Debug.Log("Este usuario nunca ha gastado");
-			var dimension02 = "no_purchases";
-			AnalyticsManager.LlamoCustomDimension2(dimension02);
+			AnalyticsManager.LlamoCustomDimension2("no_purchases");
 		}
 		if (dineroGastado > 0 && dineroGastado <= 5){
 			Debug.Log("Este usuario ha gastado 5 euros o menos");
-			var dimension022 = "minnow";
-			AnalyticsManager.LlamoCustomDimension2(dimension022);
+			AnalyticsManager.LlamoCustomDimension2("minnow");
 		}
 		if (dineroGastado > 5 && dineroGastado < 50){
 			Debug.Log("Este usuario ha gastado mas de 5 euros y menos de 50");
-			var dimension0222 = "dolphin";
-			AnalyticsManager.LlamoCustomDimension2(dimension0222);
+			AnalyticsManager.LlamoCustomDimension2("dolphin");
 		}
 		if (dineroGastado >= 50){
 			Debug.Log("Este usuario ha gastado mas de 50 euros");
-			var dimension02222 = "whale";
-			AnalyticsManager.LlamoCustomDimension2(dimension02222);
+			AnalyticsManager.LlamoCustomDimension2("whale");
 
 
 		}
