@@ -76,7 +76,7 @@ public class HUDGuide : MonoBehaviour {
 	/// </summary>
 	private void FixFov()
 	{
-		float resolutionAspectRatio = (float)Screen.width/(float)Screen.height;
+		float resolutionAspectRatio = (float)Screen.width/Screen.height;
 
 		if(resolutionAspectRatio != latestAspectRatio)
 		{

@@ -139,7 +139,7 @@ public class Hud : MonoBehaviour
 		string nombreArena = Application.loadedLevelName;
 		// Parses the text currently shown on the score counter, which lags behind the real score
 		// while the count-up effect runs. A non-numeric text throws.
-		int score = int.Parse (scoreCounter.text.ToString());
+		int score = int.Parse (scoreCounter.text);
 
 
 		// When a new wave starts, the previous one is reported as complete. Wave 1 has no
@@ -931,10 +931,7 @@ public class Hud : MonoBehaviour
 
                 if (ReviveMenu.tengoParaRevivir == true)
                 {
-                    string numeroGemas = Blackboard.Instance.CreditsForRespawn(arenaMode.GetIdxZombieBurst()).ToString();
-                    // The cost goes through a string and back to float only to feed the analytics
-                    // resource call.
-                    float numeroGemasFloat = float.Parse(numeroGemas);
+                    float numeroGemasFloat = Blackboard.Instance.CreditsForRespawn(arenaMode.GetIdxZombieBurst());
                     AnalyticsManager.LlamoResource(GameAnalyticsSDK.GAResourceFlowType.Sink, "hardcoin", numeroGemasFloat, "Consumable", "ItemPickupPart");
                     Debug.Log("el numero de gemas para revivir es : " + Blackboard.Instance.CreditsForRespawn(arenaMode.GetIdxZombieBurst()).ToString());
                 }

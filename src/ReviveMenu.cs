@@ -226,12 +226,7 @@ public class ReviveMenu : MonoBehaviour
 		// the loading popup is handled there.
 		FyberManager.Instance.LoadVideoReward(Revive, videoFailed);
 		
-		string s1 = "ads";
-		string s2 = "video";
-		string s3 = "start";
-		string s4 = "VideoButtonRevive";
-		
-		AnalyticsManager.LlamoDesign(s1 + ":" + s2 + ":" + s3 + ":" + s4, 0f);
+		AnalyticsManager.LlamoDesign("ads:video:start:VideoButtonRevive", 0f);
 	}
 	
 	private void Revive()

@@ -6,28 +6,28 @@ using UnityEngine;
 /// </summary>
 public class SetLanguage : MonoBehaviour {
 	
-	int res;
+	int languageCode;
 	bool change;
 	
 	void Awake()
 	{
 		// With nothing saved, the default is 1 (Spanish); any value outside 1..5 leaves the
 		// dictionary language unchanged.
-		res = PlayerPrefs.GetInt("Idioma",1);
+		languageCode = PlayerPrefs.GetInt("Idioma",1);
 
-		if( res == 1)
+		if( languageCode == 1)
 			LanguageDictionary.SetLanguage(SystemLanguage.Spanish);
 
-		else if(res == 2)
+		else if(languageCode == 2)
 			LanguageDictionary.SetLanguage(SystemLanguage.English);
 		
-		else if(res == 3)
+		else if(languageCode == 3)
 			LanguageDictionary.SetLanguage(SystemLanguage.French);
 				
-		else if(res == 4)
+		else if(languageCode == 4)
 			LanguageDictionary.SetLanguage(SystemLanguage.German);	
 		
-		else if(res == 5)
+		else if(languageCode == 5)
 			LanguageDictionary.SetLanguage(SystemLanguage.Italian);
 		
 		// This logs the device language, not the language set above.
@@ -41,24 +41,24 @@ public class SetLanguage : MonoBehaviour {
 	public void SetEnglish()
 	{
 		LanguageDictionary.SetLanguage(SystemLanguage.English);
-		res = 2;
-		PlayerPrefs.SetInt("Idioma", res);
+		languageCode = 2;
+		PlayerPrefs.SetInt("Idioma", languageCode);
 		change = true;
 	}
 	
 	public void SetFrench()
 	{		
 		LanguageDictionary.SetLanguage(SystemLanguage.French);
-		res = 3;
-		PlayerPrefs.SetInt("Idioma", res);
+		languageCode = 3;
+		PlayerPrefs.SetInt("Idioma", languageCode);
 		change = true;
 	}
 	
 	public void SetSpanish()
 	{
 		LanguageDictionary.SetLanguage(SystemLanguage.Spanish);		
-		res = 1;
-		PlayerPrefs.SetInt("Idioma", res);	
+		languageCode = 1;
+		PlayerPrefs.SetInt("Idioma", languageCode);	
 		change = true;
 	
 	}
@@ -66,16 +66,16 @@ public class SetLanguage : MonoBehaviour {
 	public void SetItalian()
 	{
 		LanguageDictionary.SetLanguage(SystemLanguage.Italian);		
-		res = 5;
-		PlayerPrefs.SetInt("Idioma", res);	
+		languageCode = 5;
+		PlayerPrefs.SetInt("Idioma", languageCode);	
 		change = true;
 	}
 	
 	public void SetGerman()
 	{
 		LanguageDictionary.SetLanguage(SystemLanguage.German);		
-		res = 4;
-		PlayerPrefs.SetInt("Idioma", res);	
+		languageCode = 4;
+		PlayerPrefs.SetInt("Idioma", languageCode);	
 		change = true;
 	}
 	

@@ -71,7 +71,7 @@ public class SimpleSceneTransition : SceneTransition
 		float menuItempDestinationY	= 0.0f;
 		
 		// For example, 768x1024 gives 0.75, which matches 3/4 exactly.
-		float aspectRatio = (float)Screen.width/(float)Screen.height;
+		float aspectRatio = (float)Screen.width/Screen.height;
 		// An exact float comparison, unlike the Approximately check below.
 		if(aspectRatio == 3.0f/4.0f)
 		{

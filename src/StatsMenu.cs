@@ -168,7 +168,7 @@ public class StatsMenu : MonoBehaviour {
 				// number shown on the label.
 				int score = int.Parse (counter[i].currentValue.ToString ());
 				AnalyticsManager.LlamoProgression( GAProgressionStatus.Fail,name,wave_2,score);
-				float source = float.Parse(counter[i].currentValue.ToString ());
+				float source = counter[i].currentValue;
 
 				AnalyticsManager.LlamoResource( GAResourceFlowType.Source,"softcoin",source,"Game","null");
 			} else {
