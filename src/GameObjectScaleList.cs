@@ -77,7 +77,7 @@ public class GameObjectScaleList : UIControl {
 				originalObjectScale[i] = t.localScale;
 				float sqrMag = Mathf.Abs( (cachedTransform.position - elementPos).sqrMagnitude );
 				
-				sqrMag = (float)((sqrMag > refDistSq) ? refDistSq : sqrMag);
+				sqrMag = (sqrMag > refDistSq) ? refDistSq : sqrMag;
 				
 				float scale = 1;
 				
@@ -285,8 +285,8 @@ public class GameObjectScaleList : UIControl {
 		// Ignores further touch-downs until release, so a second finger cannot restart the drag.
 		if(currentInputState == InputState.None)
 		{
-			currentTouchPosition = (Vector3)_touchInfo.position;
-			targetTouchPosition = (Vector3)_touchInfo.position;
+			currentTouchPosition = _touchInfo.position;
+			targetTouchPosition = _touchInfo.position;
 			
 			ChangeInputState(InputState.OnTouch);
 			ChangeControlState(ControlState.Dragging);
@@ -295,7 +295,7 @@ public class GameObjectScaleList : UIControl {
 		
 	public override void OnTouchMoved(DeviceInput _touchInfo, Vector3 _newPosition)
 	{
-		targetTouchPosition = (Vector3)_touchInfo.position;
+		targetTouchPosition = _touchInfo.position;
 	}
 		
 	public override void OnTouchUp(DeviceInput _touchInfo, GameObject _sender)

@@ -288,13 +288,13 @@ public class SlideBar : MonoBehaviour
         float actualDistance = Vector3.Distance(myAnchorTransform.position, originalAnchorPosition);
         // Distance is unsigned, so a point behind the origin still gives a positive percentage.
         // Zero maxDistance yields NaN or infinity.
-        return (float)((actualDistance) / maxDistance);
+        return actualDistance / maxDistance;
     }
 
     public float GetCurrentDistance()
     {
         // Distance remaining to the far end; e.g. 30% of 100 gives 70.
-        return (float)((1 - GetCurrentPercentage()) * maxDistance);
+        return (1 - GetCurrentPercentage()) * maxDistance;
     }
 
     public void OnTouchUpEvent(DeviceInput _input)
