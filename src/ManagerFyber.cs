@@ -7,7 +7,7 @@ using FyberPlugin;
 /// </summary>
 public class ManagerFyber : MonoBehaviour {
 	private Ad rewardedVideoAd = null;
-	private RewardedVideoRequester rr;
+	private RewardedVideoRequester rewardedVideoRequester;
 
 	public SpriteButton buttonVideo;
 	
@@ -17,7 +17,7 @@ public class ManagerFyber : MonoBehaviour {
 	}
 
 	void Start () {
-		rr = RewardedVideoRequester.Create();
+		rewardedVideoRequester = RewardedVideoRequester.Create();
 	}
 
 	/// <summary>
